@@ -1,0 +1,151 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Each step moves a fixed amount regardless of Time.deltaTime, so the distance travelled depends
+/// on how many steps fit in the time window.
+/// </summary>
+public class CardShake : MonoBehaviour
+{
+	public float duration;
+	
+	private float posX;
+	
+	public void ShakeCard()
+	{
+		this.StopCoroutine( Shake() );
+		this.StartCoroutine( Shake() );
+	}
+	
+	private IEnumerator Shake()
+	{
+		float time = 0f;
+		int flip = -1;
+		
+		while(time <= 0.4f)
+		{
+			float position = 0.02f;
+			time += Time.deltaTime;
+			
+			Vector3 localPosition = transform.localPosition;
+			// The first step always moves by -1 before the direction is updated.
+			localPosition.x += position*flip;
+			transform.localPosition = localPosition;
+			
+			if(time <= 0.1f)
+			{
+				flip = -1;
+			}
+			else if (time <= 0.3f)
+			{
+				flip = 1;
+			}
+			else if(time <= 0.4f)
+			{
+				flip = -1;
+			}
+			
+			yield return new WaitForFixedUpdate();
+		}
+		
+		// Snaps x to 0, not to the starting position, so the card is expected to rest at local x =
+		// 0.
+		transform.localPosition = new Vector3(0f, transform.localPosition.y, transform.localPosition.z);
+	}
+	
+	public void ShakeUpCard()
+	{
+		this.StopCoroutine( ShakeUp() );
+		this.StartCoroutine( ShakeUp() );
+	}
+	
+	private IEnumerator ShakeUp()
+	{
+		float time = 0f;
+		int flip = -1;
+		
+		while(time <= 0.4f)
+		{
+			float position = 0.02f;
+			time += Time.deltaTime;
+			
+			Vector3 localPosition = transform.localPosition;
+			localPosition.y += position*flip;
+			transform.localPosition = localPosition;
+			
+			if(time <= 0.1f)
+			{
+				flip = -1;
+			}
+			else if (time <= 0.3f)
+			{
+				flip = 1;
+			}
+			else if(time <= 0.4f)
+			{
+				flip = -1;
+			}
+			
+			yield return new WaitForFixedUpdate();
+		}
+		
+		// Snaps y to 0, not to the starting position.
+		transform.localPosition = new Vector3(transform.localPosition.x, 0f, transform.localPosition.z);
+	}
+	
+	
+	public void ShakeObject()
+	{
+		// The starting x is saved here and restored at the end, unlike the other shakes, which
+		// reset to 0.
+		posX = transform.localPosition.x;
+		this.StopCoroutine( ShakeObj() );
+		this.StartCoroutine( ShakeObj() );
+	}
+	
+	private IEnumerator ShakeObj()
+	{
+		float time = 0f;
+		int flip = -1;
+		
+		// Direction reverses every 0.2 s, moving 2 units per step.
+		while(time <= 1.2f)
+		{
+			float position = 2f;
+			time += Time.deltaTime;
+			
+			Vector3 localPosition = transform.localPosition;
+			localPosition.x += position*flip;
+			transform.localPosition = localPosition;
+			
+			if(time <= 0.2f)
+			{
+				flip = 1;
+			}
+			else if (time <= 0.4f)
+			{
+				flip = -1;
+			}
+			else if(time <= 0.6f)
+			{
+				flip = 1;
+			}
+			else if (time <= 0.8f)
+			{
+				flip = -1;
+			}
+			else if(time <= 1.0f)
+			{
+				flip = 1;
+			}		
+			else if (time <= 1.2f)
+			{
+				flip = -1;
+			}
+			
+			yield return new WaitForFixedUpdate();
+		}
+		
+		transform.localPosition = new Vector3(posX, transform.localPosition.y, transform.localPosition.z);
+	}
+}
