@@ -1,5 +1,4 @@
 using UnityEngine;
-using SceneBase;
 using Facebook.Unity;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using com.spikes.cafeescape.sydevel;
 
 /// <summary>
 /// Popup listing the player's social friends, built from GameData.Instance.mFriends each time it

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using System;
 
 /// <summary>

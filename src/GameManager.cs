@@ -92,6 +92,7 @@ public class GameManager : MonoBehaviour {
 			if (!GameDataManager.instance.m_bTutorialStart)
 			{
 				AutoSearchTime ();
+				AutoTimeAttack ();
 			}
 
 			// Input is read on release, and only once m_bTouchStart is true and no card animation
@@ -342,6 +343,9 @@ public class GameManager : MonoBehaviour {
 
 		if (m_bStageClear)
 		{
+			// The result popup raises _openStage only later (SetClearData); raised here, the clear
+			// of a chapter's last stage opens the next chapter now.
+			GameDataManager.instance._openStage [GameDataManager.instance.m_nChapterSelect] = Mathf.Max (GameDataManager.instance._openStage [GameDataManager.instance.m_nChapterSelect], GameDataManager.instance.m_nStageSelect);
 			isCheckChapterOpen ();
 		}
 
@@ -1261,6 +1265,13 @@ public class GameManager : MonoBehaviour {
 				GLS.Inst.SoundMgr.PlaySound (PlayType.OneShot, GameSceneSound.deck_card);
 				initGameTablePosition ();
 				openLockSlot (dealer);
+				// A key as the last stock card has just opened a slot with itself, so nothing is left
+				// to deal.
+				if (!dealer.HasCards)
+				{
+					gameUndoPoker = 0;
+					break;
+				}
 				view2 = dealer.gameObject.GetComponent<CardStackView> ();
 				GameObject obj = view2.CardObject (dealer.GetIndexCards(0).index);
 				float time = 0.3f;
@@ -1497,7 +1508,7 @@ public class GameManager : MonoBehaviour {
 				if ((int)gameTablePosition [i] [0] >= 7 && (int)gameTablePosition [i] [0] <= 13) 
 				{
 					tableauIndex = (int)gameTablePosition [i] [0] -7;
-					if ((int)gameTablePosition [i] [1] >= 2 && (int)gameTablePosition [i] [1] <= 5) 
+					if ((int)gameTablePosition [i] [1] >= 2 && (int)gameTablePosition [i] [1] <= 6) 
 					{
 						lockIndex = (int)gameTablePosition [i] [1] - 2;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using com.spikes.cafeescape.sydevel;
 
 /// <summary>
 /// Pause popup for a stage: shows the three mission states and offers resume (callback 1), exit to

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using FantomLib;
 
 /// <summary>
 /// Popup shown after a purchase or watched ad, showing the title, info text, icon and count for the

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using FantomLib;
 
 /// <summary>
 /// Language picker with ten fixed buttons; the chosen index is stored in ConfigData and a check

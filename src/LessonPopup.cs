@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using FantomLib;
 
 /// <summary>
 /// Tutorial lesson list; a lesson's button is active only once its ConfigData flag is set, and

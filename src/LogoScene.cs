@@ -218,12 +218,13 @@ public class LogoScene : FadableScene
         GameDataManager.instance.SetStageCardData();
         
         // If any const table read back empty, the update timer is zeroed. That forces the NATION,
-        // DECK, SHOP, CHAPTER download chain after login, even while the four-hour window is still
-        // running.
+        // DECK, SHOP, CHAPTER, STAGE download chain after login, even while the four-hour window
+        // is still running.
         if(GameData.Instance.mNations.ToList().Count == 0 ||
            GameData.Instance.mChapters.ToList().Count == 0 ||
            GameData.Instance.mDecks.ToList().Count == 0 ||
-           GameData.Instance.mShops.ToList().Count == 0){
+           GameData.Instance.mShops.ToList().Count == 0 ||
+           GameData.Instance.mStages.ToList().Count == 0){
             GameDataManager.instance._serverDataUpdateTime = 0;
         }
         
@@ -1259,48 +1260,16 @@ public class LogoScene : FadableScene
                 
                 if (load_data.code.logic == 0 && load_data.code.rdb == 0)
                 {
-                    GoogleAnalyticsManager.instance.SetLogEvent( "Log", "const_fin", "const 테이블 받아오기 완료", 1 );
-
                     DataManager.GetClass().WriteChapterDataFile();
 
                     DataManager.GetClass().ReadChapterSettingDataFile();
-                    GameDataManager.instance.SetStageCardData();
 
-                    // 자동으로 update시간을 초기화 한다.
-                    GameDataManager.instance._serverDataUpdateTime = 4 * 60 * 60;
-                    
-                    // The login state is committed only once the full const-table chain has
-                    // succeeded. An earlier failure leaves ConfigData in its previous state, so
-                    // the next launch retries the same path.
-                    GLS.Inst.ConfigData.LOGINState = m_LoginState;
-                    // Stage records are pulled only for an explicit tap on the Google Play button,
-                    // which sets m_bGoogleplayState. A returning Google Play user who pressed Play
-                    // goes straight to the stage scene.
-                    if(GLS.Inst.ConfigData.LOGINState == GLConst.E_LOGIN_STATE.GOOGLE_PLAY && m_bGoogleplayState)
-                    {
-                        // The record restore only starts when chapter 1 is open. Otherwise no
-                        // request is sent and no scene launch is flagged on this path.
-                        if(GameDataManager.instance._openChapter[0])
-                        {
-                            GameDataManager.instance.InitPlayerData();
-                            
-                            GLS.Inst.LoadingUI.Show(true);
-                            GLS.Inst.LoadingUI.Text("blending");
+                    GLS.Inst.LoadingUI.Show(true);
+                    GLS.Inst.LoadingUI.Text("warming");
 
-                            GLS.Inst.NetworkMgr.ServerUrl = Network.Define.RECORDER_GET;
-                            int ch_index = 0;
-                            // The first request is for chapter 1. The index records that chapter 1
-                            // is in flight so GetRecorderListCallBack knows chapter 2 comes next.
-                            m_nChapterRecordIndex = 1;
-                            ch_index = 1;
-                            GLS.Inst.NetworkMgr.GetRecorderList(ch_index, GetRecorderListCallBack);
-                        }
-                    }
-                    else
-                    {
-                        m_CurrDeltaTime     = 0.0f;
-                        m_LaunchNextScene   = true;
-                    }
+                    GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
+                    LOAD_DATA load_data_ = LOAD_DATA.STAGE_;
+                    GLS.Inst.NetworkMgr.DataStage(load_data_, DataStageCallBack);
                 }
                 else if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
                 {

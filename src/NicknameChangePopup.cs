@@ -4,9 +4,6 @@ using System;
 using UnityHTTP;
 
 using Network.Common;
-using AlriDor.BaseScene.SceneState;
-using AlriDor.Util;
-using Utils;
 
 /// <summary>
 /// Popup for entering a new nickname. Yes filters the input and opens the confirm popup, or an

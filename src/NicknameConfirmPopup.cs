@@ -4,9 +4,6 @@ using System;
 using UnityHTTP;
 
 using Network.Common;
-using AlriDor.BaseScene.SceneState;
-using AlriDor.Util;
-using Utils;
 
 /// <summary>
 /// Shows the filtered nickname for a final check, then sends the change request and handles the

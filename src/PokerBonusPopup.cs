@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using AlriDor.Util;
 
 /// <summary>
 /// Read-only table of poker-hand bonuses. The close button destroys it, and destroying it fires the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using AlriDor.Util;
 
 /// <summary>
 /// Asks for a store rating. Yes records the rating flag and opens the store page; Later just

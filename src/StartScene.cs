@@ -29,27 +29,27 @@ public class StartScene : FadableScene
 
 		GameData.Instance.LoadClient();
 
-		BRIRODOR.Inst.IABMgr.IABInit();
+		GLS.Inst.IABMgr.IABInit();
 
 		try
 		{
 			// The cookie is restored only when the saved session id is non-empty; if reading it
 			// throws, only a log line is written.
-			if (BRIRODOR.Inst.ConfigData.SESSIONId != null && BRIRODOR.Inst.ConfigData.SESSIONId.Length > 0)
+			if (GLS.Inst.ConfigData.SESSIONId != null && GLS.Inst.ConfigData.SESSIONId.Length > 0)
 			{
-				Network.Common.Variables.cookie = BRIRODOR.Inst.ConfigData.SESSIONId;
+				Network.Common.Variables.cookie = GLS.Inst.ConfigData.SESSIONId;
 			}
 		}
 		catch
 		{
- 			Debug.Log("BRIRODOR.Inst.ConfigData.SESSIONId");
+ 			Debug.Log("GLS.Inst.ConfigData.SESSIONId");
 		}
 
 
-		BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.DOMAIN_GOOGLE;
+		GLS.Inst.NetworkMgr.ServerUrl = Network.Define.DOMAIN_GOOGLE;
 		// The connectivity check runs asynchronously; the scene switch does not wait for its
 		// result.
-		BRIRODOR.Inst.NetworkMgr.isConnect(isConnectCallBack);
+		GLS.Inst.NetworkMgr.isConnect(isConnectCallBack);
 
 
         m_CurrDeltaTime = 0f;
@@ -77,13 +77,13 @@ public class StartScene : FadableScene
         {
             m_LaunchNextScene = false;
             DoFadeOut();
-            BRIRODOR.Inst.SceneMgr.LaunchScene(SceneType.LogoScene, 0f, false);
+            GLS.Inst.SceneMgr.LaunchScene(SceneType.LogoScene, 0f, false);
         }
     }
 
     private void FindGameObjects()
     {
-        m_UIManager = BRIRODOR.Inst.UIMgrObj;
+        m_UIManager = GLS.Inst.UIMgrObj;
 
         m_StartScene = (GameObject)m_UIManager.transform.FindChild("StartSceneUI").gameObject;
         m_StartScene.SetActive(true);
@@ -113,19 +113,19 @@ public class StartScene : FadableScene
 	/// </summary>
 	void isConnectCallBack(UnityHTTP.Request request)
 	{
-		BRIRODOR.Inst.DebugLog("isConnectCallBack");
+		GLS.Inst.DebugLog("isConnectCallBack");
 
-		BRIRODOR.Inst.LoadingUI.Show(false);
+		GLS.Inst.LoadingUI.Show(false);
 
 		if (request.state == UnityHTTP.RequestState.Error)
 		{
 			GameDataManager.instance.m_bNetworkConnect = false;
-			BRIRODOR.Inst.DebugLog("isConnectCallBack Error");
+			GLS.Inst.DebugLog("isConnectCallBack Error");
 		}
 		else if (request.state == UnityHTTP.RequestState.Delay)
 		{
 			GameDataManager.instance.m_bNetworkConnect = false;
-			BRIRODOR.Inst.DebugLog("isConnectCallBack Delay");
+			GLS.Inst.DebugLog("isConnectCallBack Delay");
 		}
 		else
 		{

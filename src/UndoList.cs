@@ -102,23 +102,23 @@ public class UndoList : MonoBehaviour
 				}
 
                 // The loading overlay stays up until ShopBuyCallBack hides it.
-                BRIRODOR.Inst.LoadingUI.Show(true);
+                GLS.Inst.LoadingUI.Show(true);
 
-                BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
+                GLS.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
 
                 Network.Common.CShop b = new Network.Common.CShop();
                 b.index = _item.index.ToString();
                 b.product = _item.product.ToString();
 
-                BRIRODOR.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
+                GLS.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
             }
             else
             {
                 // Too little currency closes the base popup and opens the cash shop instead of
                 // sending a request.
-                BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+                GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-                CashPopUp popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Cash) as CashPopUp;
+                CashPopUp popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Cash) as CashPopUp;
             }
 		};
     }
@@ -129,37 +129,37 @@ public class UndoList : MonoBehaviour
 	/// </summary>
 	void ShopBuyCallBack(UnityHTTP.Request request)
 	{
-		BRIRODOR.Inst.DebugLog("ShopBuyCallBack");
+		GLS.Inst.DebugLog("ShopBuyCallBack");
 
-		BRIRODOR.Inst.LoadingUI.Show(false);
+		GLS.Inst.LoadingUI.Show(false);
 
 		// Delay is treated the same as Error and triggers a resend.
 		if (request.state == UnityHTTP.RequestState.Error || request.state == UnityHTTP.RequestState.Delay)
 		{
-			BRIRODOR.Inst.DebugLog("ShopBuyCallBack Error");
+			GLS.Inst.DebugLog("ShopBuyCallBack Error");
 			// net_count is a static counter shared with other requests; on the third failure in a
 			// row it resets to 0 and an alert is shown instead of resending.
 			Network.Common.Variables.net_count += 1;
 			if (Network.Common.Variables.net_count > 2)
 			{
 				Network.Common.Variables.net_count = 0;
-				BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+				GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-				AlertPopup netPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+				AlertPopup netPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 				netPopup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
 				return;
 			}
 
 			// The overlay hidden at the top of the callback is shown again for the retry.
-			BRIRODOR.Inst.LoadingUI.Show(true);
+			GLS.Inst.LoadingUI.Show(true);
 
-			BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
+			GLS.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
 
 			Network.Common.CShop b = new Network.Common.CShop();
 			b.index = _item.index.ToString();
 			b.product = _item.product.ToString();
 
-			BRIRODOR.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
+			GLS.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
 			return;
 		}
 
@@ -228,9 +228,9 @@ public class UndoList : MonoBehaviour
 
 
 
-                BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+                GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-                ItemBuyResultPopup itemResultPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
+                ItemBuyResultPopup itemResultPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
 				itemResultPopup.SetItemData(3, _item.product);
 
 				// Result index 3 matches the value passed to SetItemData above.
@@ -240,38 +240,38 @@ public class UndoList : MonoBehaviour
 			}
 			else
 			{
-				BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+				GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 				// logic -99999999 resets cash state and asks the player to update the app.
 				if (request_data.code.logic == -99999999 && request_data.code.rdb == 0)
 				{
 					GameDataManager.instance.UpdateCashInit();
 
-					AlertPopup popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 				}
 				else if (request_data.code.logic == 12 && request_data.code.rdb == 0)
 				{
-					AlertPopup sessionPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup sessionPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					sessionPopup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
 					sessionPopup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
 				}
 				else
 				{
-					AlertPopup popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					popup.SetMessageText(Localization.Get("shopFail"), Localization.Get("ok"));
 
-					BRIRODOR.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
+					GLS.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
 
 				}
 
-				BRIRODOR.Inst.DebugAlertPopup(Network.Define.SHOP_BUY + " / rdb code " + request_data.code.rdb + " / logic code " + request_data.code.logic);
+				GLS.Inst.DebugAlertPopup(Network.Define.SHOP_BUY + " / rdb code " + request_data.code.rdb + " / logic code " + request_data.code.logic);
 			}
 		}
 		catch (System.Exception e)
 		{
-			BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
-			BRIRODOR.Inst.DebugLogError(Network.Define.SHOP_BUY + " / " + e.Message);
+			GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+			GLS.Inst.DebugLogError(Network.Define.SHOP_BUY + " / " + e.Message);
 		}
 	}
 

@@ -97,22 +97,22 @@ public class UnlockList : MonoBehaviour
 					GoogleAnalyticsManager.instance.SetLogEvent("Log", "item_2_try_5", "Unlock_구매시도_300", 1);
 				}
 
-                BRIRODOR.Inst.LoadingUI.Show(true);
+                GLS.Inst.LoadingUI.Show(true);
 
-                BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
+                GLS.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
 
                 Network.Common.CShop b = new Network.Common.CShop();
                 b.index = _item.index.ToString();
                 b.product = _item.product.ToString();
 
-                BRIRODOR.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
+                GLS.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
             }
             else
             {
                 // Without enough currency, the cash shop opens and nothing is sent.
-                BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+                GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-                CashPopUp popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Cash) as CashPopUp;
+                CashPopUp popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Cash) as CashPopUp;
             }
 		};
     }
@@ -123,37 +123,37 @@ public class UnlockList : MonoBehaviour
 	/// </summary>
 	void ShopBuyCallBack(UnityHTTP.Request request)
 	{
-		BRIRODOR.Inst.DebugLog("ShopBuyCallBack");
+		GLS.Inst.DebugLog("ShopBuyCallBack");
 
-		BRIRODOR.Inst.LoadingUI.Show(false);
+		GLS.Inst.LoadingUI.Show(false);
 
 		// Delay counts as a failure just like Error.
 		if (request.state == UnityHTTP.RequestState.Error || request.state == UnityHTTP.RequestState.Delay)
 		{
-			BRIRODOR.Inst.DebugLog("ShopBuyCallBack Error");
+			GLS.Inst.DebugLog("ShopBuyCallBack Error");
 			// net_count is static and shared; after three failures it resets to 0 and shows an
 			// alert instead of retrying.
 			Network.Common.Variables.net_count += 1;
 			if (Network.Common.Variables.net_count > 2)
 			{
 				Network.Common.Variables.net_count = 0;
-				BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+				GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-				AlertPopup netPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+				AlertPopup netPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 				netPopup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
 				return;
 			}
 
 			// The overlay is shown again because it was hidden at the top of this callback.
-			BRIRODOR.Inst.LoadingUI.Show(true);
+			GLS.Inst.LoadingUI.Show(true);
 
-			BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
+			GLS.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
 
 			Network.Common.CShop b = new Network.Common.CShop();
 			b.index = _item.index.ToString();
 			b.product = _item.product.ToString();
 
-			BRIRODOR.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
+			GLS.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
 			return;
 		}
 
@@ -221,9 +221,9 @@ public class UnlockList : MonoBehaviour
 
 
 
-                BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+                GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-                ItemBuyResultPopup itemResultPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
+                ItemBuyResultPopup itemResultPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
 				itemResultPopup.SetItemData(2, _item.product);
 
 				// Result index 2 matches the SetItemData call above.
@@ -233,37 +233,37 @@ public class UnlockList : MonoBehaviour
 			}
 			else
 			{
-				BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+				GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 				// logic -99999999 resets cash state and prompts an app update.
 				if (request_data.code.logic == -99999999 && request_data.code.rdb == 0)
 				{
 					GameDataManager.instance.UpdateCashInit();
 
-					AlertPopup popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 				}
 				else if (request_data.code.logic == 12 && request_data.code.rdb == 0)
 				{
-					AlertPopup sessionPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup sessionPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					sessionPopup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
 					sessionPopup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
 				}
 				else
 				{
-					AlertPopup popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					popup.SetMessageText(Localization.Get("shopFail"), Localization.Get("ok"));
 
-					BRIRODOR.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
+					GLS.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
 				}
 
-				BRIRODOR.Inst.DebugAlertPopup(Network.Define.SHOP_BUY + " / rdb code " + request_data.code.rdb + " / logic code " + request_data.code.logic);
+				GLS.Inst.DebugAlertPopup(Network.Define.SHOP_BUY + " / rdb code " + request_data.code.rdb + " / logic code " + request_data.code.logic);
 			}
 		}
 		catch (System.Exception e)
 		{
-			BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
-			BRIRODOR.Inst.DebugLogError(Network.Define.SHOP_BUY + " / " + e.Message);
+			GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+			GLS.Inst.DebugLogError(Network.Define.SHOP_BUY + " / " + e.Message);
 		}
 	}
 

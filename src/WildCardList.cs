@@ -97,22 +97,22 @@ public class WildCardList : MonoBehaviour
 					GoogleAnalyticsManager.instance.SetLogEvent("Log", "item_1_try_5", "Wild Card_구매시도_300", 1);
 				}
 
-                BRIRODOR.Inst.LoadingUI.Show(true);
+                GLS.Inst.LoadingUI.Show(true);
 
-                BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
+                GLS.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
 
                 Network.Common.CShop b = new Network.Common.CShop();
                 b.index = _item.index.ToString();
                 b.product = _item.product.ToString();
 
-                BRIRODOR.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
+                GLS.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
             }
             else
             {
                 // Without enough currency, the cash shop opens and no request goes out.
-                BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+                GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-                CashPopUp popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Cash) as CashPopUp;
+                CashPopUp popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Cash) as CashPopUp;
             }
 		};
     }
@@ -126,37 +126,37 @@ public class WildCardList : MonoBehaviour
 	/// </summary>
 	void ShopBuyCallBack(UnityHTTP.Request request)
 	{
-		BRIRODOR.Inst.DebugLog("ShopBuyCallBack");
+		GLS.Inst.DebugLog("ShopBuyCallBack");
 
-		BRIRODOR.Inst.LoadingUI.Show(false);
+		GLS.Inst.LoadingUI.Show(false);
 
 		// Delay is handled the same as Error.
 		if (request.state == UnityHTTP.RequestState.Error || request.state == UnityHTTP.RequestState.Delay)
 		{
-			BRIRODOR.Inst.DebugLog("ShopBuyCallBack Error");
+			GLS.Inst.DebugLog("ShopBuyCallBack Error");
 			// The static net_count is shared across requests; the third failure resets it to 0 and
 			// shows an alert.
 			Network.Common.Variables.net_count += 1;
 			if (Network.Common.Variables.net_count > 2)
 			{
 				Network.Common.Variables.net_count = 0;
-				BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+				GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-				AlertPopup netPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+				AlertPopup netPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 				netPopup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
 				return;
 			}
 
 			// The overlay is shown again because this callback hid it above.
-			BRIRODOR.Inst.LoadingUI.Show(true);
+			GLS.Inst.LoadingUI.Show(true);
 
-			BRIRODOR.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
+			GLS.Inst.NetworkMgr.ServerUrl = Network.Define.SHOP_BUY;
 
 			Network.Common.CShop b = new Network.Common.CShop();
 			b.index = _item.index.ToString();
 			b.product = _item.product.ToString();
 
-			BRIRODOR.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
+			GLS.Inst.NetworkMgr.ShopBuy(b, ShopBuyCallBack);
 			return;
 		}
 
@@ -223,9 +223,9 @@ public class WildCardList : MonoBehaviour
 
 
 
-                BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+                GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 
-                ItemBuyResultPopup itemResultPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
+                ItemBuyResultPopup itemResultPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
 				itemResultPopup.SetItemData(1, _item.product);
 
 				// Result index 1 matches the SetItemData call above.
@@ -235,38 +235,38 @@ public class WildCardList : MonoBehaviour
 			}
 			else
 			{
-				BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+				GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
 				// logic -99999999 resets cash state and prompts an app update.
 				if (request_data.code.logic == -99999999 && request_data.code.rdb == 0)
 				{
 					GameDataManager.instance.UpdateCashInit();
 
-					AlertPopup popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 				}
 				else if (request_data.code.logic == 12 && request_data.code.rdb == 0)
 				{
-					AlertPopup sessionPopup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup sessionPopup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					sessionPopup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
 					sessionPopup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
 				}
 				else
 				{
-					AlertPopup popup = BRIRODOR.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 					popup.SetMessageText(Localization.Get("shopFail"), Localization.Get("ok"));
 
-					BRIRODOR.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
+					GLS.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
 
 				}
 
-				BRIRODOR.Inst.DebugAlertPopup(Network.Define.SHOP_BUY + " / rdb code " + request_data.code.rdb + " / logic code " + request_data.code.logic);
+				GLS.Inst.DebugAlertPopup(Network.Define.SHOP_BUY + " / rdb code " + request_data.code.rdb + " / logic code " + request_data.code.logic);
 			}
 		}
 		catch (System.Exception e)
 		{
-			BRIRODOR.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
-			BRIRODOR.Inst.DebugLogError(Network.Define.SHOP_BUY + " / " + e.Message);
+			GLS.Inst.PopupMgr.DestroyPopup(GameDataManager.instance.basePopup);
+			GLS.Inst.DebugLogError(Network.Define.SHOP_BUY + " / " + e.Message);
 		}
 	}
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// A card row; GameManager only keeps a field of this type.
+/// </summary>
+public class DataFormCard
+{
+}

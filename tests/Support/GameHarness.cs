@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the player does (the root object with GLS), on a fresh data folder and fresh
+/// singletons, and runs frames. Optionally starts the server stand-in on a free loopback port.
+/// </summary>
+public class GameHarness : IDisposable
+{
+	public readonly string DataPath;
+	private static int s_Port;
+
+	public GameHarness(bool withServer = true, bool start = true)
+	{
+		EngineHost.Reset();
+		DataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(DataPath);
+		EngineHost.DataPath = DataPath;
+		ResetStatics();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + (withServer ? ServerPort() : FreePort()));
+		if (start)
+			Start();
+	}
+
+	public static int ServerPort()
+	{
+		if (s_Port == 0)
+		{
+			s_Port = FreePort();
+			Server.GameServer.Start(s_Port);
+		}
+		return s_Port;
+	}
+
+	static int FreePort()
+	{
+		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	/// <summary>The singletons a new process would start with.</summary>
+	public static void ResetStatics()
+	{
+		GameDataManager.instance = new GameDataManager();
+		GameData.Instance = new GameData();
+		StageDataManager.instance = new StageDataManager();
+		TestDataManager.instance = new TestDataManager();
+		CardDataManager.instance = new CardDataManager();
+		GLS.Inst = null;
+		DataManager.s_Instance = null;
+		GoogleAnalyticsManager.instance = null;
+		typeof(CardUtility).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Network.Common.Variables.theRequest = null;
+		Network.Common.Variables.net_count = 0;
+		Network.Common.Variables.cookie = null;
+		Network.Common.Variables.is_logined = false;
+		Network.Common.GameNetworkData.loginData = null;
+		Network.Common.GameNetworkData.constData = null;
+	}
+
+	public void Start()
+	{
+		new GameObject("GLS").AddComponent<GLS>();
+		EngineHost.Seconds(3f);
+	}
+
+	public SceneType CurrentScene { get { return GLS.Inst.SceneMgr.m_CurrScene; } }
+
+	/// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
+	public bool RunUntil(Func<bool> done, float seconds = 20f)
+	{
+		float end = EngineHost.GameTime + seconds;
+		while (!done())
+		{
+			if (EngineHost.GameTime > end)
+				return false;
+			EngineHost.Frame();
+		}
+		return true;
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		try { Directory.Delete(DataPath, true); } catch { }
+	}
+}
