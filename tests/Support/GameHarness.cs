@@ -69,12 +69,22 @@ public class GameHarness : IDisposable
 	public void Start()
 	{
 		new GameObject("GLS").AddComponent<GLS>();
-		EngineHost.Seconds(3f);
+		Run(3f);
+	}
+
+	/// <summary>
+	/// Runs frames for the given game time at four times real time: fast, yet slow enough that
+	/// replies the stand-ins give on other threads (the WWW probe) arrive before the game's
+	/// frame-counted timeouts run out, as they do on a device.
+	/// </summary>
+	public void Run(float seconds)
+	{
+		RunUntil(() => false, seconds);
 	}
 
 	public SceneType CurrentScene { get { return GLS.Inst.SceneMgr.m_CurrScene; } }
 
-	/// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
+	/// <summary>Runs frames as Run does until the condition holds, at most the given game seconds.</summary>
 	public bool RunUntil(Func<bool> done, float seconds = 20f)
 	{
 		float end = EngineHost.GameTime + seconds;
@@ -83,6 +93,7 @@ public class GameHarness : IDisposable
 			if (EngineHost.GameTime > end)
 				return false;
 			EngineHost.Frame();
+			System.Threading.Thread.Sleep((int)(EngineHost.FrameTime * 250f));
 		}
 		return true;
 	}
