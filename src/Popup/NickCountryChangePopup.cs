@@ -51,7 +51,8 @@ public class NickCountryChangePopup : PopupBase
 
 	public override void UpdatePopup()
 	{
-		// The waits run down elsewhere; the labels follow them every frame and go blank at zero.
+		// The labels follow the waits every frame and go blank at zero. Only LogoScene reduces the
+		// waits (by the time spent offline); nothing counts them down during play.
 		m_NicknameTimeText.text = GetWaitText(GameDataManager.instance._nicknameTime);
 		m_CountryTimeText.text = GetWaitText(GameDataManager.instance._countryTime);
 	}
