@@ -312,10 +312,9 @@ public class SettingsPopup : PopupBase
 		{
 			this.OnNotificationBtnClick();
 		};
-		// The ads toggle is bound to an empty handler, so clicks do nothing and OnAdsBtnClick is
-		// never reached from here.
 		UIEventListener.Get(this.m_AdsBtnObj).onClick = delegate(GameObject sender)
 		{
+			this.OnAdsBtnClick();
 		};
 		UIEventListener.Get(this.m_CouponBtnObj).onClick = delegate(GameObject sender)
 		{

@@ -117,6 +117,10 @@ public class StageScene : FadableScene {
 		}
 		SetFreeTimeLabel();
 
+		// 닉네임/국가 변경 대기 시간 (NickCountryChangePopup이 표시한다)
+		GameDataManager.instance._nicknameTime = Mathf.Max(0.0f, GameDataManager.instance._nicknameTime - Time.deltaTime);
+		GameDataManager.instance._countryTime = Mathf.Max(0.0f, GameDataManager.instance._countryTime - Time.deltaTime);
+
 		// 구매 등으로 재화가 바뀜
 		if (GameDataManager.instance.m_bStageReadyReplay) {
 			GameDataManager.instance.m_bStageReadyReplay = false;

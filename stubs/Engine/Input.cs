@@ -97,6 +97,7 @@ namespace UnityEngine
 	{
 		private bool m_Playing;
 		private int m_PlayFrame;
+		private int m_OneShotFrame = -2;
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
@@ -109,7 +110,7 @@ namespace UnityEngine
 			{
 				if (m_Playing && !loop && EngineHost.s_FrameCount > m_PlayFrame + 1)
 					m_Playing = false;
-				return m_Playing;
+				return m_Playing || EngineHost.s_FrameCount <= m_OneShotFrame + 1;
 			}
 		}
 
@@ -124,10 +125,14 @@ namespace UnityEngine
 		public void Stop()
 		{
 			m_Playing = false;
+			m_OneShotFrame = -2;
 		}
 
+		// A one-shot plays for a frame, as a non-looping Play does, beside whatever the source plays.
 		public void PlayOneShot(AudioClip clip)
 		{
+			if (clip != null)
+				m_OneShotFrame = EngineHost.s_FrameCount;
 		}
 
 		private void OnEnable()

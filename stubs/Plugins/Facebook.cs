@@ -94,6 +94,11 @@ namespace Facebook.Unity
 			Answer(callback, new Result(answer));
 		}
 
+		public static void LogOut()
+		{
+			IsLoggedIn = false;
+		}
+
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData = null)
 		{
 			Answer(callback, Graph(query, method));
