@@ -76,7 +76,7 @@ namespace Server
 			if (!m_Routes.TryGetValue(path, out route))
 				return null;
 			if (ForceUpdate)
-				return Fail(-99999999, new JsonObject());
+				return Fail(-99999999, Refused(path));
 
 			string id;
 			Session session = null;
@@ -89,8 +89,19 @@ namespace Server
 
 			bool free = path == "/auth/get_guest_id" || path == "/load/data" || path == "/auth/signin";
 			if (session == null && (!free || (path == "/auth/signin" && hasCookie)))
-				return Fail(12, new JsonObject());
+				return Fail(12, Refused(path));
 			return route(form, session == null ? null : session.Account);
+		}
+
+		// The data of a refused request: the path's reply shape with nothing in it, since the game
+		// reads my_stage and const_data before it looks at the code.
+		static JsonObject Refused(string path)
+		{
+			if (path == "/auth/get_my_stage")
+				return new JsonObject { ["my_stage"] = new JsonObject() };
+			if (path == "/load/data")
+				return new JsonObject { ["const_data"] = new JsonObject() };
+			return new JsonObject();
 		}
 
 		#region Account
