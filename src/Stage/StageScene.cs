@@ -14,6 +14,9 @@ public class StageScene : FadableScene {
 	const int CHAPTER_COUNT			= 5;						// 챕터 수
 	const int STAGE_PAGE_COUNT		= 10;						// 한 페이지의 스테이지 수
 
+	// 친구 목록과 사진 주소
+	const string FRIEND_QUERY		= "me/friends?fields=id,name,picture.width(100).height(100)";
+
 	StageUIManager	m_StageUIMgr;								// stage의 ui 매니저 스크립트
 	public ChapterUnlockManager m_ChapterUnlockManager;			// 잠긴 챕터 안내
 
@@ -224,9 +227,9 @@ public class StageScene : FadableScene {
 		GoogleAnalyticsManager.instance.SetLogEvent("Log", "coffee_spend", "커피콩_소모", 1L);
 		GameDataManager.instance._nowCoffeeBean -= GameDataManager.instance.StageGoldMinus();
 
-		// The first play of a chapter's last stage: a clear completes the chapter (GameResultPopup
-		// keeps the flag only on a clear).
-		if (s == GameDataManager.instance.m_nChapterInStage[c] - 1 && GameDataManager.instance._openStage[c] < s) {
+		// The chapter's last stage with the next chapter still closed: a clear completes the chapter
+		// (GameResultPopup keeps the flag only on a clear), as GameManager.PlayAgain does.
+		if (s == 59 && !GameDataManager.instance._openChapter[c + 1]) {
 			GameDataManager.instance.m_bChapterComplete = true;
 		}
 		GameDataManager.instance.FileGameDataSave();
@@ -433,22 +436,19 @@ public class StageScene : FadableScene {
 	{
 		int change = GameDataManager.instance.m_nStageSceneChange;
 
-		if (change == GLConst.E_SCENE_CHANGE_TYPE.CHAPTER_SCENE)
+		if (change == GLConst.E_SCENE_CHANGE_TYPE.CHAPTER_SCENE && GameDataManager.instance.m_bChapterComplete)
 		{
 			// 챕터 완료: 챕터 목록과 완료 팝업
 			ShowChapterView();
-			if (GameDataManager.instance.m_bChapterComplete)
+			GameDataManager.instance.m_bChapterComplete = false;
+			if (GameDataManager.instance.m_nChapterSelect < CHAPTER_COUNT - 1)
 			{
-				GameDataManager.instance.m_bChapterComplete = false;
-				if (GameDataManager.instance.m_nChapterSelect < CHAPTER_COUNT - 1)
-				{
-					ChapterClearPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ChapterClear) as ChapterClearPopup;
-					popup.SetChapterData(GameDataManager.instance.m_nChapterSelect);
-				}
-				else
-				{
-					ChapterComplePopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ChapterComple) as ChapterComplePopup;
-				}
+				ChapterClearPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ChapterClear) as ChapterClearPopup;
+				popup.SetChapterData(GameDataManager.instance.m_nChapterSelect);
+			}
+			else
+			{
+				ChapterComplePopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ChapterComple) as ChapterComplePopup;
 			}
 		}
 		else if (change == GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE)
@@ -457,9 +457,9 @@ public class StageScene : FadableScene {
 			ShowStageView(GameDataManager.instance.m_nChapterSelect);
 			ShowReadyPopup(GameDataManager.instance.m_nStageSelect);
 		}
-		else if (change == GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE)
+		else if (change == GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE || change == 1)
 		{
-			// 스테이지 목록
+			// 스테이지 목록 (1: GameUIManager, leaving a round, which clears m_bChapterComplete)
 			ShowStageView(GameDataManager.instance.m_nChapterSelect);
 		}
 		else
@@ -657,7 +657,7 @@ public class StageScene : FadableScene {
 			FB.LogInWithReadPermissions(perms, FriendLoginCallBack);
 		} else {
 			GLS.Inst.LoadingUI.Show(true);
-			FB.API("me/friends", HttpMethod.GET, FriendCallBack, null);
+			FB.API(FRIEND_QUERY, HttpMethod.GET, FriendCallBack, null);
 		}
 	}
 
@@ -665,7 +665,7 @@ public class StageScene : FadableScene {
 	{
 		if (result.Error == null) {
 			GLS.Inst.LoadingUI.Show(true);
-			FB.API("me/friends", HttpMethod.GET, FriendCallBack, null);
+			FB.API(FRIEND_QUERY, HttpMethod.GET, FriendCallBack, null);
 		} else {
 			Debug.Log("Error during login : " + result.Error);
 		}
@@ -686,8 +686,9 @@ public class StageScene : FadableScene {
 			if (friendCount > 0) {
 				foreach (object kv in dataDict) {
 					Dictionary<string, object> raw = (Dictionary<string, object>)kv;
-					string id = raw["id"].ToString();
-					m_StageUIMgr.SetFacebookLoadImage(raw["name"].ToString(), id, "https://graph.facebook.com/" + id + "/picture?width=100&height=100");
+					// The picture address comes with the friend (picture.data.url), as the Graph API gives it.
+					Dictionary<string, object> picture = (Dictionary<string, object>)((Dictionary<string, object>)raw["picture"])["data"];
+					m_StageUIMgr.SetFacebookLoadImage(raw["name"].ToString(), raw["id"].ToString(), picture["url"].ToString());
 				}
 			} else {
 				FriendPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Friend) as FriendPopup;
