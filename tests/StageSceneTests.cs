@@ -110,6 +110,7 @@ public class StageSceneTests
 			Click(UI + "ReadyPopup/Popup/StartBtn");
 			Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.GameScene, 5f));
 			Assert.Equal(beans - cost, GameDataManager.instance._nowCoffeeBean);
+			Assert.False(Shown(UI.TrimEnd('/')));
 			Assert.Equal(0, GameDataManager.instance.m_nChapterSelect);
 			Assert.Equal(0, GameDataManager.instance.m_nStageSelect);
 		}
