@@ -180,23 +180,16 @@ public class StageSceneTests
 	[Fact]
 	public void FriendButtonLogsInToFacebookAndOpensTheFriendPopup()
 	{
-		string friends = Environment.GetEnvironmentVariable("GAME_FB_FRIENDS");
-		try
+		Facebook.Unity.FB.LogOut();
+		using (var game = new GameHarness())
 		{
-			// No friend: the popup opens straight from the friend list.
-			Environment.SetEnvironmentVariable("GAME_FB_FRIENDS", ",");
-			using (var game = new GameHarness())
-			{
-				LoginAsGuest(game);
-				Click(UI + "MenuView/FriendBtn");
-				Assert.True(game.RunUntil(() => Shown("GLS/UIRoot/FriendsPopup(Clone)"), 3f));
-				Assert.True(Facebook.Unity.FB.IsLoggedIn);
-				Assert.Equal(0, ((StageScene)Scene(SceneType.StageScene)).friendCount);
-			}
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("GAME_FB_FRIENDS", friends);
+			LoginAsGuest(game);
+			Click(UI + "MenuView/FriendBtn");
+			// The popup opens once every friend's picture is loaded (the stand-in's three friends).
+			Assert.True(game.RunUntil(() => Shown("GLS/UIRoot/FriendsPopup(Clone)"), 5f));
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			Assert.Equal(3, ((StageScene)Scene(SceneType.StageScene)).friendCount);
+			Assert.Equal(3, GameData.Instance.mFriends.ToList().Count);
 		}
 	}
 

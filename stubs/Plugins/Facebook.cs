@@ -123,7 +123,12 @@ namespace Facebook.Unity
 				List<object> data = new List<object>();
 				foreach (KeyValuePair<string, string> friend in friends)
 				{
-					data.Add(new Dictionary<string, object> { { "name", friend.Value }, { "id", friend.Key } });
+					Dictionary<string, object> row = new Dictionary<string, object> { { "name", friend.Value }, { "id", friend.Key } };
+					// Asked for with "fields=...picture...": the address of the friend's picture, here a
+					// blank placeholder file shipped beside this assembly.
+					if (query.Contains("picture"))
+						row.Add("picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "file://" + System.IO.Path.Combine(AppContext.BaseDirectory, "FacebookPictures", "blank.png") } } } });
+					data.Add(row);
 				}
 				Dictionary<string, object> summary = new Dictionary<string, object> { { "total_count", (long)friends.Count } };
 				return new Result(new Dictionary<string, object> { { "data", data }, { "summary", summary } });
