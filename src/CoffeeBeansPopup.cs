@@ -95,9 +95,9 @@ public class CoffeeBeansPopup : PopupBase
 		
 		for(int i = 0; i < GameData.Instance.mShops.ToList().Count; i++)
 		{
-			// Takes the first two rows with product 2 whose type is not 1; rows after the second
-			// match are ignored.
-			if(int.Parse(GameData.Instance.mShops.Get(i).product) == 2 && int.Parse(GameData.Instance.mShops.Get(i).type) != 1 && count < 2)
+			// Takes the first two rows with product 2 that are neither rewards (type 1) nor the
+			// store's cash packs; rows after the second match are ignored.
+			if(int.Parse(GameData.Instance.mShops.Get(i).product) == 2 && int.Parse(GameData.Instance.mShops.Get(i).type) != 1 && int.Parse(GameData.Instance.mShops.Get(i).type) != (int)Type.RUBY && count < 2)
 			{
 				index[count] = int.Parse(GameData.Instance.mShops.Get(i).index);
 				// name holds the sell price string; the buy handlers parse it as the cash cost.

@@ -291,10 +291,17 @@ namespace UnityEngine
 			set { m_LocalScale = value; }
 		}
 
+		// Read back as the engine gives it from the rotation: each angle in 0..360.
 		public Vector3 localEulerAngles
 		{
-			get { return m_LocalEulerAngles; }
+			get { return new Vector3(Wrap360(m_LocalEulerAngles.x), Wrap360(m_LocalEulerAngles.y), Wrap360(m_LocalEulerAngles.z)); }
 			set { m_LocalEulerAngles = value; }
+		}
+
+		private static float Wrap360(float angle)
+		{
+			angle %= 360f;
+			return angle < 0f ? angle + 360f : angle;
 		}
 
 		public Transform parent
