@@ -228,6 +228,16 @@ public class StageScene : FadableScene {
 		int c = GameDataManager.instance.m_nChapterSelect;
 		int s = GameDataManager.instance.m_nStageSelect;
 
+		// A stage that teaches a lesson the player has not had runs that lesson first; the round of
+		// the stage follows it (TutoEndPlayAgain) and is paid with the lesson's reward.
+		int lesson = FirstLessonOf(c, s);
+		if (lesson > 0) {
+			GameDataManager.instance.m_bTutorialStart = true;
+			GameDataManager.instance.m_nTutotialIndex = lesson;
+			TutorialGameStart();
+			return;
+		}
+
 		GoogleAnalyticsManager.instance.SetLogEvent("Log", "coffee_spend", "커피콩_소모", 1L);
 		GameDataManager.instance._nowCoffeeBean -= GameDataManager.instance.StageGoldMinus();
 
@@ -257,6 +267,18 @@ public class StageScene : FadableScene {
 	/************************************************
 	 * private function
 	 ***********************************************/
+
+	// The lesson a stage starts with while the player has not had it: the items open at stages 3, 6
+	// and 9 of chapter 1 (GameUIManager's "clear_tutorial_1" notices), the special cards with chapter 2.
+	int FirstLessonOf(int chapter, int stage)
+	{
+		GLSConfigData config = GLS.Inst.ConfigData;
+		if (chapter == 1 && stage == 0 && !config.TUTORIALCards) return 1;
+		if (chapter == 0 && stage == 2 && !config.TUTORIALWildCard) return 2;
+		if (chapter == 0 && stage == 5 && !config.TUTORIALUnlock) return 3;
+		if (chapter == 0 && stage == 8 && !config.TUTORIALUndo) return 4;
+		return -1;
+	}
 
 	// StageUIManager 초기화
 	void InitStageUIManager() {
