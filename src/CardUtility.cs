@@ -307,8 +307,8 @@ public class CardUtility : MonoBehaviour {
 				pokerResult = GLConst.E_POKER_ANSWER.NONE;
 			}
 			
-			// Rebuilt after the comparison; pokerResult may now be NONE, which drops top2 slots
-			// from the stored signature.
+			// Rebuilt after the comparison from the hand found (m_PokerResult), not the possibly
+			// suppressed answer, so a repeated two pair or full house keeps its whole signature.
 			for (int i = 0; i < 5; i++)
 			{
 				m_CheckPoker[i] = -1;
@@ -327,7 +327,7 @@ public class CardUtility : MonoBehaviour {
 						m_CheckPoker[i] = (int)maxSameTextCountTop1;
 					}
 					
-					if (pokerResult == GLConst.E_POKER_ANSWER.FULL_HOUSE || pokerResult == GLConst.E_POKER_ANSWER.TWO_PAIR)
+					if (m_PokerResult == GLConst.E_POKER_ANSWER.FULL_HOUSE || m_PokerResult == GLConst.E_POKER_ANSWER.TWO_PAIR)
 					{
 						if (maxSameTextCountTop2value > 0 && maxSameTextCountTop2 == m_eCardText[i])
 						{

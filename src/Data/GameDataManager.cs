@@ -368,7 +368,7 @@ public class GameDataManager
 		m_nCardTotal	= int.Parse(stage.out_cards);
 		m_nJokerTotal	= int.Parse(stage.out_jokers);
 		m_nKeyTotal		= int.Parse(stage.out_keys);
-		m_nStageType	= GLConst.E_STAGE_TYPE.TIME_ATTACK;
+		m_nStageType	= GLConst.E_STAGE_TYPE.NORMAL;
 	}
 
 	/// <summary>

@@ -83,9 +83,11 @@ public class GLConst
         public const int GAME_SCENE = 3;
     }
 
+    // TIME_ATTACK counts a time limit down; NORMAL counts the play time up (stars, time bonus)
     public enum E_STAGE_TYPE
     {
         TIME_ATTACK = 0,
+        NORMAL = 1,
     }
 
     // 카드 테이블 위치 (LOCK_1..5 = 2..6, TABLEAU_1..7 = 7..13 : GameManager)

@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal static double s_Time;
 		internal static int s_FrameCount;
 		private static long s_NextOrder;
+		private static long s_NextLiveOrder;
 
 		private static readonly List<GameObject> s_Objects = new List<GameObject>();
 		private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -97,7 +98,11 @@ namespace UnityEngine
 					catch (Exception e) { LogException(e); }
 				}
 
-				foreach (MonoBehaviour mb in LiveBehaviours())
+				// Start runs in the order the components were added (first became live), as the
+				// engine queues them, not in the order of their objects.
+				List<MonoBehaviour> starting = LiveBehaviours().FindAll(mb => !mb.m_Started);
+				starting.Sort((a, b) => a.m_LiveOrder.CompareTo(b.m_LiveOrder));
+				foreach (MonoBehaviour mb in starting)
 				{
 					if (mb.m_Started || !mb.m_Live || mb.m_Destroyed)
 						continue;
@@ -287,6 +292,8 @@ namespace UnityEngine
 			if (live && !c.m_Live)
 			{
 				c.m_Live = true;
+				if (c.m_LiveOrder == 0)
+					c.m_LiveOrder = ++s_NextLiveOrder;
 				Call(c, "OnEnable");
 			}
 			else if (!live && c.m_Live)
@@ -635,6 +642,8 @@ namespace UnityEngine
 					sb.Append("  [label \"").Append(label.text).Append("\"]");
 				else if (c is UISprite sprite)
 					sb.Append("  [sprite ").Append(sprite.spriteName).Append("]");
+				else if (c is SpriteRenderer renderer && renderer.sprite != null)
+					sb.Append("  [sprite ").Append(renderer.sprite.name).Append("]");
 			}
 			sb.Append('\n');
 			foreach (Transform t in go.transform.m_Children.ToArray())

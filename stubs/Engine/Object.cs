@@ -198,6 +198,7 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_Live;       // OnEnable has run and OnDisable has not
 		internal bool m_Started;
+		internal long m_LiveOrder;  // when it first became live: the order Start runs in
 
 		public GameObject gameObject { get { return m_GameObject; } }
 

@@ -1,0 +1,449 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The round of the card game (issue 6): the deal, the moves, items, poker hands, the end of a
+/// round, pause, the hint and the record sent to the server, through GameScene as the stage screen
+/// starts it.
+/// </summary>
+public class CardGameTests
+{
+	const string UP = "GameScene/TimeAttack/Up/";
+	const string DOWN = "GameScene/TimeAttack/Down_6/";
+	static int s_CardId = 1000;
+
+	// Runs frames until the condition holds, waiting for server replies in real time.
+	static bool Until(System.Func<bool> done, double seconds = 10)
+	{
+		System.DateTime end = System.DateTime.UtcNow.AddSeconds(seconds);
+		while (!done())
+		{
+			if (System.DateTime.UtcNow > end)
+				return false;
+			EngineHost.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return true;
+	}
+
+	// Logs in as a guest and closes the lesson popup the stage screen opens for a new player.
+	static void Login(GameHarness game)
+	{
+		Assert.True(Until(() => game.CurrentScene == SceneType.LogoScene && GameDataManager.instance.m_bNetworkConnect));
+		Assert.True(EngineHost.Click("LogoSceneUI/LoginObject/GuestButton"));
+		Assert.True(Until(() => game.CurrentScene == SceneType.StageScene && GLS.Inst.PopupMgr.HasPopup()));
+		EngineHost.Key(KeyCode.Escape);
+		EngineHost.Seconds(0.6f);
+	}
+
+	// What StageScene.GameStart does for the selected stage, then the tap on the start panel.
+	static GameManager Play(GameHarness game, int chapter = 0, int stage = 0, System.Action before = null)
+	{
+		Login(game);
+		if (before != null)
+			before();
+		GameDataManager.instance.m_nChapterSelect = chapter;
+		GameDataManager.instance.m_nStageSelect = stage;
+		GameDataManager.instance.StageCardSetting();
+		GLS.Inst.SceneMgr.LaunchScene(SceneType.GameScene, 0f, false);
+		return StartRound(game);
+	}
+
+	static GameManager StartRound(GameHarness game)
+	{
+		Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.GameScene));
+		GameManager gm = EngineHost.Find("GLS/UIRoot/GameScene").GetComponent<GameManager>();
+		EngineHost.Seconds(1.2f);
+		Assert.True(EngineHost.Click("GameSceneUI/GameStart/ScreenChange"));
+		Assert.True(game.RunUntil(() => gm.m_GameScene.GameState == GameSceneState.GameStart, 3f));
+		EngineHost.Frame();
+		return gm;
+	}
+
+	// A card's face: rank 1-13 (A-K), suit 0-3 (spades, hearts, clubs, diamonds); 52 is a joker.
+	static int F(int rank, int suit = 0) { return suit * 13 + rank - 1; }
+	const int JOKER = 52;
+	const int KEY = 54;
+
+	// Replaces a stack's cards; position 0 first. A value is a face, plus KEY for a key card.
+	static void Lay(CardStack stack, params int[] values)
+	{
+		CardStackView view = stack.GetComponent<CardStackView>();
+		view.Clear();
+		foreach (int v in values)
+			stack.Push(new BaseCard(s_CardId++, v % KEY, v >= KEY));
+		if (stack.HasCards && stack.name.StartsWith("deck_"))
+			view.Toggle(stack.GetIndexCards(0).index, true);
+	}
+
+	// The table of a round in play: foundation tops (-1 locked), columns, stock.
+	static void Table(GameManager gm, int[] locks, int[][] columns, params int[] stock)
+	{
+		for (int i = 0; i < 5; i++)
+			Lay(gm.lockSlot[i], locks[i] < 0 ? new int[0] : new[] { locks[i] });
+		for (int i = 0; i < gm.deckSlot.Length; i++)
+			Lay(gm.deckSlot[i], i < columns.Length ? columns[i] : new[] { F(2), F(2) });
+		Lay(gm.dealer, stock);
+	}
+
+	// A tap on a card of that stack, then the time its move takes.
+	static void Tap(CardStack stack, float seconds = 0.5f)
+	{
+		Assert.True(EngineHost.Tap(stack.transform.parent.name + "/" + stack.name + "/Card(Clone)"));
+		EngineHost.Seconds(seconds);
+	}
+
+	// The lessons of the three items done, and that many of each item.
+	static void Items(int wild, int unlock, int undo)
+	{
+		GLS.Inst.ConfigData.TUTORIALWildCard = true;
+		GLS.Inst.ConfigData.TUTORIALUnlock = true;
+		GLS.Inst.ConfigData.TUTORIALUndo = true;
+		GameDataManager.instance._nowItem = new[] { wild, unlock, undo };
+	}
+
+	static int[][] Columns(GameManager gm, params int[][] first)
+	{
+		return gm.deckSlot.Select((c, i) => i < first.Length ? first[i] : new int[0]).ToArray();
+	}
+
+	static Network.Common.RequestRecorder Record(GameManager gm)
+	{
+		return StageDataManager.instance.m_ListStageRecorderSettingTable.recorder[gm.m_GameScene.GameUIMgr.m_nRecordIndex];
+	}
+
+	static int[] Tops(GameManager gm)
+	{
+		return gm.lockSlot.Select(s => s.LockValue()).ToArray();
+	}
+
+	static long Score { get { return GameDataManager.instance.m_lGameTotalScore; } }
+
+	static string Shown(string path)
+	{
+		GameObject go = EngineHost.Find(path);
+		return go == null ? null : EngineHost.Show(go);
+	}
+
+	static bool NoErrors()
+	{
+		return !EngineHost.LogLines.Any(l => l.StartsWith("[Error]"));
+	}
+
+	[Fact]
+	public void StageStartDealsTheTableAndScreenChangeStartsTheClock()
+	{
+		using (var game = new GameHarness())
+		{
+			Login(game);
+			Assert.True(EngineHost.Click("StageSceneUI/ChapterView/Chapter_1"));
+			EngineHost.Seconds(0.6f);
+			Assert.True(EngineHost.Click("StageSceneUI/StageView/StageList/Stage_1"));
+			EngineHost.Seconds(0.6f);
+			Assert.True(EngineHost.Click("StageSceneUI/ReadyPopup/Popup/StartBtn"));
+			Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.GameScene, 5f));
+			EngineHost.Seconds(1.2f);
+
+			GameManager gm = EngineHost.Find("GLS/UIRoot/GameScene").GetComponent<GameManager>();
+			Assert.Equal(GameSceneState.GameReady, gm.m_GameScene.GameState);
+			Assert.NotNull(EngineHost.Find("GameSceneUI/GameStart/image"));
+			// Stage 1: 40 cards and a joker; foundation 1 opened, six columns of 4, the rest in stock.
+			Assert.Equal(16, gm.dealer.CardCount);
+			Assert.Equal(1, gm.lockSlot[0].CardCount);
+			Assert.All(gm.lockSlot.Skip(1), s => Assert.False(s.HasCards));
+			foreach (CardStack column in gm.deckSlot)
+			{
+				Assert.Equal(4, column.CardCount);
+				string top = EngineHost.Show(column.GetComponent<CardStackView>().CardObject(column.GetIndexCards(0).index));
+				Assert.Contains("[sprite board]", top);
+				Assert.DoesNotContain("[sprite board]", EngineHost.Show(column.GetComponent<CardStackView>().CardObject(column.GetIndexCards(1).index)));
+			}
+
+			Assert.True(EngineHost.Click("GameSceneUI/GameStart/ScreenChange"));
+			Assert.True(game.RunUntil(() => gm.m_GameScene.GameState == GameSceneState.GameStart, 3f));
+			Assert.Null(EngineHost.Find("GameSceneUI/GameStart"));
+			EngineHost.Seconds(2f);
+			Assert.InRange(gm.m_GameScene.GameUIMgr.m_fGameTime, 1.9f, 2.1f);
+			Assert.Equal("00:01", EngineHost.Find("GameSceneUI/TimeView/TimeOnLabel").GetComponent<UILabel>().text);
+		}
+	}
+
+	// Five foundations off the table, for CardUtility's hand rules. "7h": rank and suit
+	// (s, h, c, d), "Jk" a joker, "-" an empty foundation, a leading "k" a key card.
+	static CardStack[] Foundations(string hand)
+	{
+		string[] cards = hand.Split(' ');
+		CardStack[] stacks = new CardStack[5];
+		for (int i = 0; i < 5; i++)
+		{
+			stacks[i] = new GameObject("lock_" + (i + 1)).AddComponent<CardStack>();
+			string c = cards[i];
+			if (c == "-")
+				continue;
+			bool key = c.StartsWith("k");
+			c = c.TrimStart('k');
+			int face = c == "Jk" ? 52 : "shcd".IndexOf(c[c.Length - 1]) * 13 + "A23456789TJQK".IndexOf(c[0]);
+			stacks[i].Push(new BaseCard(s_CardId++, face, key));
+		}
+		return stacks;
+	}
+
+	[Theory]
+	[InlineData("7s 7h 2c 9d Ks", GLConst.E_POKER_ANSWER.ONE_PAIR)]
+	[InlineData("7s k7h - - -", GLConst.E_POKER_ANSWER.ONE_PAIR)]
+	[InlineData("7s 7h 9c 9d Ks", GLConst.E_POKER_ANSWER.TWO_PAIR)]
+	[InlineData("7s 7h 7c 9d Ks", GLConst.E_POKER_ANSWER.THREE_OF_A_KIND)]
+	[InlineData("9s 6h 7c 5d 8s", GLConst.E_POKER_ANSWER.STRAIGHT)]
+	[InlineData("As Kh Qc Jd Ts", GLConst.E_POKER_ANSWER.STRAIGHT)]
+	[InlineData("2h 5h 9h Jh Kh", GLConst.E_POKER_ANSWER.FLUSH)]
+	[InlineData("7s 9h 7c 9d 7h", GLConst.E_POKER_ANSWER.FULL_HOUSE)]
+	[InlineData("7s 7h 7c 7d Ks", GLConst.E_POKER_ANSWER.FOUR_OF_A_KIND)]
+	[InlineData("5h 6h 7h 8h 9h", GLConst.E_POKER_ANSWER.STRAIGHT_FLUSH)]
+	[InlineData("Ts Js Qs Ks As", GLConst.E_POKER_ANSWER.ROYAL_STRAIGHT_FLUSH)]
+	[InlineData("2s 5h 9c Jd Ks", GLConst.E_POKER_ANSWER.NONE)]
+	[InlineData("Qs Kh Ac 2d 3s", GLConst.E_POKER_ANSWER.NONE)]
+	[InlineData("5h 6h 7h 8h -", GLConst.E_POKER_ANSWER.NONE)]
+	public void PokerHandOfTheFoundationTops(string hand, GLConst.E_POKER_ANSWER expected)
+	{
+		using (new GameHarness(withServer: false, start: false))
+		{
+			CardUtility utility = CardUtility.GetClass();
+			EngineHost.Frame();
+			Assert.Equal(expected, utility.getResultText(Foundations(hand)));
+		}
+	}
+
+	[Fact]
+	public void PokerHandIsScoredOnceUntilItsCardsChange()
+	{
+		using (new GameHarness(withServer: false, start: false))
+		{
+			CardUtility utility = CardUtility.GetClass();
+			EngineHost.Frame();
+			// The fifth foundation changes, the pairs stay: the same two pair is not scored again.
+			Assert.Equal(GLConst.E_POKER_ANSWER.TWO_PAIR, utility.getResultText(Foundations("7s 7h 9c 9d Ks")));
+			Assert.Equal(GLConst.E_POKER_ANSWER.NONE, utility.getResultText(Foundations("7s 7h 9c 9d 2s")));
+			Assert.Equal(GLConst.E_POKER_ANSWER.NONE, utility.getResultText(Foundations("7s 7h 9c 9d 3s")));
+			// Another pair is a new hand; after a turn without a hand the old one counts again.
+			Assert.Equal(GLConst.E_POKER_ANSWER.ONE_PAIR, utility.getResultText(Foundations("7s 7h 8c 9d 3s")));
+			Assert.Equal(GLConst.E_POKER_ANSWER.NONE, utility.getResultText(Foundations("2s 7h 8c 9d 3s")));
+			Assert.Equal(GLConst.E_POKER_ANSWER.ONE_PAIR, utility.getResultText(Foundations("7s 7h 8c 9d 3s")));
+		}
+	}
+
+	[Fact]
+	public void TapOnColumnMovesANeighbourRankToAFoundationAndShakesAnyOther()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, new[] { new[] { F(8, 1), F(2) }, new[] { F(3), F(2) } }, F(5), F(5));
+
+			Tap(gm.deckSlot[0]);
+			Assert.Equal(F(8, 1), gm.lockSlot[0].LockValue());
+			Assert.Equal(1, gm.deckSlot[0].CardCount);
+			Assert.Contains("[sprite board]", EngineHost.Show(gm.deckSlot[0].GetComponent<CardStackView>().CardObject(gm.deckSlot[0].GetIndexCards(0).index)));
+			Assert.Equal(100, Score);
+
+			GameObject three = gm.deckSlot[1].GetComponent<CardStackView>().CardObject(gm.deckSlot[1].GetIndexCards(0).index);
+			Assert.True(EngineHost.Tap("Down_6/deck_2/Card(Clone)"));
+			Assert.True(three.transform.localPosition.x < 0f);
+			EngineHost.Seconds(0.5f);
+			Assert.Equal(2, gm.deckSlot[1].CardCount);
+			Assert.Equal(F(8, 1), gm.lockSlot[0].LockValue());
+			Assert.Equal(100, Score);
+		}
+	}
+
+	[Fact]
+	public void MovesInARowPayComboBonusesUntilTwoMissesEndTheCombo()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			// 3 up to K, then A to 5: sixteen moves in a row across the K-A wrap.
+			int[] run = new[] { 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 1, 2, 3, 4, 5 }.Select(r => F(r, r % 4)).ToArray();
+			Table(gm, new[] { F(2), -1, -1, -1, -1 }, new[] { run }, F(9), F(9));
+
+			for (int i = 0; i < run.Length; i++)
+				Tap(gm.deckSlot[0]);
+			Assert.False(gm.deckSlot[0].HasCards);
+			Assert.Equal(15, gm.gameTotalCombo);
+			Assert.Equal(500 + 1000 + 1000, gm.m_nGameComboBonus);
+			Assert.Equal(16 * 100 + 2500, Score);
+
+			Tap(gm.deckSlot[1]);
+			Assert.Equal(15, gm.gameTotalCombo);
+			Tap(gm.deckSlot[1]);
+			Assert.Equal(-1, gm.gameTotalCombo);
+			Assert.Equal(15, Record(gm).array_combo.Single().type);
+		}
+	}
+
+	[Fact]
+	public void AMoveNeedsTheNextRankUpOrDownWithKAndAAdjacentOrAJoker()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, new int[0][], F(9), F(9));
+			var cases = new[]
+			{
+				new { Lock = F(7), Card = F(6, 1), Moves = true },
+				new { Lock = F(7), Card = F(8, 2), Moves = true },
+				new { Lock = F(7), Card = F(9), Moves = false },
+				new { Lock = F(7), Card = F(7, 3), Moves = false },
+				new { Lock = F(13), Card = F(1, 1), Moves = true },
+				new { Lock = F(1), Card = F(13, 2), Moves = true },
+				new { Lock = F(1), Card = F(12), Moves = false },
+				new { Lock = F(7), Card = JOKER, Moves = true },
+				new { Lock = JOKER, Card = F(4), Moves = true },
+			};
+			foreach (var c in cases)
+			{
+				Lay(gm.lockSlot[0], c.Lock);
+				Lay(gm.deckSlot[0], c.Card, F(2));
+				Tap(gm.deckSlot[0]);
+				Assert.True((c.Moves ? c.Card : c.Lock) == gm.lockSlot[0].LockValue(), c.Lock + " <- " + c.Card);
+			}
+		}
+	}
+
+	[Fact]
+	public void TapOnStockDealsToEveryOpenFoundationAndKeysOpenLockedOnes()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(5), F(9), -1, -1, -1 }, new[] { new[] { F(6) + KEY, F(2) } }, F(1), F(3) + KEY, F(4), F(6), F(8) + KEY);
+
+			// A key card moved from a column opens a foundation with the stock's top card.
+			Tap(gm.deckSlot[0]);
+			Assert.Equal(new[] { F(6) + KEY, F(9), F(1), -1, -1 }, Tops(gm));
+
+			// A draw: a key on top of the stock opens a foundation with itself, then every open
+			// foundation gets a card; a key as the last card ends the draw.
+			Tap(gm.dealer, 1.5f);
+			Assert.Equal(new[] { F(4), F(6), F(1), F(3) + KEY, F(8) + KEY }, Tops(gm));
+			Assert.False(gm.dealer.HasCards);
+			Assert.Equal(1, gm.dealerMove);
+			Assert.True(NoErrors(), string.Join("\n", EngineHost.LogLines));
+		}
+	}
+
+	[Fact]
+	public void ItemsPlaceAnyCardOpenAFoundationAndUndoTheLastMove()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, before: () => Items(3, 3, 3));
+			Table(gm, new[] { F(5), -1, -1, -1, -1 }, new[] { new[] { F(10), F(2) }, new[] { F(9), F(2) } }, F(11), F(12), F(1));
+
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/WildCardSprite"));
+			Tap(gm.deckSlot[0], 1.2f);
+			Assert.Equal(F(10), gm.lockSlot[0].LockValue());
+			Assert.Equal(2, GameDataManager.instance._nowItem[0]);
+
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/UnlockSprite"));
+			EngineHost.Seconds(0.6f);
+			Assert.Equal(F(11), gm.lockSlot[1].LockValue());
+			Assert.Equal(2, gm.dealer.CardCount);
+			Assert.Equal(2, GameDataManager.instance._nowItem[1]);
+
+			long score = Score;
+			Tap(gm.deckSlot[1]);
+			Assert.Equal(F(9), gm.lockSlot[0].LockValue());
+			Assert.Equal(score + 100, Score);
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/UndoSprite"));
+			EngineHost.Seconds(1f);
+			Assert.Equal(F(10), gm.lockSlot[0].LockValue());
+			Assert.Equal(F(9), gm.deckSlot[1].HandValue());
+			Assert.Equal(2, gm.deckSlot[1].CardCount);
+			Assert.Equal(score, Score);
+			Assert.Equal(2, GameDataManager.instance._nowItem[2]);
+		}
+	}
+
+	[Fact]
+	public void ItemsRefuseWithANoticeWhenNoneLeftUsedTwiceOrNothingToUndo()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, before: () => Items(3, 0, 3));
+			Table(gm, new[] { F(5), -1, -1, -1, -1 }, new[] { new[] { F(10), F(11), F(12), F(2) } }, F(11), F(12), F(1));
+
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/UndoSprite"));
+			Assert.Contains("notUseUndo", Shown("GameSceneUI/ItemJunkView"));
+			EngineHost.Seconds(2.6f);
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/UnlockSprite"));
+			Assert.Contains("item_max", Shown("GameSceneUI/ItemJunkView"));
+			Assert.False(gm.lockSlot[1].HasCards);
+			EngineHost.Seconds(2.6f);
+
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(EngineHost.Click("GameSceneUI/ItemView/WildCardSprite"));
+				Tap(gm.deckSlot[0], 1.2f);
+			}
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/WildCardSprite"));
+			Assert.Contains("item_no_more", Shown("GameSceneUI/ItemJunkView"));
+			Assert.False(gm.gameItemWildCard);
+			Assert.Equal(1, GameDataManager.instance._nowItem[0]);
+		}
+	}
+
+	[Fact]
+	public void UndoPutsBackAMoveToTheFifthFoundationAndAWholeDraw()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, before: () => Items(0, 0, 3));
+			Table(gm, new[] { F(10), F(10), F(10), F(10), F(5) }, new[] { new[] { F(6), F(2) } }, F(1), F(2), F(3), F(4), F(13));
+
+			Tap(gm.deckSlot[0]);
+			Assert.Equal(F(6), gm.lockSlot[4].LockValue());
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/UndoSprite"));
+			EngineHost.Seconds(1f);
+			Assert.Equal(F(5), gm.lockSlot[4].LockValue());
+			Assert.Equal(new[] { F(6), F(2) }, gm.deckSlot[0].GetCards().Select(c => c.image).ToArray());
+			Assert.Equal(0, Score);
+
+			Tap(gm.dealer, 2f);
+			Assert.Equal(new[] { F(1), F(2), F(3), F(4), F(13) }, Tops(gm));
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/UndoSprite"));
+			EngineHost.Seconds(2f);
+			Assert.Equal(new[] { F(10), F(10), F(10), F(10), F(5) }, Tops(gm));
+			Assert.Equal(new[] { F(1), F(2), F(3), F(4), F(13) }, gm.dealer.GetCards().Select(c => c.image).ToArray());
+		}
+	}
+
+	[Fact]
+	public void FromTheSecondChapterAPokerHandScoresOnceAndTheScoreBarShowsTheBonusTable()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, chapter: 1);
+			Table(gm, new[] { F(6), F(7, 1), F(12), F(3), -1 }, new[] { new[] { F(7, 2), F(2) }, new[] { F(13, 3), F(2) }, new[] { F(4, 1), F(2) } }, F(9), F(9));
+
+			Tap(gm.deckSlot[2]);
+			Assert.Equal(100, Score);
+			Tap(gm.deckSlot[0]);
+			Assert.Equal(100 + 100 + 500, Score);
+			Tap(gm.deckSlot[1]);
+			Assert.Equal(100 + 100 + 500 + 100, Score);
+			Assert.Equal(1, Record(gm).array_poker[0].count);
+			Assert.Equal(500, gm.gamePokerScore);
+			Assert.True(NoErrors(), string.Join("\n", EngineHost.LogLines));
+
+			Assert.True(EngineHost.Click("GameSceneUI/GameScore/PokerSprite"));
+			EngineHost.Frames(3);
+			Assert.Contains("royalStraightFlushBonus", Shown("PokerBonusPopup(Clone)"));
+			Assert.True(gm.m_GameScene.GameUIMgr.m_bPauseState);
+			Assert.True(EngineHost.Click("PokerBonusPopup(Clone)/Popup/QuitSprite"));
+			EngineHost.Seconds(0.3f);
+			Assert.Null(EngineHost.Find("PokerBonusPopup(Clone)"));
+			Assert.False(gm.m_GameScene.GameUIMgr.m_bPauseState);
+		}
+	}
+}
