@@ -9,8 +9,6 @@ using Xunit;
 /// </summary>
 public class CardGameTests
 {
-	const string UP = "GameScene/TimeAttack/Up/";
-	const string DOWN = "GameScene/TimeAttack/Down_6/";
 	static int s_CardId = 1000;
 
 	// Runs frames until the condition holds, waiting for server replies in real time.
@@ -27,14 +25,15 @@ public class CardGameTests
 		return true;
 	}
 
-	// Logs in as a guest and closes the lesson popup the stage screen opens for a new player.
+	// Logs in as a guest who has done the basic lesson (else the stage screen opens the lessons).
 	static void Login(GameHarness game)
 	{
 		Assert.True(Until(() => game.CurrentScene == SceneType.LogoScene && GameDataManager.instance.m_bNetworkConnect));
+		GLS.Inst.ConfigData.TUTORIALBasic = true;
 		Assert.True(EngineHost.Click("LogoSceneUI/LoginObject/GuestButton"));
-		Assert.True(Until(() => game.CurrentScene == SceneType.StageScene && GLS.Inst.PopupMgr.HasPopup()));
-		EngineHost.Key(KeyCode.Escape);
+		Assert.True(Until(() => game.CurrentScene == SceneType.StageScene));
 		EngineHost.Seconds(0.6f);
+		Assert.False(GLS.Inst.PopupMgr.HasPopup());
 	}
 
 	// What StageScene.GameStart does for the selected stage, then the tap on the start panel.
@@ -444,6 +443,199 @@ public class CardGameTests
 			EngineHost.Seconds(0.3f);
 			Assert.Null(EngineHost.Find("PokerBonusPopup(Clone)"));
 			Assert.False(gm.m_GameScene.GameUIMgr.m_bPauseState);
+		}
+	}
+
+	const string RESULT = "GameResultPopup(Clone)/Popup/";
+
+	[Fact]
+	public void WinningTheLastStagePaysBonusesShowsStarsOpensTheNextChapterAndLeaves()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, stage: 59);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(8) }), F(2), F(3));
+
+			Tap(gm.deckSlot[0]);
+			Assert.Equal(GameSceneState.GameOverWin, gm.m_GameScene.GameState);
+			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.Equal(2000, gm.m_nGameCardBonus);
+			int cards = GameDataManager.instance.m_nCardTotal + GameDataManager.instance.m_nJokerTotal;
+			Assert.Equal(200 * cards - 100 * (int)gm.m_GameScene.GameUIMgr.m_fGameTime, gm.m_nTimeBonus);
+			Assert.Equal(100 + 2000 + gm.m_nTimeBonus, Score);
+			Assert.Contains(Score.ToString("###,##0"), Shown(RESULT + "Board/ScoreView/ScoreNumber"));
+			EngineHost.Seconds(1f);
+			Assert.NotNull(EngineHost.Find(RESULT + "Board/StarObject/1/On"));
+			Assert.True(GameDataManager.instance._clearStageStar[0][59] >= 1);
+			Assert.True(GameDataManager.instance._openChapter[1]);
+			Assert.Null(EngineHost.Find(RESULT + "Button/NextSprite"));
+
+			Assert.True(EngineHost.Click(RESULT + "Button/QuitSprite"));
+			Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.StageScene, 5f));
+			Assert.Equal(GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE, GameDataManager.instance.m_nStageSceneChange);
+		}
+	}
+
+	[Fact]
+	public void LosingShowsTheResultAndRetryPaysAndDealsAgain()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(2), F(2) }, new[] { F(11), F(2) }));
+
+			EngineHost.Frame();
+			Assert.Equal(GameSceneState.GameOver, gm.m_GameScene.GameState);
+			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.Equal(0, Score);
+			Assert.Null(EngineHost.Find(RESULT + "Button/NextSprite"));
+			Assert.Contains("\"110\"", Shown(RESULT + "Button/ReplaySprite/GoldLabel"));
+			EngineHost.Seconds(1.1f);
+			Assert.NotNull(EngineHost.Find(RESULT + "FailSprite"));
+
+			int beans = GameDataManager.instance._nowCoffeeBean;
+			Assert.True(EngineHost.Click(RESULT + "Button/ReplaySprite"));
+			Assert.True(game.RunUntil(() => EngineHost.Find("GameResultPopup(Clone)") == null, 3f));
+			Assert.Equal(beans - 110, GameDataManager.instance._nowCoffeeBean);
+			Assert.Equal(GameSceneState.GameReady, gm.m_GameScene.GameState);
+			Assert.NotNull(EngineHost.Find("GameSceneUI/GameStart/ScreenChange"));
+			Assert.Equal(16, gm.dealer.CardCount);
+			Assert.All(gm.deckSlot, c => Assert.Equal(4, c.CardCount));
+		}
+	}
+
+	[Fact]
+	public void PauseOpensFromTheButtonEscapeTheAppPauseAndIdleAndResumes()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			System.Action resumed = () =>
+			{
+				EngineHost.Frames(2);
+				Assert.NotNull(EngineHost.Find("GamePausePopup(Clone)/Popup"));
+				Assert.True(gm.m_GameScene.GameUIMgr.m_bPauseState);
+				float time = gm.m_GameScene.GameUIMgr.m_fGameTime;
+				EngineHost.Seconds(1f);
+				Assert.Equal(time, gm.m_GameScene.GameUIMgr.m_fGameTime);
+				Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/ResumeView/OnBtn"));
+				EngineHost.Seconds(1.1f);
+				Assert.Null(EngineHost.Find("GamePausePopup(Clone)"));
+				Assert.False(gm.m_GameScene.GameUIMgr.m_bPauseState);
+				Assert.False(gm.m_bCardTouch);
+			};
+
+			Assert.True(EngineHost.Click("GameSceneUI/PauseView/PauseBackSprite"));
+			resumed();
+			EngineHost.Key(KeyCode.Escape);
+			resumed();
+			EngineHost.Pause(true);
+			resumed();
+			float frame = EngineHost.FrameTime;
+			try
+			{
+				EngineHost.FrameTime = 1f;
+				EngineHost.Seconds(298f - gm.m_GameScene.GameUIMgr.m_fGameNotTouchTime);
+				Assert.Null(EngineHost.Find("GamePausePopup(Clone)"));
+				EngineHost.Seconds(3f);
+			}
+			finally
+			{
+				EngineHost.FrameTime = frame;
+			}
+			resumed();
+		}
+	}
+
+	[Fact]
+	public void PauseRetryDealsAgainAndExitAsksThenSendsTheRecordAndLeaves()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Lay(gm.dealer, F(5));
+			int beans = GameDataManager.instance._nowCoffeeBean;
+			Assert.True(EngineHost.Click("GameSceneUI/PauseView/PauseBackSprite"));
+			EngineHost.Frames(2);
+			Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/RetryView/OnBtn"));
+			Assert.True(Until(() => gm.m_GameScene.GameState == GameSceneState.GameReady && gm.dealer.CardCount == 16));
+			Assert.True(GameDataManager.instance._nowCoffeeBean < beans);
+
+			gm = StartRound(game);
+			Assert.True(EngineHost.Click("GameSceneUI/PauseView/PauseBackSprite"));
+			EngineHost.Frames(2);
+			Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/StageView/StageBtn"));
+			EngineHost.Frames(2);
+			Assert.True(EngineHost.Click("ConfirmPopup(Clone)/Popup/YesBtn"));
+			Assert.True(Until(() => game.CurrentScene == SceneType.StageScene));
+			Assert.Empty(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
+			Assert.Empty(StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
+		}
+	}
+
+	[Fact]
+	public void AfterTenIdleSecondsTheHintPointsAtAMove()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, stage: 10);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, new[] { new[] { F(2), F(2) }, new[] { F(8), F(2) } }, F(9), F(9));
+			Transform hint = EngineHost.Find("GameSceneUI/AutoSearchView").transform;
+
+			EngineHost.Seconds(9.5f);
+			Assert.Equal(-5000f, hint.localPosition.x);
+			EngineHost.Seconds(1f);
+			Assert.NotEqual(-5000f, hint.localPosition.x);
+			Assert.Equal(1, gm.m_nGameAutoCount);
+		}
+	}
+
+	[Fact]
+	public void TheResultGoesToTheServerThenNextStageOrIntoTheOfflineQueue()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(8) }), F(2));
+			Tap(gm.deckSlot[0]);
+			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			// RECORDER_SET was taken (the record left the queue), then MyStage and Goods came back.
+			Assert.Empty(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
+			Assert.Empty(StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
+			Assert.Equal(1, Network.Common.GameNetworkData.loginData.sessionData.account.cst_index);
+
+			Assert.True(EngineHost.Click(RESULT + "Button/NextSprite"));
+			Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.StageScene, 5f));
+			Assert.Equal(1, GameDataManager.instance.m_nStageSelect);
+			Assert.Equal(GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE, GameDataManager.instance.m_nStageSceneChange);
+
+			// The server goes away during the next round: the record waits in the offline queue.
+			GameDataManager.instance.StageCardSetting();
+			GLS.Inst.SceneMgr.LaunchScene(SceneType.GameScene, 0f, false);
+			EngineHost.Frames(2);
+			gm = StartRound(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(2), F(2) }));
+			GLS.Inst.ConfigData.Domain = "http://127.0.0.1:1";
+			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.Contains(Network.Define.RECORDER_SET, StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
+			Assert.Single(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
+		}
+	}
+
+	[Fact]
+	public void TheAutoBoardPlaysTheRoundByItself()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, new[] { new[] { F(2), F(2) }, new[] { F(8), F(2) } }, F(9), F(9));
+
+			Assert.True(EngineHost.Click("GameSceneUI/AutoBoard/ReaderSprite"));
+			Assert.True(GameDataManager.instance.autoAttackOnOff);
+			EngineHost.Seconds(1.5f);
+			Assert.Equal(F(8), gm.lockSlot[0].LockValue());
+			EngineHost.Seconds(1f);
+			Assert.Equal(1, gm.dealerMove);
 		}
 	}
 }
