@@ -11,27 +11,13 @@ public class CardGameTests
 {
 	static int s_CardId = 1000;
 
-	// Runs frames until the condition holds, waiting for server replies in real time.
-	static bool Until(System.Func<bool> done, double seconds = 10)
-	{
-		System.DateTime end = System.DateTime.UtcNow.AddSeconds(seconds);
-		while (!done())
-		{
-			if (System.DateTime.UtcNow > end)
-				return false;
-			EngineHost.Frame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return true;
-	}
-
 	// Logs in as a guest who has done the basic lesson (else the stage screen opens the lessons).
 	static void Login(GameHarness game)
 	{
-		Assert.True(Until(() => game.CurrentScene == SceneType.LogoScene && GameDataManager.instance.m_bNetworkConnect));
+		Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.LogoScene && GameDataManager.instance.m_bNetworkConnect, 40f));
 		GLS.Inst.ConfigData.TUTORIALBasic = true;
 		Assert.True(EngineHost.Click("LogoSceneUI/LoginObject/GuestButton"));
-		Assert.True(Until(() => game.CurrentScene == SceneType.StageScene));
+		Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.StageScene, 40f));
 		EngineHost.Seconds(0.6f);
 		Assert.False(GLS.Inst.PopupMgr.HasPopup());
 	}
@@ -458,7 +444,7 @@ public class CardGameTests
 
 			Tap(gm.deckSlot[0]);
 			Assert.Equal(GameSceneState.GameOverWin, gm.m_GameScene.GameState);
-			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			Assert.Equal(2000, gm.m_nGameCardBonus);
 			int cards = GameDataManager.instance.m_nCardTotal + GameDataManager.instance.m_nJokerTotal;
 			Assert.Equal(200 * cards - 100 * (int)gm.m_GameScene.GameUIMgr.m_fGameTime, gm.m_nTimeBonus);
@@ -486,7 +472,7 @@ public class CardGameTests
 
 			EngineHost.Frame();
 			Assert.Equal(GameSceneState.GameOver, gm.m_GameScene.GameState);
-			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			Assert.Equal(0, Score);
 			Assert.Null(EngineHost.Find(RESULT + "Button/NextSprite"));
 			Assert.Contains("\"110\"", Shown(RESULT + "Button/ReplaySprite/GoldLabel"));
@@ -558,7 +544,7 @@ public class CardGameTests
 			Assert.True(EngineHost.Click("GameSceneUI/PauseView/PauseBackSprite"));
 			EngineHost.Frames(2);
 			Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/RetryView/OnBtn"));
-			Assert.True(Until(() => gm.m_GameScene.GameState == GameSceneState.GameReady && gm.dealer.CardCount == 16));
+			Assert.True(game.RunUntil(() => gm.m_GameScene.GameState == GameSceneState.GameReady && gm.dealer.CardCount == 16, 40f));
 			Assert.True(GameDataManager.instance._nowCoffeeBean < beans);
 
 			gm = StartRound(game);
@@ -567,7 +553,7 @@ public class CardGameTests
 			Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/StageView/StageBtn"));
 			EngineHost.Frames(2);
 			Assert.True(EngineHost.Click("ConfirmPopup(Clone)/Popup/YesBtn"));
-			Assert.True(Until(() => game.CurrentScene == SceneType.StageScene));
+			Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.StageScene, 40f));
 			Assert.Empty(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
 			Assert.Empty(StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
 		}
@@ -598,7 +584,7 @@ public class CardGameTests
 			GameManager gm = Play(game);
 			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(8) }), F(2));
 			Tap(gm.deckSlot[0]);
-			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			// RECORDER_SET was taken (the record left the queue), then MyStage and Goods came back.
 			Assert.Empty(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
 			Assert.Empty(StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
@@ -616,7 +602,7 @@ public class CardGameTests
 			gm = StartRound(game);
 			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(2), F(2) }));
 			GLS.Inst.ConfigData.Domain = "http://127.0.0.1:1";
-			Assert.True(Until(() => EngineHost.Find(RESULT + "Board") != null, 20));
+			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			Assert.Contains(Network.Define.RECORDER_SET, StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
 			Assert.Single(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
 		}
