@@ -311,7 +311,7 @@ public class DataManager : MonoBehaviour
 	/// <summary>
 	/// 텍스트 파일을 읽어서 카드 생성을 한다.
 	/// </summary>
-	private void MakeCardData(string[] arr)
+	public void MakeCardData(string[] arr)
 	{
 		// Each layout line is the card indices followed by m_nKeyTotal key positions and then one
 		// empty field left by the trailing "|". Card entries therefore stop at

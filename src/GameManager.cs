@@ -1949,6 +1949,8 @@ public class GameManager : MonoBehaviour {
 
 		gameItemWildCard = false;
 		GameDataManager.instance.StageCardSetting ();
+		// The stage's columns may not be the lesson's: the table is looked up again for them.
+		FindGameObjects ();
 		m_GameScene.GameUIMgr.LoadTextUI ();
 
 		StartGame ();

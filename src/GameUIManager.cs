@@ -1120,6 +1120,12 @@ public class GameUIManager : MonoBehaviour
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
+		else
+		{
+			// Not skipped: the step is set up again, which takes back the touch freed above.
+			m_nTutorialOnce = false;
+			m_nTutoAniState = 0;
+		}
 	}
 	private void PokerBonusPopupCallBack()
 	{

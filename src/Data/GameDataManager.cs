@@ -349,6 +349,19 @@ public class GameDataManager
 	/// </summary>
 	public void StageCardSetting()
 	{
+		// A lesson plays its own layout, the one its deals (Resources/Lessons) are written for: six
+		// columns of four, 40 cards, 2 jokers, 1 key.
+		if (m_bTutorialStart)
+		{
+			m_nRowMax		= 6;
+			m_nRowTotal		= new int[] { 4, 4, 4, 4, 4, 4, 0 };
+			m_nCardTotal	= 40;
+			m_nJokerTotal	= 2;
+			m_nKeyTotal		= 1;
+			m_nStageType	= GLConst.E_STAGE_TYPE.TIME_ATTACK;
+			return;
+		}
+
 		int row = m_nStageSelect;
 		for (int i = 0; i < m_nChapterSelect; i++)
 		{

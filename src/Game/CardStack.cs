@@ -140,10 +140,25 @@ public class CardStack : MonoBehaviour
 	/// Fills the stock for the selected stage: m_nCardTotal normal cards and m_nJokerTotal jokers,
 	/// m_nKeyTotal of them keys, shuffled, in pop order. Ids and faces are those that
 	/// DataManager.MakeCardData gives: an id below m_nCardTotal has face id % 52, a higher one is a
-	/// joker, 52 or 53 by parity.
+	/// joker, 52 or 53 by parity. A lesson gets its fixed deal instead.
 	/// </summary>
 	public void CreateDeck()
 	{
+		// The deal a lesson's script expects: line m_nTutotialIndex of the lesson deals, in the form
+		// DataManager's layout reader reads (card ids in pop order, then the key positions).
+		if (GameDataManager.instance.m_bTutorialStart)
+		{
+			TextAsset deals = Resources.Load<TextAsset>("Lessons/CardSettingDataTable_Lesson");
+			string[] lines = deals.text.Replace("\r\n", "\n").Split('\n');
+			CardDataManager.instance._dealer.Clear();
+			DataManager.GetClass().MakeCardData(lines[GameDataManager.instance.m_nTutotialIndex].Split('|'));
+			foreach (BaseCard card in CardDataManager.instance._dealer)
+			{
+				Push(card);
+			}
+			return;
+		}
+
 		int cardTotal = GameDataManager.instance.m_nCardTotal;
 		int total = cardTotal + GameDataManager.instance.m_nJokerTotal;
 		List<BaseCard> deck = new List<BaseCard>();

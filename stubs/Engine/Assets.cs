@@ -1,5 +1,5 @@
 // Stand-in for the engine's assets and Resources: prefabs are blank objects, sprites and textures
-// blank, audio clips exist only for the placeholder files shipped under EngineHost.ResourcesPath.
+// blank, audio clips and text assets exist only for the files shipped under EngineHost.ResourcesPath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,15 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
+	}
+
+	public class TextAsset : Object
+	{
+		internal byte[] m_Bytes = new byte[0];
+
+		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
+
+		public byte[] bytes { get { return m_Bytes; } }
 	}
 
 	public class Texture : Object
@@ -82,6 +91,22 @@ namespace UnityEngine
 						if (!f.EndsWith(".meta"))
 						{
 							asset = new AudioClip { name = name };
+							break;
+						}
+					}
+				}
+			}
+			else if (systemTypeInstance == typeof(TextAsset))
+			{
+				string dir = Path.Combine(EngineHost.ResourcesPath, Path.GetDirectoryName(path) ?? "");
+				asset = null;
+				if (Directory.Exists(dir))
+				{
+					foreach (string f in Directory.GetFiles(dir, name + ".*"))
+					{
+						if (!f.EndsWith(".meta"))
+						{
+							asset = new TextAsset { name = name, m_Bytes = File.ReadAllBytes(f) };
 							break;
 						}
 					}
