@@ -155,7 +155,7 @@ public class CardGameTests
 	}
 
 	// Five foundations off the table, for CardUtility's hand rules. "7h": rank and suit
-	// (s, h, c, d), "Jk" a joker, "-" an empty foundation, a leading "k" a key card.
+	// (s, h, c, d), "-" an empty foundation, a leading "k" a key card.
 	static CardStack[] Foundations(string hand)
 	{
 		string[] cards = hand.Split(' ');
@@ -168,7 +168,7 @@ public class CardGameTests
 				continue;
 			bool key = c.StartsWith("k");
 			c = c.TrimStart('k');
-			int face = c == "Jk" ? 52 : "shcd".IndexOf(c[c.Length - 1]) * 13 + "A23456789TJQK".IndexOf(c[0]);
+			int face = "shcd".IndexOf(c[1]) * 13 + "A23456789TJQK".IndexOf(c[0]);
 			stacks[i].Push(new BaseCard(s_CardId++, face, key));
 		}
 		return stacks;
