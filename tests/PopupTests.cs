@@ -161,6 +161,8 @@ public class PopupTests
 	public void GooglePlaySwitchWhileSignedIn_NoBackToSettings_YesSignsOutWipesAndGoesToLogin()
 	{
 		Environment.SetEnvironmentVariable("GAME_GPG_REFUSE", null);
+		// A Play id of its own: the server keeps the accounts other tests signed in.
+		Environment.SetEnvironmentVariable("GAME_GPG_ID", "g-" + Guid.NewGuid().ToString("N"));
 		using (var game = new GameHarness())
 		{
 			ToStage(game, "GooglePlayButton");
@@ -184,5 +186,6 @@ public class PopupTests
 			Assert.Null(Network.Common.Variables.cookie);
 			Assert.False(Has("LogoutPopup(Clone)"));
 		}
+		Environment.SetEnvironmentVariable("GAME_GPG_ID", null);
 	}
 }
