@@ -119,6 +119,32 @@ public class LessonTests
 	}
 
 	[Fact]
+	public void StartingTheThirdStageFirstRunsTheWildCardLessonThenTheStage()
+	{
+		using (GameHarness game = StageScreen("TUTORIALBasic"))
+		{
+			GameDataManager.instance._openStage[0] = 1;
+			int beans = GameDataManager.instance._nowCoffeeBean;
+			foreach (string button in new[] { "ChapterView/Chapter_1", "StageView/StageList/Stage_3", "ReadyPopup/Popup/StartBtn" })
+			{
+				Assert.True(EngineHost.Click("StageSceneUI/" + button), button);
+				game.Run(0.6f);
+			}
+			GameUIManager ui = Enter(game);
+			Assert.Equal(2, GameDataManager.instance.m_nTutotialIndex);
+			Play(game, 2);
+
+			Assert.True(Online(game, () => EngineHost.Find(REWARD) != null));
+			Assert.True(EngineHost.Click(REWARD));
+			Assert.True(GLS.Inst.ConfigData.TUTORIALWildCard);
+			Assert.Equal(-1, GameDataManager.instance.m_nTutotialIndex);
+			Assert.Equal(2, GameDataManager.instance.m_nStageSelect);
+			Assert.Equal(beans + 300 - GameDataManager.instance.StageGoldMinus(), GameDataManager.instance._nowCoffeeBean);
+			Assert.Equal(GameSceneState.GameReady, ui.m_GameScene.GameState);
+		}
+	}
+
+	[Fact]
 	public void SkipAsksThenEndsTheLessonAndGivesTheItemsBack()
 	{
 		using (GameHarness game = StageScreen("TUTORIALBasic"))
@@ -172,8 +198,7 @@ public class LessonTests
 	}
 
 	/// <summary>
-	/// What LessonPopup's lesson buttons do. A lesson not yet done has no button there (its first
-	/// run comes from no screen in this code), so its first completion is reached this way.
+	/// What LessonPopup's lesson buttons and a stage's first lesson do (StageScene.GameStart).
 	/// </summary>
 	static void StartLesson(int index)
 	{
