@@ -26,10 +26,9 @@ public class DataTests
 		game.Start();
 	}
 
-	// Frames paced (a few ms each) so that replies from the server come in the game time they would take.
 	static bool Wait(GameHarness game, Func<bool> done)
 	{
-		return game.RunUntil(() => { System.Threading.Thread.Sleep(5); return done(); });
+		return game.RunUntil(done);
 	}
 
 	static void Play(GameHarness game)

@@ -191,10 +191,9 @@ public class LessonTests
 		return game;
 	}
 
-	/// <summary>Runs frames no faster than the server stand-in answers (the game times requests in game time).</summary>
 	static bool Online(GameHarness game, System.Func<bool> done, float seconds = 20f)
 	{
-		return game.RunUntil(() => { System.Threading.Thread.Sleep(5); return done(); }, seconds);
+		return game.RunUntil(done, seconds);
 	}
 
 	/// <summary>

@@ -13,20 +13,9 @@ public class LoginTests
 	const string GOOGLE_BUTTON	= "LogoSceneUI/LoginObject/GooglePlayButton";
 	const string NICKNAME		= "StageSceneUI/TopView/NicknameLabel";
 
-	// The harness's RunUntil runs frames with no real time between them, so a reply that comes on
-	// another thread (the start's probe, WWW) would not arrive: these frames wait a little, as the
-	// player's do.
 	static bool Run(Func<bool> done, float seconds = 20f)
 	{
-		float end = EngineHost.GameTime + seconds;
-		while (!done())
-		{
-			if (EngineHost.GameTime > end)
-				return false;
-			Thread.Sleep(5);
-			EngineHost.Frame();
-		}
-		return true;
+		return GameHarness.Until(done, seconds);
 	}
 
 	static bool Logged(string line)

@@ -12,21 +12,9 @@ public class PopupTests
 
 	static string Label(string path) { return EngineHost.Find(path).GetComponent<UILabel>().text; }
 
-	/// <summary>
-	/// Runs frames until the condition holds, at most that many seconds of real time: server
-	/// replies arrive in real time, which the harness's RunUntil (game time, unpaced) outruns.
-	/// </summary>
 	static bool Until(Func<bool> done, double seconds = 15)
 	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done())
-		{
-			if (DateTime.UtcNow > end)
-				return false;
-			EngineHost.Frame();
-			System.Threading.Thread.Sleep(2);
-		}
-		return true;
+		return GameHarness.Until(done, (float)seconds * 2f);
 	}
 
 	/// <summary>Clicks, then runs frames until the popup that answers is up and updating.</summary>

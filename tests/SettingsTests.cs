@@ -14,19 +14,9 @@ public class SettingsTests
 	const string SETTINGS = "SettingsPopup(Clone)/Popup/";
 	const string HUB = "NickCountryChangePopup(Clone)/Popup/";
 
-	// Runs frames at about three times real speed, so that the game's request time-outs (counted in
-	// game time) leave the loopback server time to answer.
 	static bool Until(Func<bool> done, float seconds = 20f)
 	{
-		float end = EngineHost.GameTime + seconds;
-		while (!done())
-		{
-			if (EngineHost.GameTime > end)
-				return false;
-			EngineHost.Frame();
-			Thread.Sleep(10);
-		}
-		return true;
+		return GameHarness.Until(done, seconds);
 	}
 
 	static void GuestLogin(GameHarness game)

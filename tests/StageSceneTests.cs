@@ -23,18 +23,9 @@ public class StageSceneTests
 		EngineHost.Seconds(0.6f);
 	}
 
-	// Frames with a little real time between them, so that server replies (other threads) come in.
 	static bool Run(Func<bool> done, float seconds = 20f)
 	{
-		float end = EngineHost.GameTime + seconds;
-		while (!done())
-		{
-			if (EngineHost.GameTime > end)
-				return false;
-			Thread.Sleep(5);
-			EngineHost.Frame();
-		}
-		return true;
+		return GameHarness.Until(done, seconds);
 	}
 
 	// Clicks and lets the 0.5 s input block of chapter/stage/back clicks run out.

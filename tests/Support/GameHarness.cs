@@ -87,6 +87,12 @@ public class GameHarness : IDisposable
 	/// <summary>Runs frames as Run does until the condition holds, at most the given game seconds.</summary>
 	public bool RunUntil(Func<bool> done, float seconds = 20f)
 	{
+		return Until(done, seconds);
+	}
+
+	/// <summary>RunUntil, for helpers that have no harness at hand.</summary>
+	public static bool Until(Func<bool> done, float seconds = 20f)
+	{
 		float end = EngineHost.GameTime + seconds;
 		while (!done())
 		{
