@@ -428,6 +428,7 @@ public class StageUIManager : MonoBehaviour {
 					GameDataManager.instance._nowItem[ 1 ]  = int.Parse( RequestResult.goods.unlock_foundations_count );
 					GameDataManager.instance._nowItem[ 2 ]  = int.Parse( RequestResult.goods.undo_count );
 					GameDataManager.instance.FileGameDataSave(); 
+					GameDataManager.instance.m_bStageReadyReplay = true;
 					// The shared goods slot is cleared after it is copied into the local save.
 					RequestResult.goods = null;
 				}

@@ -195,6 +195,8 @@ public class DataTests
 			Assert.Empty(queues.m_ListReChargeSettingTable.reCharge);
 			Assert.Empty(queues.m_ListStageRecorderSettingTable.recorder);
 			Assert.Equal(serverBeans + free - 100, GameDataManager.instance._nowCoffeeBean);
+			// The stage screen's top bar shows the goods the server sent back.
+			Assert.True(Wait(game, () => EngineHost.Find("StageSceneUI/TopView/CoffeeBeanBtn/CountLabel").GetComponent<UILabel>().text == (serverBeans + free - 100).ToString("###,##0")));
 			Assert.Equal(0, GameDataManager.instance._openStage[0]);
 			Assert.Equal(1, GameDataManager.instance._clearStageStar[0][0]);
 		}

@@ -93,7 +93,7 @@ public class GameDataManager
 	public int							m_nItemResultIndex;
 	public int							m_nTutotialIndex		= -1;
 	public GLConst.E_GAME_TYPE			m_nGameType				= GLConst.E_GAME_TYPE.TIME_ATTACK;
-	public GLConst.E_STAGE_TYPE			m_nStageType			= GLConst.E_STAGE_TYPE.TIME_ATTACK;
+	public GLConst.E_STAGE_TYPE			m_nStageType			= GLConst.E_STAGE_TYPE.NORMAL;
 	public GLConst.E_NETWORKERROR_TYPE	m_nNetworkErrorPopup;
 	public GLConst.E_ITEM_TYPE[]		m_nItemSlot				= { ITEM_SLOT_EMPTY, ITEM_SLOT_EMPTY, ITEM_SLOT_EMPTY, ITEM_SLOT_EMPTY };
 
