@@ -236,15 +236,23 @@ public class GameDataManager
 		_country					= account.code3;
 		_serverExpireTime			= loginData.sessionData.expire_second;
 
+		GoodsSetting(goods);
+
+		MyStageSetting(account.cch_index, account.cst_index);
+
+		FileGameDataSave();
+	}
+
+	/// <summary>
+	/// The server's goods into the local state (cash is bought and reward gold together).
+	/// </summary>
+	public void GoodsSetting(Network.Common.Goods goods)
+	{
 		_nowCoffeeBean	= int.Parse(goods.coffee_bean);
 		_nowCash		= int.Parse(goods.iap_gold) + int.Parse(goods.reward_gold);
 		_nowItem[0]		= int.Parse(goods.wild_card_count);
 		_nowItem[1]		= int.Parse(goods.unlock_foundations_count);
 		_nowItem[2]		= int.Parse(goods.undo_count);
-
-		MyStageSetting(account.cch_index, account.cst_index);
-
-		FileGameDataSave();
 	}
 
 	/// <summary>

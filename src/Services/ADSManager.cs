@@ -96,11 +96,7 @@ public class ADSManager : MonoBehaviour
 				int unlock = int.Parse(RequestResult.goods.unlock_foundations_count) - GameDataManager.instance._nowItem[1];
 				int undo = int.Parse(RequestResult.goods.undo_count) - GameDataManager.instance._nowItem[2];
 
-				GameDataManager.instance._nowCash = int.Parse(RequestResult.goods.iap_gold) + int.Parse(RequestResult.goods.reward_gold);
-				GameDataManager.instance._nowCoffeeBean = int.Parse(RequestResult.goods.coffee_bean);
-				GameDataManager.instance._nowItem[0] = int.Parse(RequestResult.goods.wild_card_count);
-				GameDataManager.instance._nowItem[1] = int.Parse(RequestResult.goods.unlock_foundations_count);
-				GameDataManager.instance._nowItem[2] = int.Parse(RequestResult.goods.undo_count);
+				GameDataManager.instance.GoodsSetting(RequestResult.goods);
 				GameDataManager.instance.FileGameDataSave();
 				RequestResult.goods = null;
 
