@@ -8,24 +8,6 @@ public class DataTests
 {
 	const string GUEST = "LogoSceneUI/LoginObject/GuestButton";
 
-	// A new process on the same data folder, with the server up or down (a port nobody listens on).
-	static void Restart(GameHarness game, bool server)
-	{
-		EngineHost.Reset();
-		EngineHost.DataPath = game.DataPath;
-		GameHarness.ResetStatics();
-		int port = GameHarness.ServerPort();
-		if (!server)
-		{
-			var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			l.Start();
-			port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-		}
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
-		game.Start();
-	}
-
 	static bool Wait(GameHarness game, Func<bool> done)
 	{
 		return game.RunUntil(done);
@@ -54,7 +36,7 @@ public class DataTests
 			string nick = data._nickname;
 			EngineHost.Pause(true);
 
-			Restart(game, server: false);
+			game.Restart(GameHarness.DeadServerUrl());
 			Assert.Equal(beans, GameDataManager.instance._nowCoffeeBean);
 			Play(game);
 			data = GameDataManager.instance;
@@ -172,7 +154,7 @@ public class DataTests
 			EngineHost.Pause(true);
 
 			// Server down: the free beans, and a round's record as GameUIManager queues it offline.
-			Restart(game, server: false);
+			game.Restart(GameHarness.DeadServerUrl());
 			Play(game);
 			GameDataManager.instance._coffeeBeanTime = 0f;
 			EngineHost.Frames(2);
@@ -187,7 +169,7 @@ public class DataTests
 			StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
 			EngineHost.Pause(true);
 
-			Restart(game, server: true);
+			game.Restart("http://127.0.0.1:" + GameHarness.ServerPort());
 			Assert.Equal(new[] { Network.Define.SHOP_RECHARGE, Network.Define.RECORDER_SET }, StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
 			Play(game);
 			var queues = StageDataManager.instance;

@@ -37,29 +37,9 @@ public class LoginTests
 		Assert.True(Run(() => game.CurrentScene == SceneType.StageScene && EngineHost.Find(NICKNAME) != null));
 	}
 
-	// The game started again on the same data folder, as a new process would.
-	static void Restart(GameHarness game, string serverUrl = null)
-	{
-		EngineHost.Reset();
-		EngineHost.DataPath = game.DataPath;
-		GameHarness.ResetStatics();
-		if (serverUrl != null)
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
-		game.Start();
-	}
-
 	static string Label(string path)
 	{
 		return EngineHost.Find(path).GetComponent<UILabel>().text;
-	}
-
-	static string DeadServerUrl()
-	{
-		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return "http://127.0.0.1:" + port;
 	}
 
 	[Fact]
@@ -113,7 +93,7 @@ public class LoginTests
 			GameDataManager.instance._nowCoffeeBean = 1;
 			GameDataManager.instance.FileGameDataSave();
 
-			Restart(game);
+			game.Restart();
 			AtLoginScreen(game);
 			Assert.Equal("play", Label(GUEST_BUTTON + "/Label"));
 			ClickToStageScene(game, GUEST_BUTTON);
@@ -147,7 +127,7 @@ public class LoginTests
 			ClickToStageScene(game, GUEST_BUTTON);
 			string nickname = Label(NICKNAME);
 
-			Restart(game, DeadServerUrl());
+			game.Restart(GameHarness.DeadServerUrl());
 			ClickToStageScene(game, GUEST_BUTTON);
 
 			Assert.Equal(nickname, Label(NICKNAME));
@@ -163,9 +143,9 @@ public class LoginTests
 		using (var game = new GameHarness())
 		{
 			ClickToStageScene(game, GUEST_BUTTON);
-			GLS.Inst.ConfigData.Domain = DeadServerUrl();
+			GLS.Inst.ConfigData.Domain = GameHarness.DeadServerUrl();
 
-			Restart(game);
+			game.Restart();
 			ClickToStageScene(game, GUEST_BUTTON);
 
 			Assert.Equal(GLConst.E_LOGIN_STATE.GUEST, GLS.Inst.ConfigData.LOGINState);
@@ -191,7 +171,7 @@ public class LoginTests
 			}
 			Server.GameServer.ExpireSessions();
 
-			Restart(game);
+			game.Restart();
 			ClickToStageScene(game, GUEST_BUTTON);
 
 			Assert.Equal(user, GLS.Inst.ConfigData.USERId);
@@ -211,7 +191,7 @@ public class LoginTests
 			Server.GameServer.Stop();
 			Server.GameServer.Start(GameHarness.ServerPort());
 
-			Restart(game);
+			game.Restart();
 			ClickToStageScene(game, GUEST_BUTTON);
 
 			Assert.NotEqual(user, GLS.Inst.ConfigData.USERId);

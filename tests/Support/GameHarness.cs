@@ -22,7 +22,7 @@ public class GameHarness : IDisposable
 		Directory.CreateDirectory(DataPath);
 		EngineHost.DataPath = DataPath;
 		ResetStatics();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + (withServer ? ServerPort() : FreePort()));
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", withServer ? "http://127.0.0.1:" + ServerPort() : DeadServerUrl());
 		if (start)
 			Start();
 	}
@@ -35,6 +35,23 @@ public class GameHarness : IDisposable
 			Server.GameServer.Start(s_Port);
 		}
 		return s_Port;
+	}
+
+	/// <summary>An address on this machine where no server listens.</summary>
+	public static string DeadServerUrl()
+	{
+		return "http://127.0.0.1:" + FreePort();
+	}
+
+	/// <summary>The game started again on the same data folder, as a new process would.</summary>
+	public void Restart(string serverUrl = null)
+	{
+		EngineHost.Reset();
+		EngineHost.DataPath = DataPath;
+		ResetStatics();
+		if (serverUrl != null)
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+		Start();
 	}
 
 	static int FreePort()
