@@ -70,6 +70,11 @@ namespace UnityEngine
 
 		public static int FrameCount { get { return s_FrameCount; } }
 
+		// Network requests (WWW, the HTTP client) whose reply is not in yet, counted with Interlocked.
+		// A test driver may hold the frames while it is above zero, so that a slow machine's reply
+		// still comes within the game's frame-counted timeouts.
+		public static int PendingRequests;
+
 		// ---- running frames ----
 
 		public static void Post(Action a)

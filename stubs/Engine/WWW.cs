@@ -19,6 +19,7 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			System.Threading.Interlocked.Increment(ref EngineHost.PendingRequests);
 			Task.Run(() => Fetch(url));
 		}
 
@@ -65,6 +66,7 @@ namespace UnityEngine
 				m_Error = e.Message;
 			}
 			m_Done = true;
+			System.Threading.Interlocked.Decrement(ref EngineHost.PendingRequests);
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -97,11 +98,13 @@ namespace UnityHTTP
 				return;
 			}
 
+			Interlocked.Increment(ref EngineHost.PendingRequests);
 			Task.Run(() =>
 			{
 				Perform();
 				if (callback != null)
 					EngineHost.Post(() => callback(this));
+				Interlocked.Decrement(ref EngineHost.PendingRequests);
 			});
 		}
 

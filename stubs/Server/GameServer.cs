@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Server
@@ -70,7 +71,8 @@ namespace Server
 				s_Listener = listener;
 				s_State = new GameState(new ServerData());
 				Port = port;
-				Task.Run(() => Serve(listener));
+				// Its own thread: the wait for the next request would hold a pool thread for good.
+				new Thread(() => Serve(listener)) { IsBackground = true }.Start();
 				return port;
 			}
 		}

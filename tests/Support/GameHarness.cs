@@ -46,6 +46,7 @@ public class GameHarness : IDisposable
 	/// <summary>The game started again on the same data folder, as a new process would.</summary>
 	public void Restart(string serverUrl = null)
 	{
+		AwaitReplies();
 		EngineHost.Reset();
 		EngineHost.DataPath = DataPath;
 		ResetStatics();
@@ -111,18 +112,36 @@ public class GameHarness : IDisposable
 	public static bool Until(Func<bool> done, float seconds = 20f)
 	{
 		float end = EngineHost.GameTime + seconds;
+		DateTime held = DateTime.UtcNow;
 		while (!done())
 		{
 			if (EngineHost.GameTime > end)
 				return false;
+			// Game time stands still while a reply is on its way (up to the client's own 10 s),
+			// so a loaded machine cannot run the game's request timeouts out.
+			if (EngineHost.PendingRequests > 0 && (DateTime.UtcNow - held).TotalSeconds < 10)
+			{
+				System.Threading.Thread.Sleep(1);
+				continue;
+			}
+			held = DateTime.UtcNow;
 			EngineHost.Frame();
 			System.Threading.Thread.Sleep((int)(EngineHost.FrameTime * 250f));
 		}
 		return true;
 	}
 
+	/// <summary>Lets replies still on their way come in, so none lands in the next start.</summary>
+	static void AwaitReplies()
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (EngineHost.PendingRequests > 0 && DateTime.UtcNow < end)
+			System.Threading.Thread.Sleep(1);
+	}
+
 	public void Dispose()
 	{
+		AwaitReplies();
 		EngineHost.Reset();
 		try { Directory.Delete(DataPath, true); } catch { }
 	}
