@@ -112,26 +112,21 @@ public class GameHarness : IDisposable
 	public static bool Until(Func<bool> done, float seconds = 20f)
 	{
 		float end = EngineHost.GameTime + seconds;
-		DateTime held = DateTime.UtcNow;
 		while (!done())
 		{
 			if (EngineHost.GameTime > end)
 				return false;
-			// Game time stands still while a reply is on its way (up to the client's own 10 s),
-			// so a loaded machine cannot run the game's request timeouts out.
-			if (EngineHost.PendingRequests > 0 && (DateTime.UtcNow - held).TotalSeconds < 10)
-			{
-				System.Threading.Thread.Sleep(1);
-				continue;
-			}
-			held = DateTime.UtcNow;
+			// Game time stands still while a reply is on its way, so a loaded machine cannot run
+			// the game's request timeouts out.
+			AwaitReplies();
 			EngineHost.Frame();
 			System.Threading.Thread.Sleep((int)(EngineHost.FrameTime * 250f));
 		}
 		return true;
 	}
 
-	/// <summary>Lets replies still on their way come in, so none lands in the next start.</summary>
+	/// <summary>Lets replies still on their way come in (up to the client's own 10 s), before the
+	/// next frame or the next start.</summary>
 	static void AwaitReplies()
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(10);
