@@ -404,7 +404,7 @@ public class LogoScene : FadableScene
         GLS.Inst.NetworkMgr.isConnect(isConnectCallBack);
     }
 
-    void LoginErrorDele()
+    public static void LoginErrorDele()
     {
         // 기존 게임 데이타 삭제
         GLS.Inst.GPGSMgr.LogoutGPGS();

@@ -76,19 +76,12 @@ public class LogoutPopup : PopupBase
 	}
 
 	/// <summary>
-	/// The same wipe as LogoScene's LoginErrorDele: the next login starts as a new install.
+	/// LogoScene's LoginErrorDele wipes the data: the next login starts as a new install.
 	/// </summary>
 	private void OnYesBtnClick()
 	{
 		GLS.Inst.PopupMgr.DestroyPopup(this);
-
-		GLS.Inst.GPGSMgr.LogoutGPGS();
-		PlayerPrefs.DeleteAll();
-		GameDataManager.instance.FileGameDataInit();
-		Network.Common.Variables.cookie = null;
-		GameDataManager.instance.m_nStageSceneChange = 0;
-
-		GLS.Inst.SceneMgr.LaunchScene(SceneType.LogoScene, 0f, true);
+		LogoScene.LoginErrorDele();
 	}
 
 	private void OnNoBtnClick()
