@@ -318,6 +318,7 @@ public class CouponCodePopup : PopupBase
                 // Saved before the result popups are shown, so the new totals persist even if
                 // showing a popup throws into the catch below.
                 GameDataManager.instance.FileGameDataSave();
+                GameDataManager.instance.m_bStageReadyReplay = true;
 
                 // Reward amounts are after minus before, with cash as iap_gold plus reward_gold.
                 // Example: before 10+5, after 30+5 gives nCouponCash 20. Only a positive change

@@ -296,10 +296,6 @@ public class SceneManager : MonoBehaviour
 		}
 		//최초실행 종료
 
-		//한국어빌드 임시처리
-		GLS.Inst.ConfigData.LOCALIZATIONType = 0;
-		//종료
-
 		if (0 == GLS.Inst.ConfigData.LOCALIZATIONType)
 		{
 			//영어

@@ -37,6 +37,9 @@ public class WebViewPopup : PopupBase
             m_WebViewCallBack = null;
         }
         GameObject.Destroy(m_WebViewPopup);
+        // The web view is a separate object from this popup and must be destroyed on its own, or
+        // the page stays on screen.
+        GLS.Inst.WebViewMgr.WebViewDestroy();
         GameDataManager.instance.basePopup = null;
     }
 
@@ -79,9 +82,6 @@ public class WebViewPopup : PopupBase
             m_WebViewCallBack = null;
         }
         GLS.Inst.PopupMgr.DestroyPopup(this);
-        // The web view is a separate object from this popup and must be destroyed on its own, or
-        // the page stays on screen.
-        GLS.Inst.WebViewMgr.WebViewDestroy();
         GLS.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.button_close);
         GameDataManager.instance.m_bSettingsClose = true;
         // Closing returns to settings; the StageScene reference is handed on so the new settings

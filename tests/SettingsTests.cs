@@ -90,6 +90,11 @@ public class SettingsTests
 			Assert.Equal(2, GLS.Inst.ConfigData.LOCALIZATIONType);
 			Assert.Equal("Español", Localization.language);
 			Open("LanguagePopup(Clone)/Popup/QuitSprite", SETTINGS);
+
+			// The next start keeps the choice.
+			game.Restart();
+			Assert.Equal(2, GLS.Inst.ConfigData.LOCALIZATIONType);
+			Assert.Equal("Español", Localization.language);
 		}
 	}
 
@@ -253,6 +258,12 @@ public class SettingsTests
 			Open(SETTINGS + "HelpView/HelpSprite", "WebViewPopup(Clone)/Popup/CloseBtn");
 			Assert.Equal("https://support.example/support/home", WebView.Url);
 			Open("WebViewPopup(Clone)/Popup/CloseBtn", SETTINGS);
+			Assert.Null(WebView.Url);
+
+			// Escape closes the popup, and the page with it.
+			Open(SETTINGS + "HelpView/HelpSprite", "WebViewPopup(Clone)/Popup/CloseBtn");
+			EngineHost.Key(KeyCode.Escape);
+			Assert.True(Until(() => EngineHost.Find("WebViewPopup(Clone)") == null, 3f));
 			Assert.Null(WebView.Url);
 		}
 	}

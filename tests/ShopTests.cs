@@ -322,6 +322,15 @@ public class ShopTests
 			Assert.True(game.RunUntil(() => Shown("CouponCodePopup(Clone)")));
 			Click(game, "CouponCodePopup(Clone)/Popup/NoBtn");
 
+			// Once its popups are closed, the stage screen's top bar shows the coupon's goods.
+			EnterCoupon(game, "WELCOME");
+			Assert.True(game.RunUntil(() => Shown("ItemBuyResultPopup(Clone)") && Idle()));
+			Click(game, "ItemBuyResultPopup(Clone)/Popup/CloseBtn");
+			Assert.True(game.RunUntil(() => Shown("CouponCodePopup(Clone)")));
+			Click(game, "CouponCodePopup(Clone)/Popup/NoBtn");
+			Assert.Equal("3,000", Label("StageSceneUI/TopView/CoffeeBeanBtn/CountLabel"));
+			Assert.Equal(GameDataManager.instance._nowCash.ToString("###,##0"), Label("StageSceneUI/TopView/CashBtn/CountLabel"));
+
 			EnterCoupon(game, "ITEMS3");
 			Assert.True(game.RunUntil(() => Shown("AlertPopup(Clone)/Popup/MessageText/Text")));
 			Assert.Equal("couponUse", Label("AlertPopup(Clone)/Popup/MessageText/Text"));
