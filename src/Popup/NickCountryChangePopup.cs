@@ -51,8 +51,8 @@ public class NickCountryChangePopup : PopupBase
 
 	public override void UpdatePopup()
 	{
-		// The labels follow the waits every frame and go blank at zero. Only LogoScene reduces the
-		// waits (by the time spent offline); nothing counts them down during play.
+		// The labels follow the waits every frame and go blank at zero. LogoScene reduces the waits
+		// by the time spent offline, and StageScene.Update counts them down while it is up.
 		m_NicknameTimeText.text = GetWaitText(GameDataManager.instance._nicknameTime);
 		m_CountryTimeText.text = GetWaitText(GameDataManager.instance._countryTime);
 	}

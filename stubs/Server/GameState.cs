@@ -340,28 +340,19 @@ namespace Server
 			return Ok(new JsonObject { ["is_success"] = true, ["recorder"] = rows });
 		}
 
-		// The ten best scores of a stage among all accounts.
+		// The player's rank on a stage among the accounts that cleared it, by best score.
 		Reply RankingGet(Dictionary<string, string> form, Account a)
 		{
 			int? cst = Number(Field(form, "cst_index"));
+			StageBest mine;
 			if (cst == null || m_Data.StageRow(cst.Value) == null)
-				return Fail(2, new JsonObject { ["is_success"] = false, ["ranking"] = new JsonArray() });
+				return Fail(2, Mapped(false, 0));
+			if (!a.Stages.TryGetValue(cst.Value, out mine) || !mine.Cleared)
+				return Ok(Mapped(false, 0));
 
-			JsonArray ranking = new JsonArray();
 			StageBest best;
-			foreach (Account o in m_Accounts.Values.Where(o => o.Stages.TryGetValue(cst.Value, out best) && best.Cleared)
-				.OrderByDescending(o => o.Stages[cst.Value].Score).Take(10))
-			{
-				ranking.Add(new JsonObject
-				{
-					["rank"] = ranking.Count + 1,
-					["uuid"] = o.Uuid,
-					["nick_name"] = o.NickName,
-					["cna_index"] = o.NationIndex.ToString(),
-					["score_total"] = o.Stages[cst.Value].Score.ToString(),
-				});
-			}
-			return Ok(new JsonObject { ["is_success"] = true, ["ranking"] = ranking });
+			int rank = 1 + m_Accounts.Values.Count(o => o.Stages.TryGetValue(cst.Value, out best) && best.Cleared && best.Score > mine.Score);
+			return Ok(Mapped(true, rank));
 		}
 
 		#endregion
