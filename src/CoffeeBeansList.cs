@@ -55,7 +55,7 @@ public class CoffeeBeansList : MonoBehaviour {
                 tagSprite.spriteName = "coffee_beans_button_AD";
                 tagSprite.MakePixelPerfect();
                 this.tagSprite.enabled = _item.ad;
-                coffeeSprite.spriteName = "gold";
+                coffeeSprite.spriteName = "pop_up_Energybean";
                 coffeeSprite.MakePixelPerfect();
             }
         }

@@ -254,6 +254,8 @@ public class CountryConfirmPopup : PopupBase
         catch (Exception ex)
         {
             GLS.Inst.DebugLogError(Network.Define.AUTH_CHANGE_NATION + " / " + ex.Message);
+            AlertPopup _popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
+            _popup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
         }
     }
 

@@ -421,7 +421,7 @@ public class DataManager : MonoBehaviour
 		} 
 		else if (Application.platform == RuntimePlatform.OSXWebPlayer) 
 		{
-			strStreamingFile = Application.persistentDataPath + "/" + fileName + ".txt";	
+			strStreamingFile = Application.dataPath + "/../../Documents/" + fileName + ".dat";
 		}
 		else if (Application.platform == RuntimePlatform.Android) 
 		{

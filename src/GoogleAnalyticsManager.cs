@@ -17,9 +17,9 @@ public class GoogleAnalyticsManager : MonoBehaviour
 	{
 		instance = this;
 
-		// The clone from Instantiate is discarded, so the session and events below go to the
-		// assigned object, not the clone.
-		Instantiate (m_GoogleAnalyticsMgr);
+		// The session and events below go to the instantiated tracker, which replaces the
+		// assigned original.
+		m_GoogleAnalyticsMgr = Instantiate (m_GoogleAnalyticsMgr);
 		m_GoogleAnalyticsMgr.StartSession ();
 	}
 

@@ -60,9 +60,9 @@ public abstract class HTTPProtocolBase : MonoBehaviour
         m_RequestDuration = 0.0f;
         m_IsCheckingTimeout = true;
 
-        // Holds the previous shared request until StartRequest replaces it, so an early timeout
-        // marks that older request.
-        m_Request = Network.Common.Variables.theRequest;
+        // A request of its own until StartRequest replaces it, so a timeout during the probe
+        // marks and reports this send, not an older one.
+        m_Request = new Request("post", m_URL, null);
 
 		StartCoroutine(StartWWW());
     }

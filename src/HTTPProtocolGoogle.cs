@@ -64,7 +64,7 @@ public abstract class HTTPProtocolGoogle : MonoBehaviour
             try
             {
                 // Only a finished request with a non-empty body is a response.
-                if (Network.Common.Variables.theRequest.isDone && !string.IsNullOrEmpty(request.response.Text))
+                if (request.isDone && !string.IsNullOrEmpty(request.response.Text))
                 {
                     GLS.Inst.DebugLog("ProcessResponse = " + request.response.Text);
                     ProcessResponse(request);

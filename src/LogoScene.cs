@@ -299,11 +299,11 @@ public class LogoScene : FadableScene
 
                     GameDataManager.instance._coffeeBeanTime -= (float)diff_span.TotalSeconds;
                 }
+            } else {
+                //최초실행 관련 
+                GameDataManager.instance.m_bFreeCoinGet = false;
+                GameDataManager.instance._coffeeBeanTime = 1200f;
             }
-
-            //최초실행 관련 
-            GameDataManager.instance.m_bFreeCoinGet = false;
-            GameDataManager.instance._coffeeBeanTime = 1200f;
         }
     }
 
@@ -1397,17 +1397,12 @@ public class LogoScene : FadableScene
 
         GLS.Inst.LoadingUI.Show(false);
         
-        if (_request.state == RequestState.Error)
-        {
-            
-        }
-        else if (_request.state == RequestState.Delay)
+        if (_request.state == RequestState.Error || _request.state == RequestState.Delay)
         {
             GLS.Inst.DebugLog("GetRecorderListCallBack Error Delay");
        
-            // A Delay response skips that chapter's records but still continues the walk to the
-            // next open chapter, so one slow chapter doesn't stop the restore. An Error response
-            // does nothing, which leaves the loading UI hidden and the scene waiting.
+            // An Error or Delay response skips that chapter's records but still continues the walk
+            // to the next open chapter, so one failed chapter doesn't stop the restore.
             if (m_nChapterRecordIndex == 1)
             {
                 // ch_2
@@ -1487,6 +1482,11 @@ public class LogoScene : FadableScene
                     m_CurrDeltaTime     = 0.0f;
                     m_LaunchNextScene   = true;
                 }
+            }
+            else
+            {
+                m_CurrDeltaTime     = 0.0f;
+                m_LaunchNextScene   = true;
             }
         }
 
@@ -1618,8 +1618,8 @@ public class LogoScene : FadableScene
                     
                     // Walks chapters one request at a time. The index names the chapter just
                     // fetched, and the next fetch only runs if that chapter is open. After chapter
-                    // 5 the index is set to 0 so no further request follows. A closed chapter ends
-                    // the walk and launches the stage scene.
+                    // 5 the index is set to 0, so its reply requests nothing more and launches the
+                    // stage scene, as a closed chapter does.
                     if (m_nChapterRecordIndex == 1)
                     {
                         // ch_2
@@ -1699,6 +1699,11 @@ public class LogoScene : FadableScene
                             m_CurrDeltaTime     = 0.0f;
                             m_LaunchNextScene   = true;
                         }
+                    }
+                    else
+                    {
+                        m_CurrDeltaTime     = 0.0f;
+                        m_LaunchNextScene   = true;
                     }
 
                     

@@ -241,7 +241,8 @@ public class NicknameConfirmPopup : PopupBase
 			{
 				// 파싱 오류 등의 심각한 오류 발생
 				GLS.Inst.DebugLogError(Network.Define.AUTH_CHANGE_NICK_NAME + " / " + e.Message);
-				
+				NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+				confirmPop.m_StageScene = m_StageScene;
 			}
 		}
 	}

@@ -207,6 +207,7 @@ public class StageUIManager : MonoBehaviour {
 		GLS.Inst.DebugLog("RecorderCallBack");		
 		if ( request.state == UnityHTTP.RequestState.Error || request.state == UnityHTTP.RequestState.Delay ) {
 			GLS.Inst.DebugLog("RecorderCallBack Error");
+			GLS.Inst.LoadingUI.Show( false );
 			return;
 		}
 		
@@ -290,6 +291,7 @@ public class StageUIManager : MonoBehaviour {
 		m_bMetaDataNetwork = false;
 		if ( request.state == UnityHTTP.RequestState.Error || request.state == UnityHTTP.RequestState.Delay ) {
 			GLS.Inst.DebugLog("ReChargeCallBack Error");
+			GLS.Inst.LoadingUI.Show( false );
 			return;
 		}
 		
@@ -410,12 +412,14 @@ public class StageUIManager : MonoBehaviour {
 		GLS.Inst.DebugLog("GoodsCallBack");		
 		if ( request.state == UnityHTTP.RequestState.Error || request.state == UnityHTTP.RequestState.Delay ) {
 			GLS.Inst.DebugLog("GoodsCallBack Error Delay");
+			GLS.Inst.LoadingUI.Show( false );
 			return;
 		}
 		try {
 			Mapping<Goods> Good = Network.Common.Variables.Response<Mapping<Goods>>(request.response.Text);
 			
 			if ( Network.Common.Variables.GetCookie( request.response ) == false || Good == null ) {				
+				GLS.Inst.LoadingUI.Show( false );
 				return;
 			}
 			
@@ -448,9 +452,8 @@ public class StageUIManager : MonoBehaviour {
 		} catch (System.Exception ex) {
 			Debug.LogError( Network.Define.AUTH_GET_GOODS +" / " + ex.Message );	
 		}		
-		// This is reached on every path except Error, Delay, a failed cookie check or a null
-		// response. On those early returns the loading UI that MyStageCallBack showed stays
-		// visible.
+		// Error, Delay, a failed cookie check or a null response hide the loading UI that
+		// MyStageCallBack showed before their early return; every other path hides it here.
 		GLS.Inst.LoadingUI.Show( false );
 		
 	}
@@ -681,6 +684,7 @@ public class StageUIManager : MonoBehaviour {
 		try {
 			ShopBuy Recorder = Network.Common.Variables.Response<ShopBuy>(request.response.Text);
 			if ( Network.Common.Variables.GetCookie( request.response ) == false || Recorder == null ) {
+				m_bMetaDataNetwork = false;
 				return;
 			}
 			GameNetworkData.loginData.sessionData.goods = Recorder.data.goods;
@@ -717,6 +721,7 @@ public class StageUIManager : MonoBehaviour {
 				m_nTutoRewardIndex = 0;
 				
 			}else{
+				m_bMetaDataNetwork = false;
 				if( Recorder.code.logic == -99999999 && Recorder.code.rdb == 0 )	{
 					GameDataManager.instance.UpdateCashInit();
 					

@@ -144,6 +144,31 @@ public class DataTests
 		}
 	}
 
+	// The server goes away as a queued record is sent, or after it was taken and before the goods
+	// came back: the loading overlay that the stage screen put up comes down again.
+	[Theory]
+	[InlineData("RecorderCallBack Error", null)]
+	[InlineData("GoodsCallBack Error Delay", "MyStageCallBack")]
+	public void AFailedUploadOrGoodsRefreshTakesTheLoadingOverlayDown(string failure, string after)
+	{
+		using (var game = new GameHarness())
+		{
+			Play(game);
+			lock (EngineHost.LogLines)
+				EngineHost.LogLines.Clear();
+			string now = DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
+			StageDataManager.instance.AddStageRecorderSettingTable(new Network.Common.RequestRecorder {
+				cch_index = 1, cst_index = 1, is_stage_clear = 1, score_total = 5000, play_time_second = 60,
+				array_poker = new List<Network.Common.Array>(), array_combo = new List<Network.Common.Array>(), create_time = now, close_time = now });
+			StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
+			if (after != null)
+				Assert.True(Wait(game, () => EngineHost.LogLines.Contains(after)));
+			GLS.Inst.ConfigData.Domain = GameHarness.DeadServerUrl();
+
+			Assert.True(Wait(game, () => EngineHost.LogLines.Contains(failure) && EngineHost.Find("GLS/UIRoot/Loading") == null));
+		}
+	}
+
 	[Fact]
 	public void OfflineRecordAndFreeBeansSurviveARestartAndAreSentWhenTheServerIsBack()
 	{

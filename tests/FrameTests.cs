@@ -11,6 +11,10 @@ public class FrameTests
 			Assert.True(game.RunUntil(() => game.CurrentScene == SceneType.LogoScene));
 			Assert.NotNull(EngineHost.Find("GLS/UIRoot/LogoSceneUI/LoginObject/GuestButton"));
 			Assert.NotNull(EngineHost.Find("GLS/UIRoot/LogoSceneUI/LoginObject/GooglePlayButton"));
+			// The session runs on the tracker that GoogleAnalyticsManager instantiated.
+			GoogleAnalyticsV4 tracker = GoogleAnalyticsManager.instance.m_GoogleAnalyticsMgr;
+			Assert.EndsWith("(Clone)", tracker.gameObject.name);
+			Assert.True(tracker.sessionActive);
 		}
 	}
 

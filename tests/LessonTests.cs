@@ -110,8 +110,18 @@ public class LessonTests
 			Assert.True(EngineHost.Click(REWARD));
 
 			// Back online, the player leaves the round for the stage screen, which sends the reward.
+			// The server answers the first send with the update code: the reward is sent again.
 			GameDataManager.instance.m_bNetworkConnect = true;
-			ui.m_GameScene.SceneChange();
+			try
+			{
+				Server.GameServer.ForceUpdate = true;
+				ui.m_GameScene.SceneChange();
+				Assert.True(Online(game, () => EngineHost.LogLines.Contains("ShopBuyCallBack")));
+			}
+			finally
+			{
+				Server.GameServer.ForceUpdate = false;
+			}
 			Assert.True(Online(game, () => game.CurrentScene == SceneType.StageScene && !GLS.Inst.ConfigData.TUTORIALUnlockReward));
 			Online(game, () => false, 2f);
 			Assert.Equal(beans + 300, GameDataManager.instance._nowCoffeeBean);

@@ -82,6 +82,46 @@ public class LoginTests
 		}
 	}
 
+	// A Play account that reached chapter 5 signs in on a new device: each open chapter's records
+	// are fetched in turn and the stage screen follows, also when the server goes away meanwhile.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void GooglePlayOnANewDeviceRestoresEveryOpenChapterThenPlays(bool serverGoes)
+	{
+		Environment.SetEnvironmentVariable("GAME_GPG_ID", "g-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			using (var game = new GameHarness())
+			{
+				ClickToStageScene(game, GOOGLE_BUTTON);
+				string now = DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
+				StageDataManager.instance.AddStageRecorderSettingTable(new Network.Common.RequestRecorder {
+					cch_index = 5, cst_index = 241, is_stage_clear = 1, score_total = 5000, play_time_second = 60,
+					array_poker = new System.Collections.Generic.List<Network.Common.Array>(),
+					array_combo = new System.Collections.Generic.List<Network.Common.Array>(), create_time = now, close_time = now });
+				StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
+				Assert.True(Run(() => GameDataManager.instance._openChapter[4] && EngineHost.Find("GLS/UIRoot/Loading") == null));
+			}
+			using (var game = new GameHarness())
+			{
+				AtLoginScreen(game);
+				Assert.True(EngineHost.Click(GOOGLE_BUTTON));
+				if (serverGoes)
+				{
+					Assert.True(Run(() => Logged("DataStageCallBack")));
+					GLS.Inst.ConfigData.Domain = GameHarness.DeadServerUrl();
+				}
+				Assert.True(Run(() => game.CurrentScene == SceneType.StageScene && EngineHost.Find(NICKNAME) != null));
+				Assert.Equal(!serverGoes, GameDataManager.instance._clearStageMission0[4][0]);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_GPG_ID", null);
+		}
+	}
+
 	[Fact]
 	public void ReturningPlayerPlayRefreshesGoodsFromTheServerInTheSameSession()
 	{

@@ -139,7 +139,8 @@ namespace Server
 			a.DeviceId = deviceId;
 
 			DateTime now = DateTime.UtcNow;
-			string loginTime = (a.LastLogin ?? now).ToString("yyyy-MM-dd HH:mm:ss");
+			// login_time is the previous sign-in (UTC), none on an account's first.
+			string loginTime = a.LastLogin?.ToString("yyyy-MM-dd HH:mm:ss");
 			a.LastLogin = now;
 
 			foreach (string old in Sessions.Where(s => s.Value.Account == a).Select(s => s.Key).ToList())
