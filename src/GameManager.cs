@@ -178,8 +178,8 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	void CheckTimeBonus()
 	{
-		if (deckSlot [0].CardCount <= deckSlot[0].CardCount - (timeBonusLine * 3) && deckSlot [1].CardCount <= deckSlot[1].CardCount - (timeBonusLine * 3) && deckSlot [2].CardCount <= deckSlot[2].CardCount - (timeBonusLine * 3)  &&
-			deckSlot [3].CardCount <= deckSlot[3].CardCount - (timeBonusLine * 3) && deckSlot [4].CardCount <= deckSlot[4].CardCount - (timeBonusLine * 3)  && deckSlot [5].CardCount <= deckSlot[5].CardCount - (timeBonusLine * 3)  && deckSlot [6].CardCount <= deckSlot[6].CardCount - (timeBonusLine * 3)) 
+		if (deckSlot [0].CardCount <= GameDataManager.instance.m_nRowTotal[0] - (timeBonusLine * 3) && deckSlot [1].CardCount <= GameDataManager.instance.m_nRowTotal[1] - (timeBonusLine * 3) && deckSlot [2].CardCount <= GameDataManager.instance.m_nRowTotal[2] - (timeBonusLine * 3)  &&
+			deckSlot [3].CardCount <= GameDataManager.instance.m_nRowTotal[3] - (timeBonusLine * 3) && deckSlot [4].CardCount <= GameDataManager.instance.m_nRowTotal[4] - (timeBonusLine * 3)  && deckSlot [5].CardCount <= GameDataManager.instance.m_nRowTotal[5] - (timeBonusLine * 3)  && (GameDataManager.instance.m_nRowMax == 6 || deckSlot [6].CardCount <= GameDataManager.instance.m_nRowTotal[6] - (timeBonusLine * 3))) 
 		{
 			timeBonusLine++;
 			// Each award gives 15 seconds, plus 5 more if a PLUS_TIME item sits in any of the four

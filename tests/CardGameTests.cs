@@ -577,6 +577,24 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void TimeAttackAddsFifteenSecondsOnceEveryColumnIsThreeCardsDown()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			GameDataManager.instance.m_nStageType = GLConst.E_STAGE_TYPE.TIME_ATTACK;
+			gm.m_GameScene.GameUIMgr.m_fGameTime = 30f;
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, gm.deckSlot.Select((c, i) => i == 0 ? new[] { F(8), F(2) } : new[] { F(2) }).ToArray(), F(9));
+
+			EngineHost.Seconds(1f);
+			Assert.InRange(gm.m_GameScene.GameUIMgr.m_fGameTime, 28f, 30f);
+			Tap(gm.deckSlot[0]);
+			Assert.InRange(gm.m_GameScene.GameUIMgr.m_fGameTime, 42f, 44f);
+			Assert.True(NoErrors(), string.Join("\n", EngineHost.LogLines));
+		}
+	}
+
+	[Fact]
 	public void TheResultGoesToTheServerThenNextStageOrIntoTheOfflineQueue()
 	{
 		using (var game = new GameHarness())
