@@ -239,8 +239,8 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 
-			// Loss: the stock is empty and no column's top card fits any foundation. The 6-column
-			// branch waits while a wild card is armed, because that card can still place anywhere.
+			// Loss: the stock is empty and no column's top card fits any foundation. Both branches
+			// wait while a wild card is armed, because that card can still place anywhere.
 			if (!dealer.HasCards) {
 				if (m_GameScene.GameState == GameSceneState.GameStart && !m_GameScene.GameMgr.gameItemWildCard) 
 				{
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour {
 			}
 
 			if (!dealer.HasCards) {
-				if (m_GameScene.GameState == GameSceneState.GameStart) {
+				if (m_GameScene.GameState == GameSceneState.GameStart && !m_GameScene.GameMgr.gameItemWildCard) {
 					if (checkDeckFromLock (deckSlot [0]) == -1
 					    && checkDeckFromLock (deckSlot [1]) == -1
 					    && checkDeckFromLock (deckSlot [2]) == -1

@@ -379,6 +379,20 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void OnSevenColumnsAWildCardArmedAfterTheStockRanOutWaitsForItsTap()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, chapter: 2, before: () => Items(3, 0, 0));
+			Table(gm, new[] { F(5), -1, -1, -1, -1 }, new[] { new[] { F(10), F(2) } });
+
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/WildCardSprite"));
+			Tap(gm.deckSlot[0], 1.2f);
+			Assert.Equal(F(10), gm.lockSlot[0].LockValue());
+		}
+	}
+
+	[Fact]
 	public void UndoPutsBackAMoveToTheFifthFoundationAndAWholeDraw()
 	{
 		using (var game = new GameHarness())
