@@ -2431,6 +2431,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	void MyStageCallBack(UnityHTTP.Request request)
 	{
+		GLS.Inst.LoadingUI.Show (false);
 		GLS.Inst.DebugLog ("MyStageCallBack");
 		if (request.state == UnityHTTP.RequestState.Error)
 		{

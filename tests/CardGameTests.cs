@@ -641,6 +641,22 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void AStageFetchFailingAfterTheSaveLeavesNoLoadingScreen()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(8) }), F(2));
+			Tap(gm.deckSlot[0]);
+			// The record is taken; the server is gone before the stage fetch that follows.
+			Assert.True(game.RunUntil(() => StageDataManager.instance.m_ListStageRecorderSettingTable.recorder.Count == 0, 40f));
+			GLS.Inst.ConfigData.Domain = "http://127.0.0.1:1";
+			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
+			Assert.Null(EngineHost.Find("GLS/UIRoot/Loading"));
+		}
+	}
+
+	[Fact]
 	public void TheAutoBoardPlaysTheRoundByItself()
 	{
 		using (var game = new GameHarness())
