@@ -1228,7 +1228,7 @@ public class GameManager : MonoBehaviour {
 		int[] lockIndex = new int[5];
 		if (dealer.CardCount <= 0) 
 		{
-			yield return new WaitForSeconds (0f);
+			yield break;
 		}
 
 		int autoIndex = 0;
@@ -2063,7 +2063,7 @@ public class GameManager : MonoBehaviour {
 								}
 							}
 
-							if (index > 0) 
+							if (index != -1) 
 							{
 								break;
 							}
@@ -2198,7 +2198,7 @@ public class GameManager : MonoBehaviour {
 							}
 						}
 
-						if (index > 0) 
+						if (index != -1) 
 						{
 							break;
 						}
