@@ -270,6 +270,7 @@ public class GamePausePopup : PopupBase
 		m_bGameStartFlag = true;
 		m_GameStartCoffeeBean = m_PopupParentObj.transform.FindChild ("StartView").GetComponent<UISprite> ();
 		m_GameStartPos = m_GameStartCoffeeBean.transform.localPosition;
+		m_CurrColor = m_GameStartCoffeeBean.color;
 		m_GameStartCoffeeBean.gameObject.SetActive (true);
 	}
 

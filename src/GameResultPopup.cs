@@ -693,6 +693,7 @@ public class GameResultPopup : PopupBase
         m_bGameStartFlag = true;
         m_GameStartCoffeeBean = m_PopupParentObj.transform.FindChild("Button/StartView").GetComponent<UISprite>();
         m_GameStartPos = m_GameStartCoffeeBean.transform.localPosition;
+        m_CurrColor = m_GameStartCoffeeBean.color;
         m_GameStartCoffeeBean.gameObject.SetActive(true);
     }
 

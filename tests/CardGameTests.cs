@@ -558,6 +558,8 @@ public class CardGameTests
 			Assert.True(EngineHost.Click("GameSceneUI/PauseView/PauseBackSprite"));
 			EngineHost.Frames(2);
 			Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/RetryView/OnBtn"));
+			// The bean rises and fades in its own tint.
+			Assert.Equal(Color.white.r, EngineHost.Find("GamePausePopup(Clone)/Popup/StartView").GetComponent<UISprite>().color.r);
 			Assert.True(game.RunUntil(() => gm.m_GameScene.GameState == GameSceneState.GameReady && gm.dealer.CardCount == 16, 40f));
 			Assert.True(GameDataManager.instance._nowCoffeeBean < beans);
 
