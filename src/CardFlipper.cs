@@ -7,6 +7,8 @@ public class CardFlipper : MonoBehaviour
 	public float duration = 0.5f;
 	
 	private CardModel cardModel;
+	// The flip started last, kept so that a new flip stops the one still running.
+	private IEnumerator flip;
 	
 	
 	void Awake()
@@ -16,8 +18,12 @@ public class CardFlipper : MonoBehaviour
 	
 	public void FlipCard(int cardIndex)
 	{
-		this.StopCoroutine( Flip(cardIndex) );
-		this.StartCoroutine( Flip(cardIndex) );
+		if (flip != null)
+		{
+			this.StopCoroutine( flip );
+		}
+		flip = Flip(cardIndex);
+		this.StartCoroutine( flip );
 	}
 	
 	/// <summary>

@@ -11,10 +11,19 @@ public class CardShake : MonoBehaviour
 	
 	private float posX;
 	
+	// The shakes started last, kept so that a new call stops the one still running.
+	private IEnumerator shake;
+	private IEnumerator shakeUp;
+	private IEnumerator shakeObj;
+	
 	public void ShakeCard()
 	{
-		this.StopCoroutine( Shake() );
-		this.StartCoroutine( Shake() );
+		if (shake != null)
+		{
+			this.StopCoroutine( shake );
+		}
+		shake = Shake();
+		this.StartCoroutine( shake );
 	}
 	
 	private IEnumerator Shake()
@@ -55,8 +64,12 @@ public class CardShake : MonoBehaviour
 	
 	public void ShakeUpCard()
 	{
-		this.StopCoroutine( ShakeUp() );
-		this.StartCoroutine( ShakeUp() );
+		if (shakeUp != null)
+		{
+			this.StopCoroutine( shakeUp );
+		}
+		shakeUp = ShakeUp();
+		this.StartCoroutine( shakeUp );
 	}
 	
 	private IEnumerator ShakeUp()
@@ -97,10 +110,17 @@ public class CardShake : MonoBehaviour
 	public void ShakeObject()
 	{
 		// The starting x is saved here and restored at the end, unlike the other shakes, which
-		// reset to 0.
-		posX = transform.localPosition.x;
-		this.StopCoroutine( ShakeObj() );
-		this.StartCoroutine( ShakeObj() );
+		// reset to 0. A call during a shake keeps the x saved when that shake began.
+		if (shakeObj != null)
+		{
+			this.StopCoroutine( shakeObj );
+		}
+		else
+		{
+			posX = transform.localPosition.x;
+		}
+		shakeObj = ShakeObj();
+		this.StartCoroutine( shakeObj );
 	}
 	
 	private IEnumerator ShakeObj()
@@ -147,5 +167,6 @@ public class CardShake : MonoBehaviour
 		}
 		
 		transform.localPosition = new Vector3(posX, transform.localPosition.y, transform.localPosition.z);
+		shakeObj = null;
 	}
 }

@@ -242,6 +242,21 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void ShakingAnObjectAgainMidShakeLeavesItWhereItWas()
+	{
+		using (new GameHarness(withServer: false, start: false))
+		{
+			CardShake shake = new GameObject("Board").AddComponent<CardShake>();
+			shake.transform.localPosition = new Vector3(5f, 0f, 0f);
+			shake.ShakeObject();
+			EngineHost.Seconds(0.1f);
+			shake.ShakeObject();
+			EngineHost.Seconds(2f);
+			Assert.Equal(5f, shake.transform.localPosition.x);
+		}
+	}
+
+	[Fact]
 	public void MovesInARowPayComboBonusesUntilTwoMissesEndTheCombo()
 	{
 		using (var game = new GameHarness())
