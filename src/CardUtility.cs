@@ -20,9 +20,10 @@ public class CardUtility : MonoBehaviour {
 		s_Instance = this;
 	}
 	
-	void Start()
+	void OnEnable()
 	{
 		// All slots start at -1 so the first scored hand always differs from the stored signature.
+		// Filled as the component is added, so GetClass's new instance can score at once.
 		m_CheckPoker = new int[5];
 		
 		for (int i = 0; i < 5; ++i)

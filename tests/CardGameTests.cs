@@ -218,6 +218,13 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void ANewPokerUtilityScoresAHandBeforeItsFirstFrame()
+	{
+		using (new GameHarness(withServer: false, start: false))
+			Assert.Equal(GLConst.E_POKER_ANSWER.TWO_PAIR, CardUtility.GetClass().getResultText(Foundations("7s 7h 9c 9d Ks")));
+	}
+
+	[Fact]
 	public void TapOnColumnMovesANeighbourRankToAFoundationAndShakesAnyOther()
 	{
 		using (var game = new GameHarness())
