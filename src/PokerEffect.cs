@@ -131,7 +131,7 @@ public class PokerEffect : MonoBehaviour
 			localPosition.x += 1000f*Time.deltaTime;
 			transform.localPosition = localPosition;
 
-			if( m_FadeInDeltaTime < 1.50f ) {
+			if( m_StopTime <= 3.0f ) {
 				m_FadeInDeltaTime += Time.deltaTime;
 				float angle =  m_FadeInDeltaTime/1.50f *0.5f*3.1415926f;
 				m_CurrColor.a = 1.0f - Mathf.Sin(angle);
