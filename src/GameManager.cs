@@ -178,8 +178,8 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	void CheckTimeBonus()
 	{
-		if (deckSlot [0].CardCount <= deckSlot[0].CardCount - (timeBonusLine * 3) && deckSlot [1].CardCount <= deckSlot[1].CardCount - (timeBonusLine * 3) && deckSlot [2].CardCount <= deckSlot[2].CardCount - (timeBonusLine * 3)  &&
-			deckSlot [3].CardCount <= deckSlot[3].CardCount - (timeBonusLine * 3) && deckSlot [4].CardCount <= deckSlot[4].CardCount - (timeBonusLine * 3)  && deckSlot [5].CardCount <= deckSlot[5].CardCount - (timeBonusLine * 3)  && deckSlot [6].CardCount <= deckSlot[6].CardCount - (timeBonusLine * 3)) 
+		if (deckSlot [0].CardCount <= GameDataManager.instance.m_nRowTotal[0] - (timeBonusLine * 3) && deckSlot [1].CardCount <= GameDataManager.instance.m_nRowTotal[1] - (timeBonusLine * 3) && deckSlot [2].CardCount <= GameDataManager.instance.m_nRowTotal[2] - (timeBonusLine * 3)  &&
+			deckSlot [3].CardCount <= GameDataManager.instance.m_nRowTotal[3] - (timeBonusLine * 3) && deckSlot [4].CardCount <= GameDataManager.instance.m_nRowTotal[4] - (timeBonusLine * 3)  && deckSlot [5].CardCount <= GameDataManager.instance.m_nRowTotal[5] - (timeBonusLine * 3)  && (GameDataManager.instance.m_nRowMax == 6 || deckSlot [6].CardCount <= GameDataManager.instance.m_nRowTotal[6] - (timeBonusLine * 3))) 
 		{
 			timeBonusLine++;
 			// Each award gives 15 seconds, plus 5 more if a PLUS_TIME item sits in any of the four
@@ -239,8 +239,8 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 
-			// Loss: the stock is empty and no column's top card fits any foundation. The 6-column
-			// branch waits while a wild card is armed, because that card can still place anywhere.
+			// Loss: the stock is empty and no column's top card fits any foundation. Both branches
+			// wait while a wild card is armed, because that card can still place anywhere.
 			if (!dealer.HasCards) {
 				if (m_GameScene.GameState == GameSceneState.GameStart && !m_GameScene.GameMgr.gameItemWildCard) 
 				{
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour {
 			}
 
 			if (!dealer.HasCards) {
-				if (m_GameScene.GameState == GameSceneState.GameStart) {
+				if (m_GameScene.GameState == GameSceneState.GameStart && !m_GameScene.GameMgr.gameItemWildCard) {
 					if (checkDeckFromLock (deckSlot [0]) == -1
 					    && checkDeckFromLock (deckSlot [1]) == -1
 					    && checkDeckFromLock (deckSlot [2]) == -1
@@ -1228,7 +1228,7 @@ public class GameManager : MonoBehaviour {
 		int[] lockIndex = new int[5];
 		if (dealer.CardCount <= 0) 
 		{
-			yield return new WaitForSeconds (0f);
+			yield break;
 		}
 
 		int autoIndex = 0;
@@ -2063,7 +2063,7 @@ public class GameManager : MonoBehaviour {
 								}
 							}
 
-							if (index > 0) 
+							if (index != -1) 
 							{
 								break;
 							}
@@ -2198,7 +2198,7 @@ public class GameManager : MonoBehaviour {
 							}
 						}
 
-						if (index > 0) 
+						if (index != -1) 
 						{
 							break;
 						}
@@ -2431,6 +2431,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	void MyStageCallBack(UnityHTTP.Request request)
 	{
+		GLS.Inst.LoadingUI.Show (false);
 		GLS.Inst.DebugLog ("MyStageCallBack");
 		if (request.state == UnityHTTP.RequestState.Error)
 		{

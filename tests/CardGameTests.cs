@@ -218,6 +218,13 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void ANewPokerUtilityScoresAHandBeforeItsFirstFrame()
+	{
+		using (new GameHarness(withServer: false, start: false))
+			Assert.Equal(GLConst.E_POKER_ANSWER.TWO_PAIR, CardUtility.GetClass().getResultText(Foundations("7s 7h 9c 9d Ks")));
+	}
+
+	[Fact]
 	public void TapOnColumnMovesANeighbourRankToAFoundationAndShakesAnyOther()
 	{
 		using (var game = new GameHarness())
@@ -238,6 +245,21 @@ public class CardGameTests
 			Assert.Equal(2, gm.deckSlot[1].CardCount);
 			Assert.Equal(F(8, 1), gm.lockSlot[0].LockValue());
 			Assert.Equal(100, Score);
+		}
+	}
+
+	[Fact]
+	public void ShakingAnObjectAgainMidShakeLeavesItWhereItWas()
+	{
+		using (new GameHarness(withServer: false, start: false))
+		{
+			CardShake shake = new GameObject("Board").AddComponent<CardShake>();
+			shake.transform.localPosition = new Vector3(5f, 0f, 0f);
+			shake.ShakeObject();
+			EngineHost.Seconds(0.1f);
+			shake.ShakeObject();
+			EngineHost.Seconds(2f);
+			Assert.Equal(5f, shake.transform.localPosition.x);
 		}
 	}
 
@@ -375,6 +397,20 @@ public class CardGameTests
 			Assert.Contains("item_no_more", Shown("GameSceneUI/ItemJunkView"));
 			Assert.False(gm.gameItemWildCard);
 			Assert.Equal(1, GameDataManager.instance._nowItem[0]);
+		}
+	}
+
+	[Fact]
+	public void OnSevenColumnsAWildCardArmedAfterTheStockRanOutWaitsForItsTap()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game, chapter: 2, before: () => Items(3, 0, 0));
+			Table(gm, new[] { F(5), -1, -1, -1, -1 }, new[] { new[] { F(10), F(2) } });
+
+			Assert.True(EngineHost.Click("GameSceneUI/ItemView/WildCardSprite"));
+			Tap(gm.deckSlot[0], 1.2f);
+			Assert.Equal(F(10), gm.lockSlot[0].LockValue());
 		}
 	}
 
@@ -544,6 +580,8 @@ public class CardGameTests
 			Assert.True(EngineHost.Click("GameSceneUI/PauseView/PauseBackSprite"));
 			EngineHost.Frames(2);
 			Assert.True(EngineHost.Click("GamePausePopup(Clone)/Popup/RetryView/OnBtn"));
+			// The bean rises and fades in its own tint.
+			Assert.Equal(Color.white.r, EngineHost.Find("GamePausePopup(Clone)/Popup/StartView").GetComponent<UISprite>().color.r);
 			Assert.True(game.RunUntil(() => gm.m_GameScene.GameState == GameSceneState.GameReady && gm.dealer.CardCount == 16, 40f));
 			Assert.True(GameDataManager.instance._nowCoffeeBean < beans);
 
@@ -577,6 +615,24 @@ public class CardGameTests
 	}
 
 	[Fact]
+	public void TimeAttackAddsFifteenSecondsOnceEveryColumnIsThreeCardsDown()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			GameDataManager.instance.m_nStageType = GLConst.E_STAGE_TYPE.TIME_ATTACK;
+			gm.m_GameScene.GameUIMgr.m_fGameTime = 30f;
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, gm.deckSlot.Select((c, i) => i == 0 ? new[] { F(8), F(2) } : new[] { F(2) }).ToArray(), F(9));
+
+			EngineHost.Seconds(1f);
+			Assert.InRange(gm.m_GameScene.GameUIMgr.m_fGameTime, 28f, 30f);
+			Tap(gm.deckSlot[0]);
+			Assert.InRange(gm.m_GameScene.GameUIMgr.m_fGameTime, 42f, 44f);
+			Assert.True(NoErrors(), string.Join("\n", EngineHost.LogLines));
+		}
+	}
+
+	[Fact]
 	public void TheResultGoesToTheServerThenNextStageOrIntoTheOfflineQueue()
 	{
 		using (var game = new GameHarness())
@@ -605,6 +661,22 @@ public class CardGameTests
 			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			Assert.Contains(Network.Define.RECORDER_SET, StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
 			Assert.Single(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
+		}
+	}
+
+	[Fact]
+	public void AStageFetchFailingAfterTheSaveLeavesNoLoadingScreen()
+	{
+		using (var game = new GameHarness())
+		{
+			GameManager gm = Play(game);
+			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(8) }), F(2));
+			Tap(gm.deckSlot[0]);
+			// The record is taken; the server is gone before the stage fetch that follows.
+			Assert.True(game.RunUntil(() => StageDataManager.instance.m_ListStageRecorderSettingTable.recorder.Count == 0, 40f));
+			GLS.Inst.ConfigData.Domain = "http://127.0.0.1:1";
+			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
+			Assert.Null(EngineHost.Find("GLS/UIRoot/Loading"));
 		}
 	}
 
