@@ -170,10 +170,6 @@ public class SoundManager : MonoBehaviour
 
         // The loop flag and the current loop are recorded even while music is off, so turning
         // music on later can start this source.
-        if (null != m_CurrLoopAudioSrc)
-        {
-            m_CurrLoopAudioSrc.loop = false;
-        }
         m_GameSceneAudioSrc.loop = true;
         m_CurrLoopAudioSrc = m_GameSceneAudioSrc;
         // Fixed volume for game-scene music; the source keeps this setting until it is changed
@@ -212,12 +208,7 @@ public class SoundManager : MonoBehaviour
 				break;
             case PlayType.Loop:
                 // The loop flag and the current loop are recorded even while music is off, so
-                // turning music on later can start this source. The previous loop gives up its
-                // flag, so PlayLoopSounds restarts only the current one.
-                if (null != m_CurrLoopAudioSrc)
-                {
-                    m_CurrLoopAudioSrc.loop = false;
-                }
+                // turning music on later can start this source.
                 audioSrc.loop = true;
                 m_CurrLoopAudioSrc = audioSrc;
 
@@ -252,10 +243,6 @@ public class SoundManager : MonoBehaviour
 				}	
 			break;
             case PlayType.Loop:
-                if (null != m_CurrLoopAudioSrc)
-                {
-                    m_CurrLoopAudioSrc.loop = false;
-                }
                 audioSrc.loop = true;
                 m_CurrLoopAudioSrc = audioSrc;
 
@@ -276,8 +263,8 @@ public class SoundManager : MonoBehaviour
 			{
 				if (true == audioSrc.loop)
 				{
-					// Only the current loop keeps its loop flag, so this restarts
-					// m_CurrLoopAudioSrc if its object still stands.
+					// Every looping source that is not playing restarts, not only
+					// m_CurrLoopAudioSrc.
 					if (false == audioSrc.isPlaying)	// 혹시... m_CurrLoopAudioSrc는 오브젝트 사라지면 사용 불가
 					{
 						audioSrc.Play();

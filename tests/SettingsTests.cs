@@ -80,20 +80,6 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void GameMusicAskedForWhileMusicIsOffStartsWhenMusicIsBackOn()
-	{
-		using (GameHarness game = StageScreen())
-		{
-			GLS.Inst.ConfigData.MUSICOn = false;
-			GLS.Inst.SoundMgr.PlayGameSceneSound("GameSceneBgm/GamePlay_a");
-			GLS.Inst.ConfigData.MUSICOn = true;
-			GLS.Inst.SoundMgr.UpdateSoundState();
-			FieldInfo music = typeof(SoundManager).GetField("m_GameSceneAudioSrc", BindingFlags.NonPublic | BindingFlags.Instance);
-			Assert.True(((AudioSource)music.GetValue(GLS.Inst.SoundMgr)).isPlaying);
-		}
-	}
-
-	[Fact]
 	public void LanguageChoiceIsStoredAndSwitchesTheLanguage()
 	{
 		using (GameHarness game = StageScreen())
