@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -156,11 +155,7 @@ public class DataTests
 			Play(game);
 			lock (EngineHost.LogLines)
 				EngineHost.LogLines.Clear();
-			string now = DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
-			StageDataManager.instance.AddStageRecorderSettingTable(new Network.Common.RequestRecorder {
-				cch_index = 1, cst_index = 1, is_stage_clear = 1, score_total = 5000, play_time_second = 60,
-				array_poker = new List<Network.Common.Array>(), array_combo = new List<Network.Common.Array>(), create_time = now, close_time = now });
-			StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
+			GameHarness.QueueRecord(1, 1);
 			if (after != null)
 				Assert.True(Wait(game, () => EngineHost.LogLines.Contains(after)));
 			GLS.Inst.ConfigData.Domain = GameHarness.DeadServerUrl();
@@ -187,11 +182,7 @@ public class DataTests
 			EngineHost.Frames(3);
 			Assert.True(EngineHost.Click("FreeShopPopup(Clone)/Popup/FreeSprite/OnSprite"));
 			int free = StageDataManager.instance.PopReChargeTable().coffee_bean.history.charge[0].count;
-			string now = DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
-			StageDataManager.instance.AddStageRecorderSettingTable(new Network.Common.RequestRecorder {
-				cch_index = 1, cst_index = 1, is_stage_clear = 1, score_total = 5000, play_time_second = 60, use_coffee_bean_count = 100,
-				array_poker = new List<Network.Common.Array>(), array_combo = new List<Network.Common.Array>(), create_time = now, close_time = now });
-			StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
+			GameHarness.QueueRecord(1, 1, beansUsed: 100);
 			EngineHost.Pause(true);
 
 			game.Restart("http://127.0.0.1:" + GameHarness.ServerPort());

@@ -95,12 +95,7 @@ public class LoginTests
 			using (var game = new GameHarness())
 			{
 				ClickToStageScene(game, GOOGLE_BUTTON);
-				string now = DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
-				StageDataManager.instance.AddStageRecorderSettingTable(new Network.Common.RequestRecorder {
-					cch_index = 5, cst_index = 241, is_stage_clear = 1, score_total = 5000, play_time_second = 60,
-					array_poker = new System.Collections.Generic.List<Network.Common.Array>(),
-					array_combo = new System.Collections.Generic.List<Network.Common.Array>(), create_time = now, close_time = now });
-				StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
+				GameHarness.QueueRecord(5, 241);
 				Assert.True(Run(() => GameDataManager.instance._openChapter[4] && EngineHost.Find("GLS/UIRoot/Loading") == null));
 			}
 			using (var game = new GameHarness())

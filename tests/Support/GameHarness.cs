@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -82,6 +83,16 @@ public class GameHarness : IDisposable
 		Network.Common.Variables.is_logined = false;
 		Network.Common.GameNetworkData.loginData = null;
 		Network.Common.GameNetworkData.constData = null;
+	}
+
+	/// <summary>A cleared round's record queued for upload, as GameUIManager queues one offline.</summary>
+	public static void QueueRecord(int chapter, int stage, int beansUsed = 0)
+	{
+		string now = DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
+		StageDataManager.instance.AddStageRecorderSettingTable(new Network.Common.RequestRecorder {
+			cch_index = chapter, cst_index = stage, is_stage_clear = 1, score_total = 5000, play_time_second = 60, use_coffee_bean_count = beansUsed,
+			array_poker = new List<Network.Common.Array>(), array_combo = new List<Network.Common.Array>(), create_time = now, close_time = now });
+		StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
 	}
 
 	public void Start()
