@@ -279,11 +279,11 @@ public class SceneManager : MonoBehaviour
 			else if (Application.systemLanguage == SystemLanguage.ChineseTraditional
 					|| Application.systemLanguage == SystemLanguage.Chinese)
 			{
-				GLS.Inst.ConfigData.LOCALIZATIONType = 7;	 
+				GLS.Inst.ConfigData.LOCALIZATIONType = 8;	 
 			}
 			else if (Application.systemLanguage == SystemLanguage.ChineseSimplified)
 			{
-				GLS.Inst.ConfigData.LOCALIZATIONType = 8;	 
+				GLS.Inst.ConfigData.LOCALIZATIONType = 7;	 
 			}
 			else if (Application.systemLanguage == SystemLanguage.Thai)
 			{
