@@ -657,7 +657,7 @@ public class CardGameTests
 			EngineHost.Frames(2);
 			gm = StartRound(game);
 			Table(gm, new[] { F(7), -1, -1, -1, -1 }, Columns(gm, new[] { F(2), F(2) }));
-			GLS.Inst.ConfigData.Domain = "http://127.0.0.1:1";
+			GLS.Inst.ConfigData.Domain = GameHarness.DeadServerUrl();
 			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			Assert.Contains(Network.Define.RECORDER_SET, StageDataManager.instance.m_ListMetaDataSettingTable.netWorkUrl);
 			Assert.Single(StageDataManager.instance.m_ListStageRecorderSettingTable.recorder);
@@ -674,7 +674,7 @@ public class CardGameTests
 			Tap(gm.deckSlot[0]);
 			// The record is taken; the server is gone before the stage fetch that follows.
 			Assert.True(game.RunUntil(() => StageDataManager.instance.m_ListStageRecorderSettingTable.recorder.Count == 0, 40f));
-			GLS.Inst.ConfigData.Domain = "http://127.0.0.1:1";
+			GLS.Inst.ConfigData.Domain = GameHarness.DeadServerUrl();
 			Assert.True(game.RunUntil(() => EngineHost.Find(RESULT + "Board") != null, 40f));
 			Assert.Null(EngineHost.Find("GLS/UIRoot/Loading"));
 		}
