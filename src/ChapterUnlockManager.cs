@@ -15,7 +15,7 @@ public class ChapterUnlockManager : MonoBehaviour
         // seconds add nothing.
         if (cardCopy == null)
         {
-            cardCopy = Instantiate(chapterUnlockPrefab) as GameObject;
+            cardCopy = Instantiate(chapterUnlockPrefab);
 
             cardCopy.transform.parent = gameObject.transform;
 

@@ -189,7 +189,7 @@ public class CountryChangePopup : PopupBase
         foreach (var t in items)
         {
 			GameObject itemOriginal = ABManager.Instans.Get<GameObject>("Prefabs/StageScene/UI_ITEM", "CountryItem");
-			itemObj[index] = GameObject.Instantiate(itemOriginal) as GameObject;
+			itemObj[index] = GameObject.Instantiate(itemOriginal);
 			itemObj[index].transform.parent = itemGrid.transform;
             itemObj[index].transform.localScale = Vector3.one;
 			

@@ -170,7 +170,7 @@ public class FriendPopup : PopupBase
 		{
 			GameObject tmpFbFriends = ABManager.Instans.Get<GameObject>("Prefabs/StageScene/UI_ITEM", "FBFriendItem");
 
-			itemObj[i] = (GameObject)GameObject.Instantiate(tmpFbFriends);
+			itemObj[i] = GameObject.Instantiate(tmpFbFriends);
 			itemObj[i].transform.parent = itemGrid.transform;
 			itemObj[i].transform.localScale = Vector3.one;
 			FBFriendList frends_data = itemObj[i].GetComponent<FBFriendList>();
