@@ -8,7 +8,7 @@ using UnityEngine;
 public class ChapterUnlockEffect : MonoBehaviour
 {
     private float m_StopTime = 0f;
-    private float m_FadeInDeltaTime = 0f;
+    private float m_FadeOutDeltaTime = 0f;
     private UILabel m_ChapterUnlockText = null;
     private Color m_CurrColor = new Color();
 
@@ -37,18 +37,18 @@ public class ChapterUnlockEffect : MonoBehaviour
             pos.y += 100f * Time.deltaTime;
             transform.localPosition = pos;
 
-            if (m_FadeInDeltaTime < 1.0)
+            if (m_FadeOutDeltaTime < 1.0)
             {
-                m_FadeInDeltaTime += Time.deltaTime;
+                m_FadeOutDeltaTime += Time.deltaTime;
                 // Quarter sine wave over one second: alpha 1 at 0 s, about 0.29 at 0.5 s, 0 at 1
                 // s.
-                float fAngle = (m_FadeInDeltaTime / 1.0f) * 0.5f * Mathf.PI;
+                float fAngle = (m_FadeOutDeltaTime / 1.0f) * 0.5f * Mathf.PI;
                 m_CurrColor.a = 1.0f - Mathf.Sin(fAngle);
             }
             else
             {
                 m_CurrColor.a = 0.0f;
-                m_FadeInDeltaTime = 0f;
+                m_FadeOutDeltaTime = 0f;
             }
             m_ChapterUnlockText.color = m_CurrColor;
         }

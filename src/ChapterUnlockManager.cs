@@ -7,19 +7,19 @@ using UnityEngine;
 public class ChapterUnlockManager : MonoBehaviour
 {
     public GameObject chapterUnlockPrefab;
-    private GameObject cardCopy;
+    private GameObject chapterUnlockView;
 
     public void CreateChapterUnlockView(string text)
     {
-        // cardCopy turns null once the effect destroys itself, so repeated clicks during the 2.5
-        // seconds add nothing.
-        if (cardCopy == null)
+        // chapterUnlockView turns null once the effect destroys itself, so repeated clicks during the
+        // 2.5 seconds add nothing.
+        if (chapterUnlockView == null)
         {
-            cardCopy = Instantiate(chapterUnlockPrefab);
+            chapterUnlockView = Instantiate(chapterUnlockPrefab);
 
-            cardCopy.transform.parent = gameObject.transform;
+            chapterUnlockView.transform.parent = gameObject.transform;
 
-            var chapterUnlockEffect = cardCopy.AddComponent<ChapterUnlockEffect>();
+            var chapterUnlockEffect = chapterUnlockView.AddComponent<ChapterUnlockEffect>();
             chapterUnlockEffect.SetChapterUnlockText(text);
             GLS.Inst.SoundMgr.PlayGlobalSound(PlayType.OneShot, GlobalSound.error_popup);
         }
