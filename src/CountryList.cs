@@ -32,10 +32,10 @@ public class CountryList : MonoBehaviour {
 
 	private void InitHUD()
 	{
-		UIEventListener.Get(this.selectObj).onClick = do_buy;
+		UIEventListener.Get(this.selectObj).onClick = do_select;
 	}
 
-	private void do_buy(GameObject sender)
+	private void do_select(GameObject sender)
 	{
 		// The popup is given the 1-based sortNo to mark as selected.
 		m_popup.itemUpdate(_item.sortNo);

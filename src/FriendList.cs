@@ -20,7 +20,7 @@ public class FriendList : MonoBehaviour {
 
     public void SetShopData(FriendData data)
     {
-        string[] sStr = new string[3] { "medal_gold", "medal_silver", "medal_bronze" }; 
+        string[] medalSpriteName = new string[3] { "medal_gold", "medal_silver", "medal_bronze" }; 
         // Each row holds the RGB for ranks 1, 2 and 3, indexed by SortNo minus 1.
         float[,] rfGradationTable = new float[3, 3] { { 255f/255f, 171f / 255f, 38f / 255f }, { 232f / 255f, 230f / 255f, 255f / 255f }, { 215f / 255f, 128f / 255f, 89f / 255f } };
 
@@ -34,7 +34,7 @@ public class FriendList : MonoBehaviour {
         else
         {
             this.numSprite.enabled = true;
-            this.numSprite.spriteName = sStr[_item.SortNo - 1];
+            this.numSprite.spriteName = medalSpriteName[_item.SortNo - 1];
         }
         if (_item.NickName != null && _item.NickName.Length > 0)
         {
