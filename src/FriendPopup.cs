@@ -137,15 +137,15 @@ public class FriendPopup : PopupBase
 			
 		for(int i = 0; i < GameData.Instance.mFriends.ToList().Count; i ++)
 		{
-			FriendData friends = new FriendData();
+			FriendData friend = new FriendData();
 			_friendForm = GameData.Instance.mFriends.Get(i);
 
-			friends.SortNo = i + 1;
-			friends.ID = _friendForm.id;
-			friends.NickName = _friendForm.nickName;
-			friends.Picture = _friendForm.profileImg;
+			friend.SortNo = i + 1;
+			friend.ID = _friendForm.id;
+			friend.NickName = _friendForm.nickName;
+			friend.Picture = _friendForm.profileImg;
 
-			friendItems[i] = friends;
+			friendItems[i] = friend;
 		}
 	}
 
@@ -164,23 +164,23 @@ public class FriendPopup : PopupBase
 		if(items == null) return;
 		itemObj = new GameObject[items.Length];
 		int 		i = 0;
-		FBFriendList frends_storeData = null;
+		FBFriendList firstItem = null;
 		
 		foreach(var data in items)
 		{
-			GameObject tmpFbFriends = ABManager.Instans.Get<GameObject>("Prefabs/StageScene/UI_ITEM", "FBFriendItem");
+			GameObject friendItemPrefab = ABManager.Instans.Get<GameObject>("Prefabs/StageScene/UI_ITEM", "FBFriendItem");
 
-			itemObj[i] = GameObject.Instantiate(tmpFbFriends);
+			itemObj[i] = GameObject.Instantiate(friendItemPrefab);
 			itemObj[i].transform.parent = itemGrid.transform;
 			itemObj[i].transform.localScale = Vector3.one;
-			FBFriendList frends_data = itemObj[i].GetComponent<FBFriendList>();
-			frends_data.SetShopData(data);
+			FBFriendList friendList = itemObj[i].GetComponent<FBFriendList>();
+			friendList.SetShopData(data);
 			// A zero-padded index such as "friend_item_00007" keeps name order equal to list order
 			// if the grid sorts by name.
-			frends_data.gameObject.name = "friend_item_" + i.ToString("00000");
+			friendList.gameObject.name = "friend_item_" + i.ToString("00000");
 			
-			if(frends_storeData == null)
-				frends_storeData = frends_data;
+			if(firstItem == null)
+				firstItem = friendList;
 			
 			i++;
 		}
