@@ -190,12 +190,12 @@ public class FreeShopPopup : PopupBase
 	{
 		int initgold = 0;
 		int gold = 0;
-		int cash = 0;
+		int lastClearChapter = 0;
 		float percent = 0.0f;
 		float money = 0.0f;
 		string[] cafename = {"cafeFrance","cafeItaly","cafeSpain","cafeUs","cafeJapan"};
 
-		cash = GameDataManager.instance.getLastClearChapter ();
+		lastClearChapter = GameDataManager.instance.getLastClearChapter ();
 
 		if (GLS.Inst.ConfigData.GOOGLEPLAYRate) {
 			m_GiveRateObj.SetActive (false);
@@ -226,12 +226,12 @@ public class FreeShopPopup : PopupBase
 		m_WatchItemText.text = Localization.Get("orItem");
 		m_GiveRateText.text = Localization.Get("rating");
 		m_GiveRateCafeText.text = Localization.Get("cafeSolitare");
-		m_CafeText.text = Localization.Get (cafename [cash]);
+		m_CafeText.text = Localization.Get (cafename [lastClearChapter]);
 
 		initProduct = 1000;
 		freeProduct = 1000;
 
-		for (int i = 0; i <= cash; i++) {
+		for (int i = 0; i <= lastClearChapter; i++) {
 			gold = GameDataManager.instance.m_nChapterGold [i];
 			percent = float.Parse (GameData.Instance.mChapters.Get (i).bonus_percent);
 			money = freeProduct * percent;
@@ -252,7 +252,7 @@ public class FreeShopPopup : PopupBase
 				initProduct = int.Parse (GameData.Instance.mShops.Get (i).coffee_bean_basic);
 
 				watchProduct = int.Parse (GameData.Instance.mShops.Get (i).coffee_bean_basic);
-				for (int k = 0; k <= cash; k++) {
+				for (int k = 0; k <= lastClearChapter; k++) {
 					gold = GameDataManager.instance.m_nChapterGold [k];
 					percent = float.Parse (GameData.Instance.mChapters.Get (k).bonus_percent);
 					money = watchProduct * percent;
@@ -271,7 +271,7 @@ public class FreeShopPopup : PopupBase
 			}
 		}
 
-		if (cash == 0) {
+		if (lastClearChapter == 0) {
 			m_PlusgoldObj.SetActive(false);
 			m_GoldPlusText.text = string.Empty;
 		} 
@@ -350,12 +350,12 @@ public class FreeShopPopup : PopupBase
 				StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].coffee_bean.history.charge = new List<Network.Common.Charge>();
 				StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].coffee_bean.history.use = new List<Network.Common.Use>();
 				
-				Network.Common.Charge temp = new Network.Common.Charge();
-				temp.count = freeProduct;
+				Network.Common.Charge charge = new Network.Common.Charge();
+				charge.count = freeProduct;
 				string localtime = System.DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
-				temp.date = System.DateTime.Parse(localtime).Add (new System.TimeSpan(0, 0, -20, 0)).ToString ("yyyy/MM/dd HH:mm:ss");
-				temp.type = 2;
-				StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].coffee_bean.history.charge.Add(temp);
+				charge.date = System.DateTime.Parse(localtime).Add (new System.TimeSpan(0, 0, -20, 0)).ToString ("yyyy/MM/dd HH:mm:ss");
+				charge.type = 2;
+				StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].coffee_bean.history.charge.Add(charge);
 				
 				StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].coffee_bean.re_charge_count = StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].coffee_bean.history.charge.Count;
 				StageDataManager.instance.m_ListReChargeSettingTable.reCharge[count].request_date = System.DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss");
@@ -369,7 +369,7 @@ public class FreeShopPopup : PopupBase
 
 				GameDataManager.instance.m_nItemResultIndex = 99;
 				ItemBuyResultPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult) as ItemBuyResultPopup;
-				popup.SetItemData (10, temp.count);
+				popup.SetItemData (10, charge.count);
 			}
 		}
 		else
@@ -662,11 +662,11 @@ public class FreeShopPopup : PopupBase
 				{
 					GameDataManager.instance._nowCash = int.Parse(Network.Common.GameNetworkData.loginData.sessionData.goods.iap_gold) + int.Parse(Network.Common.GameNetworkData.loginData.sessionData.goods.reward_gold);
 					
-					int loacalCoffeeBean = GameDataManager.instance._nowCoffeeBean;
+					int localCoffeeBean = GameDataManager.instance._nowCoffeeBean;
 					GameDataManager.instance._nowCoffeeBean = int.Parse(Network.Common.GameNetworkData.loginData.sessionData.goods.coffee_bean);
-					loacalCoffeeBean = GameDataManager.instance._nowCoffeeBean - loacalCoffeeBean;
+					localCoffeeBean = GameDataManager.instance._nowCoffeeBean - localCoffeeBean;
 
-					GoogleAnalyticsManager.instance.SetLogEvent("Log", "coffee_income", "커피콩_구매습득", loacalCoffeeBean);
+					GoogleAnalyticsManager.instance.SetLogEvent("Log", "coffee_income", "커피콩_구매습득", localCoffeeBean);
 					
 					GLS.Inst.ConfigData.GOOGLEPLAYRate = true;
 
