@@ -94,8 +94,8 @@ public class CouponCodePopup : PopupBase
         m_NoText.text = Localization.Get("close");
         m_MessageText.text = Localization.Get("couponCode");
 
-        UIEventListener er = UIEventListener.Get(m_YesBtnObj);
-        er.onClick = delegate(GameObject sender)
+        UIEventListener listener = UIEventListener.Get(m_YesBtnObj);
+        listener.onClick = delegate(GameObject sender)
         {
             // The label text is refreshed by UpdatePopup, so this checks the last polled value.
             // Codes of 3 characters or fewer are ignored without feedback. A null string passes
@@ -106,8 +106,8 @@ public class CouponCodePopup : PopupBase
             }
         };
 
-        er = UIEventListener.Get(m_NoBtnObj);
-        er.onClick = delegate(GameObject sender)
+        listener = UIEventListener.Get(m_NoBtnObj);
+        listener.onClick = delegate(GameObject sender)
         {
             OnNoBtnClick();
         };
@@ -146,10 +146,10 @@ public class CouponCodePopup : PopupBase
             if (szCouponCode_ == szCouponCodeData_)
             {
                 GLS.Inst.PopupMgr.DestroyPopup(this);
-                CouponCodeAlert m_Popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
+                CouponCodeAlert popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
 
-                m_Popup.SetMessageText(Localization.Format("couponUse"));
-                m_Popup.m_StageScene = m_StageScene;
+                popup.SetMessageText(Localization.Format("couponUse"));
+                popup.m_StageScene = m_StageScene;
                 bUse = true;
                 break;
             }
@@ -174,8 +174,8 @@ public class CouponCodePopup : PopupBase
         GLS.Inst.PopupMgr.DestroyPopup(this);
 
 
-        SettingsPopup m_Popup = (SettingsPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Settings);
-        m_Popup.m_StageScene = m_StageScene;
+        SettingsPopup popup = (SettingsPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Settings);
+        popup.m_StageScene = m_StageScene;
     }
 
     private void CouponGetCallBack(Request request)
@@ -187,8 +187,8 @@ public class CouponCodePopup : PopupBase
         if (request.state == RequestState.Error || request.state == RequestState.Delay)
         {
             GLS.Inst.PopupMgr.DestroyPopup(this);
-            AlertPopup m_Popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
-            m_Popup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
+            AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
+            popup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
 
             GLS.Inst.DebugLog("CouponGetCallBack Error");
                 
@@ -197,66 +197,66 @@ public class CouponCodePopup : PopupBase
 
         try
         {
-            ResponseCouponGet temp = Variables.Response<ResponseCouponGet>(request.response.Text);
+            ResponseCouponGet couponGetData = Variables.Response<ResponseCouponGet>(request.response.Text);
             // When the cookie check fails or parsing gives null, this returns without closing this
             // popup or showing a message.
-            if (!Variables.GetCookie(request.response) || temp == null)
+            if (!Variables.GetCookie(request.response) || couponGetData == null)
                 return;
 
 
             // Both logic and rdb must be 0 to go on. Only then is the loading overlay shown again
             // for the second request.
-            if (temp.code.logic == 0 && temp.code.rdb == 0)
+            if (couponGetData.code.logic == 0 && couponGetData.code.rdb == 0)
             {
                 GLS.Inst.LoadingUI.Show(true);
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.COUPON_USE_C;
-                RequestCouponUseC obj = new RequestCouponUseC();
+                RequestCouponUseC couponUseRequest = new RequestCouponUseC();
                 // int.Parse throws on a non-numeric UUId. The catch only logs it, and since the
                 // overlay was shown just above, it stays visible.
-                obj.uuid = int.Parse(GLS.Inst.ConfigData.UUId);
+                couponUseRequest.uuid = int.Parse(GLS.Inst.ConfigData.UUId);
                 // Built from the current field rather than szCouponCode_, so it relies on
                 // m_InputMessageString being unchanged since the check request.
-                obj.serial_no = "SAM-" + m_InputMessageString;
-                obj.personal_id = GLS.Inst.ConfigData.USERId;
-                obj.personal_ip = UnityEngine.Network.player.ipAddress;
-                GLS.Inst.NetworkMgr.CouponUseC(obj, CouponUseCCallBack);
+                couponUseRequest.serial_no = "SAM-" + m_InputMessageString;
+                couponUseRequest.personal_id = GLS.Inst.ConfigData.USERId;
+                couponUseRequest.personal_ip = UnityEngine.Network.player.ipAddress;
+                GLS.Inst.NetworkMgr.CouponUseC(couponUseRequest, CouponUseCCallBack);
             }
             else
             {
                 GLS.Inst.PopupMgr.DestroyPopup(this);
-                if (temp.code.logic == 5)
+                if (couponGetData.code.logic == 5)
                 {
                     // Logic code 5 from the check call is treated as already used. The code is
                     // added to the local table, so the next attempt is refused in OnYesBtnClick
                     // without a server call.
                     StageDataManager.instance.AddCouponcodeDataSettingTable("SAM-" + m_InputMessageString);
 
-                    CouponCodeAlert m_Popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
+                    CouponCodeAlert popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
 
-                    m_Popup.SetMessageText(Localization.Format("couponUse"));
-                    m_Popup.m_StageScene = m_StageScene;
+                    popup.SetMessageText(Localization.Format("couponUse"));
+                    popup.m_StageScene = m_StageScene;
                 }
-                else if (temp.code.logic == -99999999 && temp.code.rdb == 0)
+                else if (couponGetData.code.logic == -99999999 && couponGetData.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
 
-                    AlertPopup m_Popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
-                    m_Popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
-                    m_Popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
+                    AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
+                    popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
+                    popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                 }
-                else if (temp.code.logic == 12 && temp.code.rdb == 0)
+                else if (couponGetData.code.logic == 12 && couponGetData.code.rdb == 0)
                 {
-                    AlertPopup m_Popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
-                    m_Popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
-                    m_Popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
+                    AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
+                    popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
+                    popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
                 }
                 else
                 {
-                    CouponCodeAlert m_Popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
-                    m_Popup.SetMessageText(Localization.Format("couponFail"));
+                    CouponCodeAlert popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
+                    popup.SetMessageText(Localization.Format("couponFail"));
 
 
-                    m_Popup.m_StageScene = m_StageScene;
+                    popup.m_StageScene = m_StageScene;
 
                 }
 
@@ -280,8 +280,8 @@ public class CouponCodePopup : PopupBase
         if (request.state == RequestState.Error || request.state == RequestState.Delay)
         {
             GLS.Inst.PopupMgr.DestroyPopup(this);
-            AlertPopup m_Popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
-            m_Popup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
+            AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
+            popup.SetMessageText(Localization.Get("couponError"), Localization.Get("ok"));
 
             GLS.Inst.DebugLog("CouponUseCCallBack Error");
 
@@ -292,14 +292,14 @@ public class CouponCodePopup : PopupBase
         {
             // Any parse failure on the string fields below lands in the catch and is only logged,
             // so no result popup is shown. By then this popup may already have been destroyed.
-            ResponseCoupon temp = Variables.Response<ResponseCoupon>(request.response.Text);
-            if (!Variables.GetCookie(request.response) || temp == null)
+            ResponseCoupon couponUseData = Variables.Response<ResponseCoupon>(request.response.Text);
+            if (!Variables.GetCookie(request.response) || couponUseData == null)
                 return;
 
 
-            if (temp.code.logic == 0 && temp.code.rdb == 0)
+            if (couponUseData.code.logic == 0 && couponUseData.code.rdb == 0)
             {
-                Network.Common.RequestResult.couponData = temp.data;
+                Network.Common.RequestResult.couponData = couponUseData.data;
                 GLS.Inst.PopupMgr.DestroyPopup(this);
 
                 // The saved totals are taken straight from the server's after values instead of
@@ -334,37 +334,37 @@ public class CouponCodePopup : PopupBase
                 // shown type: 1 for cash, 4 for any item.
                 if (nCouponCash > 0)
                 {
-                    CashBuyResultPopup m_Popup2 = (CashBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.CashBuyResult);
-                    m_Popup2.SetCashData(1, nCouponCash);
-                    m_Popup2.m_StageScene = m_StageScene;
+                    CashBuyResultPopup popup = (CashBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.CashBuyResult);
+                    popup.SetCashData(1, nCouponCash);
+                    popup.m_StageScene = m_StageScene;
                     GameDataManager.instance.m_nItemResultIndex = 1;
                 }
                 if (nCouponCoffeebean > 0)
                 {
-                    ItemBuyResultPopup m_Popup2 = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
-                    m_Popup2.SetItemData(0, nCouponCoffeebean);
-                    m_Popup2.m_StageScene = m_StageScene;
+                    ItemBuyResultPopup popup = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
+                    popup.SetItemData(0, nCouponCoffeebean);
+                    popup.m_StageScene = m_StageScene;
                     GameDataManager.instance.m_nItemResultIndex = 4;
                 }
                 if (nCouponWildCard > 0)
                 {
-                    ItemBuyResultPopup m_Popup2 = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
-                    m_Popup2.SetItemData(1, nCouponWildCard);
-                    m_Popup2.m_StageScene = m_StageScene;
+                    ItemBuyResultPopup popup = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
+                    popup.SetItemData(1, nCouponWildCard);
+                    popup.m_StageScene = m_StageScene;
                     GameDataManager.instance.m_nItemResultIndex = 4;
                 }
                 if (nCouponUnlockFoundations > 0)
                 {
-                    ItemBuyResultPopup m_Popup2 = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
-                    m_Popup2.SetItemData(2, nCouponUnlockFoundations);
-                    m_Popup2.m_StageScene = m_StageScene;
+                    ItemBuyResultPopup popup = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
+                    popup.SetItemData(2, nCouponUnlockFoundations);
+                    popup.m_StageScene = m_StageScene;
                     GameDataManager.instance.m_nItemResultIndex = 4;
                 }
                 if (nCouponUndo > 0)
                 {
-                    ItemBuyResultPopup m_Popup2 = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
-                    m_Popup2.SetItemData(3, nCouponUndo);
-                    m_Popup2.m_StageScene = m_StageScene;
+                    ItemBuyResultPopup popup = (ItemBuyResultPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.ItemBuyResult);
+                    popup.SetItemData(3, nCouponUndo);
+                    popup.m_StageScene = m_StageScene;
                     GameDataManager.instance.m_nItemResultIndex = 4;
                 }
 
@@ -376,29 +376,29 @@ public class CouponCodePopup : PopupBase
             else
             {
                 GLS.Inst.PopupMgr.DestroyPopup(this);
-                if (temp.code.logic == -99999999 && temp.code.rdb == 0)
+                if (couponUseData.code.logic == -99999999 && couponUseData.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
 
-                    AlertPopup m_Popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
-                    m_Popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
-                    m_Popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
+                    AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
+                    popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
+                    popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                 }
-                else if (temp.code.logic == 12 && temp.code.rdb == 0)
+                else if (couponUseData.code.logic == 12 && couponUseData.code.rdb == 0)
                 {
-                    AlertPopup m_Popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
-                    m_Popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
-                    m_Popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
+                    AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
+                    popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
+                    popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
                 }
                 else
                 {
-                    CouponCodeAlert m_Popup2 = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
-                    m_Popup2.SetMessageText(Localization.Format("couponFail"));
-                    m_Popup2.m_StageScene = m_StageScene;
+                    CouponCodeAlert popup = (CouponCodeAlert)GLS.Inst.PopupMgr.ShowPopup(PopupType.CouponCodeAlert);
+                    popup.SetMessageText(Localization.Format("couponFail"));
+                    popup.m_StageScene = m_StageScene;
                 }
                 // The debug alert is raised for every non-success code, including update and
                 // session prompts.
-                GLS.Inst.DebugAlertPopup(Network.Define.COUPON_USE_C + " / rdb code " + temp.code.rdb + " / logic code " + temp.code.logic);
+                GLS.Inst.DebugAlertPopup(Network.Define.COUPON_USE_C + " / rdb code " + couponUseData.code.rdb + " / logic code " + couponUseData.code.logic);
                 return;
             }
         }
