@@ -231,15 +231,15 @@ public class CoffeeBeansPopup : PopupBase
 					if (resultMessage.code.logic == -99999999 && resultMessage.code.rdb == 0)
 					{
 						GameDataManager.instance.UpdateCashInit();
-						AlertPopup storePurchasePopup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
-						storePurchasePopup.SetMessageText( Localization.Get("updateGoogle"), Localization.Get("update") );
-						storePurchasePopup.SetDelegate( new AlertPopup.AlertPopupDelegate( GameDataManager.instance.UpdatePopupCallBack ) );
+						AlertPopup alert = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
+						alert.SetMessageText( Localization.Get("updateGoogle"), Localization.Get("update") );
+						alert.SetDelegate( new AlertPopup.AlertPopupDelegate( GameDataManager.instance.UpdatePopupCallBack ) );
 					}
 					else if (resultMessage.code.logic == 12 && resultMessage.code.rdb == 0)
 					{
-						AlertPopup storePurchasePopup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
-						storePurchasePopup.SetMessageText( Localization.Get("sessionUpdate"), Localization.Get("ok") );
-						storePurchasePopup.SetDelegate( new AlertPopup.AlertPopupDelegate( GameDataManager.instance.SessionPopupCallBack ) );
+						AlertPopup alert = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
+						alert.SetMessageText( Localization.Get("sessionUpdate"), Localization.Get("ok") );
+						alert.SetDelegate( new AlertPopup.AlertPopupDelegate( GameDataManager.instance.SessionPopupCallBack ) );
 					}
 					else
 					{
