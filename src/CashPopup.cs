@@ -215,8 +215,8 @@ public class CashPopUp : PopupBase
         CashList cashList = null;
         foreach (ShopData item in items)
         {
-            GameObject obj = ABManager.Instans.Get<GameObject>("Prefabs/StageScene/UI_ITEM", "CashItem");
-            itemObj[i] = Instantiate(obj);
+            GameObject itemPrefab = ABManager.Instans.Get<GameObject>("Prefabs/StageScene/UI_ITEM", "CashItem");
+            itemObj[i] = Instantiate(itemPrefab);
             itemObj[i].transform.parent = itemGrid.transform;
             itemObj[i].transform.localScale = Vector3.one;
             CashList componentList = itemObj[i].GetComponent<CashList>();
