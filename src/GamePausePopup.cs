@@ -174,7 +174,7 @@ public class GamePausePopup : PopupBase
 		{
 			// Times under a minute show seconds only, whole minutes show minutes only, and others
 			// show both, e.g. 125 s gives 2 and 5.
-			if(((float)GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
+			if((GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearSec1"), (GameDataManager.instance.m_fTimeStageClear % 60).ToString("0"));
 			else if((GameDataManager.instance.m_fTimeStageClear % 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearMin1"), ((int)GameDataManager.instance.m_fTimeStageClear / 60).ToString("0"));
@@ -183,7 +183,7 @@ public class GamePausePopup : PopupBase
 		}
 		else
 		{
-			if(((float)GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
+			if((GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearSec"), (GameDataManager.instance.m_fTimeStageClear % 60).ToString("0"));
 			else if((GameDataManager.instance.m_fTimeStageClear % 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearMin"), ((int)GameDataManager.instance.m_fTimeStageClear / 60).ToString("0"));

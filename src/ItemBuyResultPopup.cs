@@ -77,7 +77,7 @@ public class ItemBuyResultPopup : PopupBase
 
     void FindGameObjects()
     {
-        m_GUIParent = GLS.Inst.UIMgrObj as GameObject;
+        m_GUIParent = GLS.Inst.UIMgrObj;
         m_ItemBuyResultPopup = Instantiate(Resources.Load("Prefabs/Popup/ItemBuyResultPopup")) as GameObject;
         m_ItemBuyResultPopup.transform.parent = m_GUIParent.transform;
         m_PopupParentObj = m_ItemBuyResultPopup.transform.FindChild("Popup").gameObject;

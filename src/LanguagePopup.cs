@@ -60,7 +60,7 @@ public class LanguagePopup : PopupBase
 
     void FindGameObjects()
     {
-        m_GUIParent = GLS.Inst.UIMgrObj as GameObject;
+        m_GUIParent = GLS.Inst.UIMgrObj;
         m_LanguagePopup = Instantiate(Resources.Load("Prefabs/Popup/LanguagePopup")) as GameObject;
         m_LanguagePopup.transform.parent = m_GUIParent.transform;
         m_PopupParentObj = m_LanguagePopup.transform.FindChild("Popup").gameObject;

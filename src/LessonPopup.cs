@@ -82,7 +82,7 @@ public class LessonPopup : PopupBase
     {
         Vector3 result = Vector3.zero;
 
-        m_GUIParent = GLS.Inst.UIMgrObj as GameObject;
+        m_GUIParent = GLS.Inst.UIMgrObj;
         m_LessonPopup = Instantiate(Resources.Load("Prefabs/Popup/LessonPopup")) as GameObject;
         m_LessonPopup.transform.parent = m_GUIParent.transform;
         m_PopupParentObj = m_LessonPopup.transform.FindChild("Popup").gameObject;

@@ -224,7 +224,7 @@ public class RoulettePopup : PopupBase
 	{
 		m_GUIParent = GLS.Inst.UIMgrObj;
 		GameObject popup = Resources.Load( "Prefabs/Popup/RoulettePopup" ) as GameObject;
-		m_AlertPopup = Instantiate( popup ) as GameObject;
+		m_AlertPopup = Instantiate( popup );
 		m_AlertPopup.transform.parent = m_GUIParent.transform;
 		
 		m_PopupParentObj = m_AlertPopup.transform.FindChild( "Popup" ).gameObject;

@@ -63,7 +63,7 @@ public class SettingsPopup : PopupBase
 				Vector2 vector = this.m_UserIdNumText.transform.localPosition;
 				// Slide left by the overflow past the 230-unit viewport. For a 300-wide label x
 				// drops by 70, so the right edge ends up at the viewport's right edge.
-				vector.x -= (float)this.m_UserIdNumText.width - 230f;
+				vector.x -= this.m_UserIdNumText.width - 230f;
 				this.twPos = this.m_UserIdNumText.gameObject.AddComponent<TweenPosition>();
 				this.twPos.delay = 3f;
 				this.twPos.duration = 5f;
@@ -98,7 +98,7 @@ public class SettingsPopup : PopupBase
 		localPosition.x = 0f;
 		// Start the panel off-screen above, so it is not visible before LoadPopup's tween brings
 		// it in.
-		localPosition.y = (float)Screen.height * 2f;
+		localPosition.y = Screen.height * 2f;
 		this.m_PopupParentObj.transform.localPosition = localPosition;
 		this.m_SoundEffectBtnObj = this.m_PopupParentObj.transform.FindChild("SoundEffectsView/EffectsSprite").gameObject;
 		this.m_MusicBtnObj = this.m_PopupParentObj.transform.FindChild("MusicView/MusicSprite").gameObject;
@@ -196,7 +196,7 @@ public class SettingsPopup : PopupBase
 		if (this.m_UserIdNumText.width > 230)
 		{
 			Vector2 vector = this.m_UserIdNumText.transform.localPosition;
-			vector.x -= (float)this.m_UserIdNumText.width - 230f;
+			vector.x -= this.m_UserIdNumText.width - 230f;
 			this.twPos = this.m_UserIdNumText.gameObject.GetComponent<TweenPosition>();
 			this.twPos.delay = 3f;
 			this.twPos.duration = 5f;

@@ -170,7 +170,7 @@ public class UndoPopup : PopupBase
             GameObject obj = ABManager.Instans.Get<GameObject>(
 					        "Prefabs/StageScene/UI_ITEM",
 					        "UndoItem");
-            itemObj[i] = GameObject.Instantiate(obj) as GameObject;
+            itemObj[i] = GameObject.Instantiate(obj);
             itemObj[i].transform.parent = itemGrid.transform;
             itemObj[i].transform.localScale = Vector3.one;
 

@@ -169,7 +169,7 @@ public class UnlockPopup : PopupBase
             GameObject obj = ABManager.Instans.Get<GameObject>(
 					        "Prefabs/StageScene/UI_ITEM",
 					        "UnlockItem");
-            itemObj[i] = GameObject.Instantiate(obj) as GameObject;
+            itemObj[i] = GameObject.Instantiate(obj);
             itemObj[i].transform.parent = itemGrid.transform;
             itemObj[i].transform.localScale = Vector3.one;
 

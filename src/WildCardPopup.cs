@@ -170,7 +170,7 @@ public class WildCardPopup : PopupBase
             GameObject obj = ABManager.Instans.Get<GameObject>(
 					        "Prefabs/StageScene/UI_ITEM",
 					        "WildCardItem");
-            itemObj[i] = GameObject.Instantiate(obj) as GameObject;
+            itemObj[i] = GameObject.Instantiate(obj);
             itemObj[i].transform.parent = itemGrid.transform;
             itemObj[i].transform.localScale = Vector3.one;
 
