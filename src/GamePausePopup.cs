@@ -219,8 +219,7 @@ public class GamePausePopup : PopupBase
 	void GameStartEffect()
 	{
 		Vector3 pos;
-		var coffeePos = m_GameStartCoffeeBean.transform.localPosition;
-		pos = new Vector3 (coffeePos.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
+		pos = new Vector3 (m_GameStartCoffeeBean.transform.localPosition.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
 		// The bean sprite rises 100 units per second while it fades.
 		pos.y += 100.0f * Time.deltaTime;
 		m_GameStartCoffeeBean.transform.localPosition = pos;

@@ -643,8 +643,7 @@ public class GameResultPopup : PopupBase
     {
         Vector3 localPos;
 
-        Vector3 pos = m_GameStartCoffeeBean.transform.localPosition;
-        localPos = new Vector3(pos.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
+        localPos = new Vector3(m_GameStartCoffeeBean.transform.localPosition.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
 
         // The bean rises 100 units per second, about 100 over the whole effect.
         localPos.y = localPos.y + (100.0f * Time.deltaTime);

@@ -43,8 +43,7 @@ public class LessonPopup : PopupBase
 
         // The panel starts at twice the screen height (set in FindGameObjects) and slides down to
         // the centre over 0.5 seconds.
-        Vector3 popPos = new Vector3(0.0f, 0.0f, 0.0f);
-        TweenPosition.Begin(m_PopupParentObj, 0.5f, popPos).method = UITweener.Method.Linear;
+        TweenPosition.Begin(m_PopupParentObj, 0.5f, new Vector3(0.0f, 0.0f, 0.0f)).method = UITweener.Method.Linear;
 
         // Before the Basic lesson is done, the highlight sprite bobs 10 units up and down to point
         // at it.

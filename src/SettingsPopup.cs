@@ -15,11 +15,9 @@ public class SettingsPopup : PopupBase
 		// prefab was saved with.
 		this.m_SettingsPopup.transform.localScale = Vector3.one;
 		this.m_PopupParentObj.transform.localScale = Vector3.one;
-		Vector3 vector = new Vector3(0f, 0f, 0f);
 		// FindGameObjects parks the panel at twice the screen height. This tween slides it down to
 		// the centre over 0.5s.
-		TweenPosition tweenPosition = TweenPosition.Begin(this.m_PopupParentObj, 0.5f, vector);
-		tweenPosition.method = UITweener.Method.Linear;
+		TweenPosition.Begin(this.m_PopupParentObj, 0.5f, new Vector3(0f, 0f, 0f)).method = UITweener.Method.Linear;
 	}
 
 	public override void LateLoadPopup()
