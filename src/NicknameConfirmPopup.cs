@@ -172,7 +172,7 @@ public class NicknameConfirmPopup : PopupBase
 				RequestResult.changeNickname = responseJson;
 				Variables.url  = responseJson.url;
 				Variables.code = responseJson.code;
-				if (responseJson.code.logic == 0 && responseJson.code.rdb == 0)				// 닉네임 변경 성공
+				if (responseJson.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && responseJson.code.rdb == 0)				// 닉네임 변경 성공
 				{
 					// Both outcomes save the server's nickname and expire time. Only success also
 					// sets the scene's change flag.
@@ -208,7 +208,7 @@ public class NicknameConfirmPopup : PopupBase
 					
 					// Each non-zero code is only handled when rdb is 0. Any other combination
 					// falls through to the debug alert only.
-					if (responseJson.code.logic == -99999999 && responseJson.code.rdb == 0)		// 시스템 점검 자동 업데이트
+					if (responseJson.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && responseJson.code.rdb == 0)		// 시스템 점검 자동 업데이트
 					{
 						GameDataManager.instance.UpdateCashInit();
 						
@@ -216,7 +216,7 @@ public class NicknameConfirmPopup : PopupBase
 						alert.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						alert.SetDelegate(new AlertPopup.AlertPopupDelegate(GameDataManager.instance.UpdatePopupCallBack));
 					}
-					else if (responseJson.code.logic == 12 && responseJson.code.rdb == 0) 			// 세션 정보가 맞지 않음
+					else if (responseJson.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && responseJson.code.rdb == 0) 			// 세션 정보가 맞지 않음
 					{
 						AlertPopup alert = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 						alert.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
