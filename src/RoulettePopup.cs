@@ -6,7 +6,7 @@ public class RoulettePopup : PopupBase
 	
 	public	StageScene	m_StageScene;
 	
-	private	float		ROTATE_VELOCITY	=	4f;
+	private	float		m_fRotateVelocity	=	4f;
 	
 	private	GameObject	m_GUIParent;
 	private	GameObject	m_AlertPopup;
@@ -30,7 +30,7 @@ public class RoulettePopup : PopupBase
 	private	int			m_nCount;
 	private float		m_fRouletteTime;
 	private Vector3		m_IconRotateAxis;
-	private Vector3		delta	=	Vector3.zero;
+	private Vector3		m_RouletteAngles	=	Vector3.zero;
 	private bool		m_bComplete;
 	private	int			m_nUpdateRotate;
 	
@@ -87,21 +87,21 @@ public class RoulettePopup : PopupBase
 			// by about 0.025 s per index, so later slots spin a little further.
 			if( m_fRouletteTime > 0.995f + fReadyTime[ m_nIndex ] )
 			{
-				ROTATE_VELOCITY	=	4f - ( (m_fRouletteTime - (0.995f + fReadyTime[ m_nIndex ])) * 4 );
+				m_fRotateVelocity	=	4f - ( (m_fRouletteTime - (0.995f + fReadyTime[ m_nIndex ])) * 4 );
 				
-				if( ROTATE_VELOCITY <= 0 )
+				if( m_fRotateVelocity <= 0 )
 				{
-					delta	=	m_RouletteObj.transform.localEulerAngles;
+					m_RouletteAngles	=	m_RouletteObj.transform.localEulerAngles;
 					
 					m_fRouletteTime	=	0;
-					ROTATE_VELOCITY		=	0;
+					m_fRotateVelocity		=	0;
 					m_bComplete		=	true;
 					
 					m_nUpdateRotate	=	0;
 				}
 			}
 
-			m_RouletteObj.transform.Rotate( m_IconRotateAxis, ( ROTATE_VELOCITY * Time.deltaTime ) * 360 );
+			m_RouletteObj.transform.Rotate( m_IconRotateAxis, ( m_fRotateVelocity * Time.deltaTime ) * 360 );
 		}
 		else
 		{
@@ -112,7 +112,7 @@ public class RoulettePopup : PopupBase
 				// Both sides get the same 360 added, so the difference equals the raw difference
 				// between the current angle and the slot angle. Within 36 degrees (one tenth of a
 				// turn), snap at once; otherwise keep turning.
-				if( Mathf.Abs( ( 360 + delta.z ) - ( 360 + fRoutSpotZ[ m_nIndex ] ) ) > 36 )
+				if( Mathf.Abs( ( 360 + m_RouletteAngles.z ) - ( 360 + fRoutSpotZ[ m_nIndex ] ) ) > 36 )
 				{
 					m_nUpdateRotate		=	1;
 				}
@@ -120,8 +120,8 @@ public class RoulettePopup : PopupBase
 				{
 					m_nUpdateRotate		=	99;
 					
-					delta.z				=	fRoutSpotZ[ m_nIndex ];
-					m_RouletteObj.transform.localEulerAngles	=	delta;
+					m_RouletteAngles.z				=	fRoutSpotZ[ m_nIndex ];
+					m_RouletteObj.transform.localEulerAngles	=	m_RouletteAngles;
 				}
 			}
 			else if( m_nUpdateRotate == 1 )
@@ -129,15 +129,15 @@ public class RoulettePopup : PopupBase
 				// Creep at one turn per second until within 8 degrees of the slot, then snap to
 				// the exact angle.
 				m_RouletteObj.transform.Rotate( m_IconRotateAxis, Time.deltaTime * 360 );
-				delta.z	=	m_RouletteObj.transform.localEulerAngles.z;
-				m_RouletteObj.transform.localEulerAngles	=	delta;
+				m_RouletteAngles.z	=	m_RouletteObj.transform.localEulerAngles.z;
+				m_RouletteObj.transform.localEulerAngles	=	m_RouletteAngles;
 				
-				if( Mathf.Abs( ( 360 + delta.z ) - ( 360 + fRoutSpotZ[ m_nIndex ] ) ) < 8 )
+				if( Mathf.Abs( ( 360 + m_RouletteAngles.z ) - ( 360 + fRoutSpotZ[ m_nIndex ] ) ) < 8 )
 				{
 					m_nUpdateRotate		=	99;
 					
-					delta.z				=	fRoutSpotZ[ m_nIndex ];
-					m_RouletteObj.transform.localEulerAngles	=	delta;
+					m_RouletteAngles.z				=	fRoutSpotZ[ m_nIndex ];
+					m_RouletteObj.transform.localEulerAngles	=	m_RouletteAngles;
 				}
 			}
 		}
