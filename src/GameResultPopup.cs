@@ -184,14 +184,14 @@ public class GameResultPopup : PopupBase
 
         // The board starts two screen heights above and the buttons two below. Both slide into
         // place in 0.5 s.
-        Vector3 v = m_PopupBoardObj.transform.localPosition;
-        v.y = Screen.height * 2;
-        m_PopupBoardObj.transform.localPosition = v;
+        Vector3 startPos = m_PopupBoardObj.transform.localPosition;
+        startPos.y = Screen.height * 2;
+        m_PopupBoardObj.transform.localPosition = startPos;
         TweenPosition.Begin(m_PopupBoardObj, 0.5f, Vector3.zero).method = UITweener.Method.Linear;
 
-        v = m_PopupButtonObj.transform.localPosition;
-        v.y = -Screen.height * 2;
-        m_PopupButtonObj.transform.localPosition = v;
+        startPos = m_PopupButtonObj.transform.localPosition;
+        startPos.y = -Screen.height * 2;
+        m_PopupButtonObj.transform.localPosition = startPos;
         TweenPosition.Begin(m_PopupButtonObj, 0.5f, Vector3.zero).method = UITweener.Method.Linear;
     }
 

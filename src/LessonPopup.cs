@@ -79,7 +79,7 @@ public class LessonPopup : PopupBase
 
     void FindGameObjects()
     {
-        Vector3 result = Vector3.zero;
+        Vector3 startPos = Vector3.zero;
 
         m_GUIParent = GLS.Inst.UIMgrObj;
         m_LessonPopup = Instantiate(Resources.Load("Prefabs/Popup/LessonPopup")) as GameObject;
@@ -89,10 +89,10 @@ public class LessonPopup : PopupBase
 
         // Places the panel off screen above the view so the slide-in tween in LoadPopup starts
         // from there.
-        result = m_PopupParentObj.transform.localPosition;
-        result.x = 0.0f;
-        result.y = Screen.height * 2;
-        m_PopupParentObj.transform.localPosition = result;
+        startPos = m_PopupParentObj.transform.localPosition;
+        startPos.x = 0.0f;
+        startPos.y = Screen.height * 2;
+        m_PopupParentObj.transform.localPosition = startPos;
 
         m_BasicBtnObj = m_PopupParentObj.transform.FindChild("BasicSprite/OnSprite").gameObject;
         m_CardsBtnObj = m_PopupParentObj.transform.FindChild("CardsSprite/OnSprite").gameObject;

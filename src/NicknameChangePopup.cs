@@ -148,23 +148,23 @@ public class NicknameChangePopup : PopupBase
 		
 		// Keeps only ASCII letters, digits and the listed code-point ranges. Spaces and
 		// punctuation are dropped, so "ab c!" becomes "abc".
-		string orgStr = string.Empty;
-		foreach(char orgStrChar in m_InputMessageString)
+		string filteredStr = string.Empty;
+		foreach(char inputChar in m_InputMessageString)
 		{
-			if(('a' <= orgStrChar && orgStrChar <= 'z')
-			|| ('A' <= orgStrChar && orgStrChar <= 'Z')
-			|| ('0' <= orgStrChar && orgStrChar <= '9')
-			|| (0xAC00 <= orgStrChar && orgStrChar <= 0xD7AF)
-			|| (0x3131 <= orgStrChar && orgStrChar <= 0x314e)
-			|| (0x314f <= orgStrChar && orgStrChar <= 0x3163)
-			|| (0x3040 <= orgStrChar && orgStrChar <= 0x312F)
-			|| (0x4E00 <= orgStrChar && orgStrChar <= 0x9FFF)
+			if(('a' <= inputChar && inputChar <= 'z')
+			|| ('A' <= inputChar && inputChar <= 'Z')
+			|| ('0' <= inputChar && inputChar <= '9')
+			|| (0xAC00 <= inputChar && inputChar <= 0xD7AF)
+			|| (0x3131 <= inputChar && inputChar <= 0x314e)
+			|| (0x314f <= inputChar && inputChar <= 0x3163)
+			|| (0x3040 <= inputChar && inputChar <= 0x312F)
+			|| (0x4E00 <= inputChar && inputChar <= 0x9FFF)
 			   )
 			{
-				orgStr += orgStrChar;
+				filteredStr += inputChar;
 			}
 		}
-		string Nick_Name = orgStr.Replace(" ", string.Empty);
+		string Nick_Name = filteredStr.Replace(" ", string.Empty);
 		// The minimum length is measured in bytes of the platform default encoding, not in
 		// characters. "abc" is 3 bytes and rejected; "abcd" is accepted. How many bytes a
 		// non-ASCII character takes depends on that encoding.
@@ -193,7 +193,7 @@ public class NicknameChangePopup : PopupBase
 	{
 		GLS.Inst.PopupMgr.DestroyPopup(this);
 		
-		NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup(PopupType.NickCountryChange) as NickCountryChangePopup;
-		confirmPop.m_StageScene = m_StageScene;
+		NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup(PopupType.NickCountryChange) as NickCountryChangePopup;
+		nickCountryPop.m_StageScene = m_StageScene;
 	}
 }

@@ -140,8 +140,8 @@ public class NicknameConfirmPopup : PopupBase
 	{
 		GLS.Inst.PopupMgr.DestroyPopup(this);
 		
-		NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup(PopupType.NickCountryChange) as NickCountryChangePopup;
-		confirmPop.m_StageScene = m_StageScene;
+		NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup(PopupType.NickCountryChange) as NickCountryChangePopup;
+		nickCountryPop.m_StageScene = m_StageScene;
 	}
 
 	private void ChangeNicknameCallBack(Request request)
@@ -153,8 +153,8 @@ public class NicknameConfirmPopup : PopupBase
 		if (request.state == RequestState.Error || request.state == RequestState.Delay)		// 통신 환경 열악 또는 rdb 서버 오류, 클라이언트에서는 둘 구분 못함
 		{
 			GLS.Inst.DebugLog("ChangeNicknameCallBack Error");
-			NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-			confirmPop.m_StageScene = m_StageScene;
+			NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+			nickCountryPop.m_StageScene = m_StageScene;
 		}
 		else
 		{
@@ -187,8 +187,8 @@ public class NicknameConfirmPopup : PopupBase
 						// persists even if a later step throws.
 						GameDataManager.instance.FileGameDataSave();
 						m_StageScene.m_bNickNameNationChange = true;
-						NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-						confirmPop.m_StageScene = m_StageScene;
+						NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+						nickCountryPop.m_StageScene = m_StageScene;
 						m_StageScene.InitUIControls ();
 					}
 					else										// 닉네임 변경 불가능
@@ -198,8 +198,8 @@ public class NicknameConfirmPopup : PopupBase
 						GameDataManager.instance._nicknameTime = Network.Common.RequestResult.changeNickname.data.expire_second;
 						GameDataManager.instance.FileGameDataSave();
 						
-						NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-						confirmPop.m_StageScene = m_StageScene;
+						NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+						nickCountryPop.m_StageScene = m_StageScene;
 						m_StageScene.InitUIControls ();
 					}
 				}
@@ -227,8 +227,8 @@ public class NicknameConfirmPopup : PopupBase
 						GameDataManager.instance._nicknameTime = Network.Common.RequestResult.changeNickname.data.expire_second;
 						GameDataManager.instance.FileGameDataSave();
 						
-						NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-						confirmPop.m_StageScene = m_StageScene;
+						NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+						nickCountryPop.m_StageScene = m_StageScene;
 						m_StageScene.InitUIControls ();
 					}
 					
@@ -241,8 +241,8 @@ public class NicknameConfirmPopup : PopupBase
 			{
 				// 파싱 오류 등의 심각한 오류 발생
 				GLS.Inst.DebugLogError(Network.Define.AUTH_CHANGE_NICK_NAME + " / " + e.Message);
-				NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-				confirmPop.m_StageScene = m_StageScene;
+				NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+				nickCountryPop.m_StageScene = m_StageScene;
 			}
 		}
 	}

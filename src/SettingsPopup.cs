@@ -58,15 +58,15 @@ public class SettingsPopup : PopupBase
 				this.UserIdNumTextTime = 0f;
 				this.UserIdNumTextStart = false;
 				this.m_UserIdNumText.transform.localPosition = this.textDefaultPosition;
-				Vector2 vector = this.m_UserIdNumText.transform.localPosition;
+				Vector2 endPos = this.m_UserIdNumText.transform.localPosition;
 				// Slide left by the overflow past the 230-unit viewport. For a 300-wide label x
 				// drops by 70, so the right edge ends up at the viewport's right edge.
-				vector.x -= this.m_UserIdNumText.width - 230f;
+				endPos.x -= this.m_UserIdNumText.width - 230f;
 				this.twPos = this.m_UserIdNumText.gameObject.AddComponent<TweenPosition>();
 				this.twPos.delay = 3f;
 				this.twPos.duration = 5f;
 				this.twPos.from = this.textDefaultPosition;
-				this.twPos.to = vector;
+				this.twPos.to = endPos;
 				this.twPos.style = UITweener.Style.Once;
 				this.twPos.SetOnFinished(new EventDelegate.Callback(this.UserIdNumTextOnFinished));
 			}
@@ -155,14 +155,14 @@ public class SettingsPopup : PopupBase
 	{
 		this.m_SettingsText.text = Localization.Get("settings");
 		this.m_UserIdText.text = Localization.Get("userid");
-		string iD = GLS.Inst.ConfigData.USERId;
+		string userId = GLS.Inst.ConfigData.USERId;
 		// Substring(0, 3) throws if USERId has fewer than three characters, and it dereferences
 		// USERId, so a null id throws here too. Callers must supply an id of at least three
 		// characters.
-		string strA = iD.Substring(0, 3);
+		string idPrefix = userId.Substring(0, 3);
 		// An id starting with "SAM" is shown without that three-character prefix. Other ids are
 		// shown in full.
-		if (strA == "SAM")
+		if (idPrefix == "SAM")
 		{
 			this.m_UserIdNumText.text = GLS.Inst.ConfigData.USERId.Substring(3);
 		}
@@ -193,13 +193,13 @@ public class SettingsPopup : PopupBase
 		// a new one. The UserIdLabel object needs that component, or twPos is null here.
 		if (this.m_UserIdNumText.width > 230)
 		{
-			Vector2 vector = this.m_UserIdNumText.transform.localPosition;
-			vector.x -= this.m_UserIdNumText.width - 230f;
+			Vector2 endPos = this.m_UserIdNumText.transform.localPosition;
+			endPos.x -= this.m_UserIdNumText.width - 230f;
 			this.twPos = this.m_UserIdNumText.gameObject.GetComponent<TweenPosition>();
 			this.twPos.delay = 3f;
 			this.twPos.duration = 5f;
 			this.twPos.from = this.textDefaultPosition;
-			this.twPos.to = vector;
+			this.twPos.to = endPos;
 			this.twPos.style = UITweener.Style.Once;
 			this.twPos.SetOnFinished(new EventDelegate.Callback(this.UserIdNumTextOnFinished));
 		}
