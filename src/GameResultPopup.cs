@@ -1029,7 +1029,7 @@ public class GameResultPopup : PopupBase
         };
 
         //현재 별 상태
-        for(int i = 0; i < 100; i++)
+        for(int i = 0; i < GameDataManager.CHAPTER_STAGE_MAX; i++)
         {
             cardStar += GameDataManager.instance._clearStageStar[GameDataManager.instance.m_nChapterSelect][i];
         }
@@ -1037,7 +1037,7 @@ public class GameResultPopup : PopupBase
         // This loop runs after the ranking check. If the ranking notice has already paused the
         // result animation, a new card is deferred through m_bOpenCardBack instead of opening over
         // the notice.
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < GameDataManager.CARD_COLLECTION_COUNT; i++)
         {
             //BALANCE 
             if(GameDataManager.instance.m_nChapterSelect == 0 && i > 0)
