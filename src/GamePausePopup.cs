@@ -174,7 +174,7 @@ public class GamePausePopup : PopupBase
 		{
 			// Times under a minute show seconds only, whole minutes show minutes only, and others
 			// show both, e.g. 125 s gives 2 and 5.
-			if(((float)GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
+			if((GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearSec1"), (GameDataManager.instance.m_fTimeStageClear % 60).ToString("0"));
 			else if((GameDataManager.instance.m_fTimeStageClear % 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearMin1"), ((int)GameDataManager.instance.m_fTimeStageClear / 60).ToString("0"));
@@ -183,7 +183,7 @@ public class GamePausePopup : PopupBase
 		}
 		else
 		{
-			if(((float)GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
+			if((GameDataManager.instance.m_fTimeStageClear / 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearSec"), (GameDataManager.instance.m_fTimeStageClear % 60).ToString("0"));
 			else if((GameDataManager.instance.m_fTimeStageClear % 60f) < 1)
 				m_StartTimeText.text = string.Format(Localization.Get("timeClearMin"), ((int)GameDataManager.instance.m_fTimeStageClear / 60).ToString("0"));
@@ -219,8 +219,7 @@ public class GamePausePopup : PopupBase
 	void GameStartEffect()
 	{
 		Vector3 pos;
-		var coffeePos = m_GameStartCoffeeBean.transform.localPosition;
-		pos = new Vector3 (coffeePos.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
+		pos = new Vector3 (m_GameStartCoffeeBean.transform.localPosition.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
 		// The bean sprite rises 100 units per second while it fades.
 		pos.y += 100.0f * Time.deltaTime;
 		m_GameStartCoffeeBean.transform.localPosition = pos;

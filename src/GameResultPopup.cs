@@ -184,14 +184,14 @@ public class GameResultPopup : PopupBase
 
         // The board starts two screen heights above and the buttons two below. Both slide into
         // place in 0.5 s.
-        Vector3 v = m_PopupBoardObj.transform.localPosition;
-        v.y = Screen.height * 2;
-        m_PopupBoardObj.transform.localPosition = v;
+        Vector3 startPos = m_PopupBoardObj.transform.localPosition;
+        startPos.y = Screen.height * 2;
+        m_PopupBoardObj.transform.localPosition = startPos;
         TweenPosition.Begin(m_PopupBoardObj, 0.5f, Vector3.zero).method = UITweener.Method.Linear;
 
-        v = m_PopupButtonObj.transform.localPosition;
-        v.y = -Screen.height * 2;
-        m_PopupButtonObj.transform.localPosition = v;
+        startPos = m_PopupButtonObj.transform.localPosition;
+        startPos.y = -Screen.height * 2;
+        m_PopupButtonObj.transform.localPosition = startPos;
         TweenPosition.Begin(m_PopupButtonObj, 0.5f, Vector3.zero).method = UITweener.Method.Linear;
     }
 
@@ -643,8 +643,7 @@ public class GameResultPopup : PopupBase
     {
         Vector3 localPos;
 
-        Vector3 pos = m_GameStartCoffeeBean.transform.localPosition;
-        localPos = new Vector3(pos.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
+        localPos = new Vector3(m_GameStartCoffeeBean.transform.localPosition.x, m_GameStartCoffeeBean.transform.localPosition.y, m_GameStartCoffeeBean.transform.localPosition.z);
 
         // The bean rises 100 units per second, about 100 over the whole effect.
         localPos.y = localPos.y + (100.0f * Time.deltaTime);
@@ -1030,7 +1029,7 @@ public class GameResultPopup : PopupBase
         };
 
         //현재 별 상태
-        for(int i = 0; i < 100; i++)
+        for(int i = 0; i < GameDataManager.CHAPTER_STAGE_MAX; i++)
         {
             cardStar += GameDataManager.instance._clearStageStar[GameDataManager.instance.m_nChapterSelect][i];
         }
@@ -1038,7 +1037,7 @@ public class GameResultPopup : PopupBase
         // This loop runs after the ranking check. If the ranking notice has already paused the
         // result animation, a new card is deferred through m_bOpenCardBack instead of opening over
         // the notice.
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < GameDataManager.CARD_COLLECTION_COUNT; i++)
         {
             //BALANCE 
             if(GameDataManager.instance.m_nChapterSelect == 0 && i > 0)

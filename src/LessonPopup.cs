@@ -43,8 +43,7 @@ public class LessonPopup : PopupBase
 
         // The panel starts at twice the screen height (set in FindGameObjects) and slides down to
         // the centre over 0.5 seconds.
-        Vector3 popPos = new Vector3(0.0f, 0.0f, 0.0f);
-        TweenPosition.Begin(m_PopupParentObj, 0.5f, popPos).method = UITweener.Method.Linear;
+        TweenPosition.Begin(m_PopupParentObj, 0.5f, new Vector3(0.0f, 0.0f, 0.0f)).method = UITweener.Method.Linear;
 
         // Before the Basic lesson is done, the highlight sprite bobs 10 units up and down to point
         // at it.
@@ -80,9 +79,9 @@ public class LessonPopup : PopupBase
 
     void FindGameObjects()
     {
-        Vector3 result = Vector3.zero;
+        Vector3 startPos = Vector3.zero;
 
-        m_GUIParent = GLS.Inst.UIMgrObj as GameObject;
+        m_GUIParent = GLS.Inst.UIMgrObj;
         m_LessonPopup = Instantiate(Resources.Load("Prefabs/Popup/LessonPopup")) as GameObject;
         m_LessonPopup.transform.parent = m_GUIParent.transform;
         m_PopupParentObj = m_LessonPopup.transform.FindChild("Popup").gameObject;
@@ -90,10 +89,10 @@ public class LessonPopup : PopupBase
 
         // Places the panel off screen above the view so the slide-in tween in LoadPopup starts
         // from there.
-        result = m_PopupParentObj.transform.localPosition;
-        result.x = 0.0f;
-        result.y = Screen.height * 2;
-        m_PopupParentObj.transform.localPosition = result;
+        startPos = m_PopupParentObj.transform.localPosition;
+        startPos.x = 0.0f;
+        startPos.y = Screen.height * 2;
+        m_PopupParentObj.transform.localPosition = startPos;
 
         m_BasicBtnObj = m_PopupParentObj.transform.FindChild("BasicSprite/OnSprite").gameObject;
         m_CardsBtnObj = m_PopupParentObj.transform.FindChild("CardsSprite/OnSprite").gameObject;

@@ -140,8 +140,8 @@ public class NicknameConfirmPopup : PopupBase
 	{
 		GLS.Inst.PopupMgr.DestroyPopup(this);
 		
-		NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup(PopupType.NickCountryChange) as NickCountryChangePopup;
-		confirmPop.m_StageScene = m_StageScene;
+		NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup(PopupType.NickCountryChange) as NickCountryChangePopup;
+		nickCountryPop.m_StageScene = m_StageScene;
 	}
 
 	private void ChangeNicknameCallBack(Request request)
@@ -153,8 +153,8 @@ public class NicknameConfirmPopup : PopupBase
 		if (request.state == RequestState.Error || request.state == RequestState.Delay)		// 통신 환경 열악 또는 rdb 서버 오류, 클라이언트에서는 둘 구분 못함
 		{
 			GLS.Inst.DebugLog("ChangeNicknameCallBack Error");
-			NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-			confirmPop.m_StageScene = m_StageScene;
+			NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+			nickCountryPop.m_StageScene = m_StageScene;
 		}
 		else
 		{
@@ -172,7 +172,7 @@ public class NicknameConfirmPopup : PopupBase
 				RequestResult.changeNickname = responseJson;
 				Variables.url  = responseJson.url;
 				Variables.code = responseJson.code;
-				if (responseJson.code.logic == 0 && responseJson.code.rdb == 0)				// 닉네임 변경 성공
+				if (responseJson.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && responseJson.code.rdb == 0)				// 닉네임 변경 성공
 				{
 					// Both outcomes save the server's nickname and expire time. Only success also
 					// sets the scene's change flag.
@@ -187,8 +187,8 @@ public class NicknameConfirmPopup : PopupBase
 						// persists even if a later step throws.
 						GameDataManager.instance.FileGameDataSave();
 						m_StageScene.m_bNickNameNationChange = true;
-						NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-						confirmPop.m_StageScene = m_StageScene;
+						NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+						nickCountryPop.m_StageScene = m_StageScene;
 						m_StageScene.InitUIControls ();
 					}
 					else										// 닉네임 변경 불가능
@@ -198,8 +198,8 @@ public class NicknameConfirmPopup : PopupBase
 						GameDataManager.instance._nicknameTime = Network.Common.RequestResult.changeNickname.data.expire_second;
 						GameDataManager.instance.FileGameDataSave();
 						
-						NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-						confirmPop.m_StageScene = m_StageScene;
+						NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+						nickCountryPop.m_StageScene = m_StageScene;
 						m_StageScene.InitUIControls ();
 					}
 				}
@@ -208,7 +208,7 @@ public class NicknameConfirmPopup : PopupBase
 					
 					// Each non-zero code is only handled when rdb is 0. Any other combination
 					// falls through to the debug alert only.
-					if (responseJson.code.logic == -99999999 && responseJson.code.rdb == 0)		// 시스템 점검 자동 업데이트
+					if (responseJson.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && responseJson.code.rdb == 0)		// 시스템 점검 자동 업데이트
 					{
 						GameDataManager.instance.UpdateCashInit();
 						
@@ -216,7 +216,7 @@ public class NicknameConfirmPopup : PopupBase
 						alert.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						alert.SetDelegate(new AlertPopup.AlertPopupDelegate(GameDataManager.instance.UpdatePopupCallBack));
 					}
-					else if (responseJson.code.logic == 12 && responseJson.code.rdb == 0) 			// 세션 정보가 맞지 않음
+					else if (responseJson.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && responseJson.code.rdb == 0) 			// 세션 정보가 맞지 않음
 					{
 						AlertPopup alert = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 						alert.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -227,8 +227,8 @@ public class NicknameConfirmPopup : PopupBase
 						GameDataManager.instance._nicknameTime = Network.Common.RequestResult.changeNickname.data.expire_second;
 						GameDataManager.instance.FileGameDataSave();
 						
-						NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-						confirmPop.m_StageScene = m_StageScene;
+						NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+						nickCountryPop.m_StageScene = m_StageScene;
 						m_StageScene.InitUIControls ();
 					}
 					
@@ -241,8 +241,8 @@ public class NicknameConfirmPopup : PopupBase
 			{
 				// 파싱 오류 등의 심각한 오류 발생
 				GLS.Inst.DebugLogError(Network.Define.AUTH_CHANGE_NICK_NAME + " / " + e.Message);
-				NickCountryChangePopup confirmPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
-				confirmPop.m_StageScene = m_StageScene;
+				NickCountryChangePopup nickCountryPop = GLS.Inst.PopupMgr.ShowPopup (PopupType.NickCountryChange) as NickCountryChangePopup;
+				nickCountryPop.m_StageScene = m_StageScene;
 			}
 		}
 	}
