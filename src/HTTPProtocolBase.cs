@@ -83,8 +83,7 @@ public abstract class HTTPProtocolBase : MonoBehaviour
         if (GLS.Inst.ConfigData.Domain == string.Empty
             && GLS.Inst.ConfigData.Domain.Length == 0) {
             // Picks one of two domains once; later requests reuse the stored choice.
-            int num = Util.GetRand(0, 1);
-            if (num == 0)
+            if (Util.GetRand(0, 1) == 0)
             {
                 GLS.Inst.ConfigData.Domain = Network.Define.DOMAIN_0;
             }
