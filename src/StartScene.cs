@@ -85,7 +85,7 @@ public class StartScene : FadableScene
     {
         m_UIManager = GLS.Inst.UIMgrObj;
 
-        m_StartScene = (GameObject)m_UIManager.transform.FindChild("StartSceneUI").gameObject;
+        m_StartScene = m_UIManager.transform.FindChild("StartSceneUI").gameObject;
         m_StartScene.SetActive(true);
         m_StartScene.transform.parent = m_UIManager.transform;
         m_StartScene.transform.localScale = new Vector3(1f, 1f, 1f);
