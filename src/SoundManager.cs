@@ -568,7 +568,7 @@ public class SoundManager : MonoBehaviour
     private void MakeTutorialSoundList(string tutoType)
     {
         // 에셋 시스템을 통해서 오디오 클립을 가져온다.
-        Object clipList = Resources.Load(string.Format(SOUND_RES_PATH, tutoType), typeof(AudioClip));   
+        Object clip = Resources.Load(string.Format(SOUND_RES_PATH, tutoType), typeof(AudioClip));   
 
         if (null == m_TutorialAudioSrc)
         {
@@ -576,14 +576,14 @@ public class SoundManager : MonoBehaviour
         }
 
         m_TutorialAudioSrc.playOnAwake = false;
-        m_TutorialAudioSrc.clip = (AudioClip)clipList;
+        m_TutorialAudioSrc.clip = (AudioClip)clip;
     }
 
     // 게임용 사운드
     private void MakeGameSceneSoundList(string gameSceneType)
     {
         // 에셋 시스템을 통해서 오디오 클립을 가져온다.
-        Object clipList = Resources.Load(string.Format(SOUND_RES_PATH, gameSceneType), typeof(AudioClip));
+        Object clip = Resources.Load(string.Format(SOUND_RES_PATH, gameSceneType), typeof(AudioClip));
 
         if (null == m_GameSceneAudioSrc)
         {
@@ -591,7 +591,7 @@ public class SoundManager : MonoBehaviour
         }
 
         m_GameSceneAudioSrc.playOnAwake = false;
-        m_GameSceneAudioSrc.clip = (AudioClip)clipList;
+        m_GameSceneAudioSrc.clip = (AudioClip)clip;
     }
 
     // 모든 씬 사운드 타입을 Object 를 강제 형변환하여 처리하지 않고
