@@ -29,7 +29,7 @@ public class DataManager : MonoBehaviour
 	public const int WORLDMAP = 4;
 	public bool		m_bDataTableDownLoadError;
 	public int		m_nDownLoadFileStep;
-	public string[]	m_strDownDataTableUrl 	= new string[2];
+	public string[]	m_strDownDataTableUrl 	= new string[DATA_TABLE_COUNT];
 	public string	m_strDownVersionTableUrl = string.Empty;
 	public Dictionary<int, string> m_DownDataTableDict = new Dictionary<int, string>();
 	public bool		m_bRunDownDataTable;
