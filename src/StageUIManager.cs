@@ -516,7 +516,7 @@ public class StageUIManager : MonoBehaviour {
 				Network.Common.Variables.code =  Recorder.code;
 				if( Recorder.code.logic == 0 && Recorder.code.rdb == 0 ) {							
 					RequestResult.recorder = Recorder.data.recorder; 
-					float[] fPlayTime = new float[100];
+					float[] fPlayTime = new float[GameDataManager.CHAPTER_STAGE_MAX];
 					long nStageScore = 0;
 					float fPlayInfoTime = 0;
 					byte nStageInfo = 0;
@@ -527,7 +527,7 @@ public class StageUIManager : MonoBehaviour {
 						// Stage ids are global across chapters, 60 per chapter and 1-based. For
 						// example cch_index 2 with cst_index 65 gives chapter slot 1 and stage
 						// slot 4.
-						nStage = int.Parse( RequestResult.recorder[ i ].cst_index ) - ( nChapter * 60 ) - 1;										 						
+						nStage = int.Parse( RequestResult.recorder[ i ].cst_index ) - ( nChapter * GameDataManager.SERVER_CHAPTER_STAGE ) - 1;										 						
 						if ( RequestResult.recorder[ i ].is_stage_clear == "1" ) {
 							// The stored best score is the sum of score_total and score_basic. It
 							// only ever goes up, so an older or lower server record never
@@ -575,15 +575,15 @@ public class StageUIManager : MonoBehaviour {
 					// column per collection. Chapter 0 has no threshold for collection 0 because
 					// the loop below skips it. For chapters 1 to 4, collection 0 opens at 20 stars
 					// and the last collection at 177.
-					int[,] nSyncCardOpenCount = new int[5,5] {{0,24,72,120,160},{20,60,110,150,177},{20,60,110,150,177},{20,60,110,150,177},{20,60,110,150,177}};								
+					int[,] nSyncCardOpenCount = new int[GameDataManager.CHAPTER_COUNT,GameDataManager.CARD_COLLECTION_COUNT] {{0,24,72,120,160},{20,60,110,150,177},{20,60,110,150,177},{20,60,110,150,177},{20,60,110,150,177}};								
 					// Stars are summed over the chapter of the last record processed. This assumes
 					// every record in one response belongs to the same chapter.
-					for ( int i = 0; i < 100; i ++ ) {
+					for ( int i = 0; i < GameDataManager.CHAPTER_STAGE_MAX; i ++ ) {
 						nCounter += GameDataManager.instance._clearStageStar[ nChapter ][ i ];		
 					}					
 					// Unlocks are only ever switched on here, never off, so a lower star total
 					// from the server cannot re-lock a collection.
-					for ( int i = 0; i < 5; i ++ ) {
+					for ( int i = 0; i < GameDataManager.CARD_COLLECTION_COUNT; i ++ ) {
 						if ( nChapter == 0 && i > 0  ) {
 							if ( nCounter >= nSyncCardOpenCount[ nChapter, i ] && GameDataManager.instance._openCardCollection[ nChapter ][ i ] == false ) {
 								GameDataManager.instance._openCardCollection[ nChapter ][ i ] = true;
