@@ -602,37 +602,37 @@ public class StageUIManager : MonoBehaviour {
 						if ( GameDataManager.instance._openChapter[1] )  {
 							GLS.Inst.LoadingUI.Show( true );
 							GLS.Inst.NetworkMgr.ServerUrl = Network.Define.RECORDER_GET;
-							int nChapter2 = 0;							
+							int nNextChapter = 0;							
 							m_nChapterRecordIndex = 2;
-							nChapter2 = 2;
-							GLS.Inst.NetworkMgr.GetRecorderList( nChapter2, GetRecorderListCallBack);
+							nNextChapter = 2;
+							GLS.Inst.NetworkMgr.GetRecorderList( nNextChapter, GetRecorderListCallBack);
 						}
 					} else if ( m_nChapterRecordIndex == 2 ) {				
 						if ( GameDataManager.instance._openChapter[2] )  {
 							GLS.Inst.LoadingUI.Show( true );
 							GLS.Inst.NetworkMgr.ServerUrl = Network.Define.RECORDER_GET;
-							int nChapter2 = 0;							
+							int nNextChapter = 0;							
 							m_nChapterRecordIndex = 3;
-							nChapter2 = 3;
-							GLS.Inst.NetworkMgr.GetRecorderList( nChapter2, GetRecorderListCallBack);
+							nNextChapter = 3;
+							GLS.Inst.NetworkMgr.GetRecorderList( nNextChapter, GetRecorderListCallBack);
 						}
 					}  else if ( m_nChapterRecordIndex == 3 ) {				
 						if ( GameDataManager.instance._openChapter[3] )  {
 							GLS.Inst.LoadingUI.Show( true );
 							GLS.Inst.NetworkMgr.ServerUrl = Network.Define.RECORDER_GET;
-							int nChapter2 = 0;							
+							int nNextChapter = 0;							
 							m_nChapterRecordIndex = 4;
-							nChapter2 = 4;
-							GLS.Inst.NetworkMgr.GetRecorderList( nChapter2, GetRecorderListCallBack);
+							nNextChapter = 4;
+							GLS.Inst.NetworkMgr.GetRecorderList( nNextChapter, GetRecorderListCallBack);
 						}
 					}  else if ( m_nChapterRecordIndex == 4 ) {				
 						if ( GameDataManager.instance._openChapter[4] )  {
 							GLS.Inst.LoadingUI.Show( true );
 							GLS.Inst.NetworkMgr.ServerUrl = Network.Define.RECORDER_GET;
-							int nChapter2 = 0;							
+							int nNextChapter = 0;							
 							m_nChapterRecordIndex = 0;
-							nChapter2 = 5;
-							GLS.Inst.NetworkMgr.GetRecorderList( nChapter2, GetRecorderListCallBack);
+							nNextChapter = 5;
+							GLS.Inst.NetworkMgr.GetRecorderList( nNextChapter, GetRecorderListCallBack);
 						}
 					}	
 					GameDataManager.instance.FileGameDataSave();
