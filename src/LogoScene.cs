@@ -1514,7 +1514,7 @@ public class LogoScene : FadableScene
                     // Sized 100 to match the per-chapter stage loop further down. stage_index must
                     // stay below this, so it holds at most 60 stages per chapter under the index
                     // formula.
-                    float[] play_time_second_ = new float[100];
+                    float[] play_time_second_ = new float[GameDataManager.CHAPTER_STAGE_MAX];
                     long total_score = 0;
                     float play_time_second = 0f;
                     
@@ -1531,7 +1531,7 @@ public class LogoScene : FadableScene
                         // assuming 60 stages per chapter and 1-based numbering on both ends.
                         // Example: cch_index "2", cst_index "75" gives chapter_index 1 and
                         // stage_index 75 - 60 - 1 = 14.
-                        stage_index = int.Parse(RequestResult.recorder[i].cst_index) - chapter_index*60 - 1;
+                        stage_index = int.Parse(RequestResult.recorder[i].cst_index) - chapter_index*GameDataManager.SERVER_CHAPTER_STAGE - 1;
 
                         if(RequestResult.recorder[i].is_stage_clear == "1"){ // 스테이지 클리어
                             
@@ -1593,7 +1593,7 @@ public class LogoScene : FadableScene
                     int[,] chanpter_stars = {{0, 24, 72, 120, 160}, {20, 60, 110, 150, 177}, {20, 60, 110, 150, 177},{20, 60, 110, 150, 177},{20, 60, 110, 150, 177}};
                 
                     // ch_index 에 따른 획득 별 갯수 확인
-                    for(int j=0; j<100; ++j) {
+                    for(int j=0; j<GameDataManager.CHAPTER_STAGE_MAX; ++j) {
                         // chapter_index still holds the chapter of the last recorder row. The star
                         // total therefore covers that chapter only, and the loop assumes every row
                         // in one response belongs to the same chapter. With an empty recorder list
@@ -1601,7 +1601,7 @@ public class LogoScene : FadableScene
                         ch_stars += GameDataManager.instance._clearStageStar [chapter_index][j];
                     }
                     
-                    for(int i=0; i<5; ++i) {
+                    for(int i=0; i<GameDataManager.CARD_COLLECTION_COUNT; ++i) {
                         // Slot 0 of chapter 1 is never unlocked here because its threshold is 0.
                         // The branch only opens slots 1 to 4 for that chapter.
                         if( chapter_index == 0 && i > 0) { // 1챕터 카드       
