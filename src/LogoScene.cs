@@ -807,8 +807,7 @@ public class LogoScene : FadableScene
                             GLS.Inst.LoadingUI.Show(true);
                             GLS.Inst.LoadingUI.Text("thoroughly");
                             GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                            LOAD_DATA load_data = LOAD_DATA.NATION;
-                            GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                            GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                         }
                         else
                         {
@@ -926,8 +925,7 @@ public class LogoScene : FadableScene
                     {
                         GLS.Inst.LoadingUI.Show(true);
                         GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                        LOAD_DATA load_data = LOAD_DATA.NATION;
-                        GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                        GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                     }
                     else
                     {
@@ -957,8 +955,7 @@ public class LogoScene : FadableScene
                         {
                             GLS.Inst.LoadingUI.Show(true);
                             GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                            LOAD_DATA load_data = LOAD_DATA.NATION;
-                            GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                            GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                         }
                         else
                         {
@@ -1002,8 +999,7 @@ public class LogoScene : FadableScene
             {
                 GLS.Inst.LoadingUI.Show(true);
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.NATION;
-                GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
             }
         }
         else
@@ -1033,8 +1029,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("thoroughly");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.DECK;
-                    GLS.Inst.NetworkMgr.DataDeck(load_data_, DataDeckCallBack);
+                    GLS.Inst.NetworkMgr.DataDeck(LOAD_DATA.DECK, DataDeckCallBack);
                 }
                 else
                 {
@@ -1082,8 +1077,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("thoroughly");
 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.DECK;
-                GLS.Inst.NetworkMgr.DataDeck(load_data, DataDeckCallBack);
+                GLS.Inst.NetworkMgr.DataDeck(LOAD_DATA.DECK, DataDeckCallBack);
             }
         }
         else
@@ -1111,8 +1105,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("thoroughly");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.SHOP;
-                    GLS.Inst.NetworkMgr.DataShop(load_data_, DataShopCallBack);
+                    GLS.Inst.NetworkMgr.DataShop(LOAD_DATA.SHOP, DataShopCallBack);
                 }
                 else
                 {
@@ -1160,8 +1153,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("thoroughly");
                 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.SHOP;
-                GLS.Inst.NetworkMgr.DataShop(load_data, DataShopCallBack);
+                GLS.Inst.NetworkMgr.DataShop(LOAD_DATA.SHOP, DataShopCallBack);
             }
         }
         else
@@ -1189,8 +1181,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("warming");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.CHAPTER;
-                    GLS.Inst.NetworkMgr.DataChapter(load_data_, DataChapterCallBack);
+                    GLS.Inst.NetworkMgr.DataChapter(LOAD_DATA.CHAPTER, DataChapterCallBack);
                 }
                 else
                 {
@@ -1239,8 +1230,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("warming");
                 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.CHAPTER;
-                GLS.Inst.NetworkMgr.DataChapter(load_data, DataChapterCallBack);
+                GLS.Inst.NetworkMgr.DataChapter(LOAD_DATA.CHAPTER, DataChapterCallBack);
             }
         }
         else
@@ -1268,8 +1258,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("warming");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.STAGE_;
-                    GLS.Inst.NetworkMgr.DataStage(load_data_, DataStageCallBack);
+                    GLS.Inst.NetworkMgr.DataStage(LOAD_DATA.STAGE_, DataStageCallBack);
                 }
                 else if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
                 {
@@ -1312,8 +1301,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("warming");
                 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.STAGE_;
-                GLS.Inst.NetworkMgr.DataStage(load_data, DataStageCallBack);
+                GLS.Inst.NetworkMgr.DataStage(LOAD_DATA.STAGE_, DataStageCallBack);
             }
         }
         else
@@ -1906,8 +1894,7 @@ public class LogoScene : FadableScene
                         {
                             GLS.Inst.LoadingUI.Show(true);
                             GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                            LOAD_DATA load_data = LOAD_DATA.NATION;
-                            GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                            GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                         }
                         else
                         {
