@@ -309,7 +309,7 @@ public class LogoScene : FadableScene
 
     void SetGameGoodsData()
     {
-        double m_f_gap_login_ = 0;
+        double gap_login_minutes = 0;
 
         float chng_nick_time = 0;
         float chng_flag_time = 0;
@@ -322,14 +322,13 @@ public class LogoScene : FadableScene
         if (GameDataManager.instance._lastLogoutTime != 0) {
 
             System.TimeSpan diff_span = System.DateTime.FromBinary (since_login_time) - System.DateTime.FromBinary (GameDataManager.instance._lastLogoutTime);
-            m_f_gap_login_ = diff_span.TotalMinutes;
+            gap_login_minutes = diff_span.TotalMinutes;
 
             // Rounds the gap in minutes through an "N0" string. Under a culture with grouping
             // separators, a gap of 1000 minutes or more formats as "1,000", and whether
             // double.Parse reads it back depends on the current culture. The value is not used
             // after this.
-            string _string = m_f_gap_login_.ToString ("N0");
-            m_f_gap_login_ = double.Parse (_string);
+            gap_login_minutes = double.Parse (gap_login_minutes.ToString ("N0"));
 
 
             // Each timer's offline credit is clamped to zero when the clock moved backwards, and
