@@ -773,14 +773,14 @@ public class LogoScene : FadableScene
         {
             try
             {
-                Mapping<LoginData> request = Variables.Response<Mapping<LoginData>>(_request.response.Text);
+                Mapping<LoginData> loginResult = Variables.Response<Mapping<LoginData>>(_request.response.Text);
                 
-                if (!Variables.GetCookie(_request.response) || request == null)
+                if (!Variables.GetCookie(_request.response) || loginResult == null)
                     return;
 
-                if (request.code.logic == 0 && request.code.rdb == 0)
+                if (loginResult.code.logic == 0 && loginResult.code.rdb == 0)
                 {
-                    GameNetworkData.loginData = request.data.value;
+                    GameNetworkData.loginData = loginResult.data.value;
                     Variables.is_logined = true;
                     
                     // 로그인 관련 세팅
@@ -822,7 +822,7 @@ public class LogoScene : FadableScene
                     // Logic code 12 clears the stored domain and cookie and signs in again with
                     // the same IDs. An empty USERId does nothing, so the flow stops with the
                     // loading UI hidden.
-                    if (request.code.logic == 12 && request.code.rdb == 0)
+                    if (loginResult.code.logic == 12 && loginResult.code.rdb == 0)
                     {
                         if (GLS.Inst.ConfigData.USERId.Length > 0)
                         {
@@ -833,7 +833,7 @@ public class LogoScene : FadableScene
                             GLS.Inst.NetworkMgr.Login(GLS.Inst.ConfigData.USERId, GLS.Inst.ConfigData.DEVICEId, DEVICE_TYPE.PHONE, PLATFORM.ANDROID, LoginCallBack);
                         }
                     }
-                    else if (request.code.logic == 11 && request.code.rdb == 0)
+                    else if (loginResult.code.logic == 11 && loginResult.code.rdb == 0)
                     {
                         if (GameDataManager.instance.m_bNetworkConnect && GLS.Inst.IABMgr.isOnline())
                         {
@@ -850,13 +850,13 @@ public class LogoScene : FadableScene
                             networkErrorPopup.SetDelegate(NetworkErrorDele);
                         }
                     }
-                    else if (request.code.logic == 14 && request.code.rdb == 0)
+                    else if (loginResult.code.logic == 14 && loginResult.code.rdb == 0)
                     {
                         AlertPopup alertPopup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
                         alertPopup.SetMessageText(Localization.Get("allowed"), Localization.Get("ok"));
                         alertPopup.SetDelegate(AllowedPopupCallBack);
                     }
-                    else if (request.code.logic == -99999999 && request.code.rdb == 0)
+                    else if (loginResult.code.logic == -99999999 && loginResult.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -866,7 +866,7 @@ public class LogoScene : FadableScene
                         alertPopup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                     }
                     
-                    GLS.Inst.DebugAlertPopup(Define.RANKING_GET + " / rdb code " + request.code.rdb + " / logic code " + request.code.logic);
+                    GLS.Inst.DebugAlertPopup(Define.RANKING_GET + " / rdb code " + loginResult.code.rdb + " / logic code " + loginResult.code.logic);
                 }
             }
             catch (Exception e)
@@ -1501,7 +1501,7 @@ public class LogoScene : FadableScene
                     // Sized 100 to match the per-chapter stage loop further down. stage_index must
                     // stay below this, so it holds at most 60 stages per chapter under the index
                     // formula.
-                    float[] play_time_second_ = new float[GameDataManager.CHAPTER_STAGE_MAX];
+                    float[] stage_play_times = new float[GameDataManager.CHAPTER_STAGE_MAX];
                     long total_score = 0;
                     float play_time_second = 0f;
                     
@@ -1538,9 +1538,9 @@ public class LogoScene : FadableScene
                             // nothing has been stored yet, and && binds tighter than ||, so the
                             // second clause is "shorter and positive". These times are collected
                             // in a local array and never written out.
-                            if (play_time_second_[stage_index] == 0f || play_time_second_ [stage_index] > play_time_second && play_time_second >0)
+                            if (stage_play_times[stage_index] == 0f || stage_play_times [stage_index] > play_time_second && play_time_second >0)
                             {
-                                play_time_second_ [stage_index] = play_time_second;
+                                stage_play_times [stage_index] = play_time_second;
                             }
                         } 
 
@@ -1862,16 +1862,16 @@ public class LogoScene : FadableScene
         {
             try
             {
-                Mapping<Goods> request = Variables.Response<Mapping<Goods>>(_request.response.Text);
+                Mapping<Goods> goodsResult = Variables.Response<Mapping<Goods>>(_request.response.Text);
                 
-                if (!Variables.GetCookie(_request.response) || request == null)
+                if (!Variables.GetCookie(_request.response) || goodsResult == null)
                     return;
                 
-                if (request.code.logic == 0 && request.code.rdb == 0)
+                if (goodsResult.code.logic == 0 && goodsResult.code.rdb == 0)
                 {
-                    if (request.data.is_success)
+                    if (goodsResult.data.is_success)
                     {
-                        RequestResult.goods = request.data.value;
+                        RequestResult.goods = goodsResult.data.value;
                         
                         // 재화정보 갱신
                         GameDataManager.instance._nowCoffeeBean = int.Parse(RequestResult.goods.coffee_bean);
@@ -1905,7 +1905,7 @@ public class LogoScene : FadableScene
                         }
                     }
                 }
-                else if (request.code.logic == -99999999 && request.code.rdb == 0)
+                else if (goodsResult.code.logic == -99999999 && goodsResult.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
                     
