@@ -15,8 +15,7 @@ public class HTTPBase : HTTPProtocolBase
 
 	protected override Hashtable MakeSendingPacket()
 	{
-		Hashtable protocol = new Hashtable();
-		return protocol;
+		return new Hashtable();
 	}
 
 	#endregion

@@ -16,8 +16,7 @@ public class HTTPGoogle : HTTPProtocolGoogle
 
 	protected override Hashtable MakeSendingPacket()
 	{
-		Hashtable protocol = new Hashtable();
-		return protocol;
+		return new Hashtable();
 	}
 
 	#endregion
