@@ -309,7 +309,7 @@ public class LogoScene : FadableScene
 
     void SetGameGoodsData()
     {
-        double m_f_gap_login_ = 0;
+        double gap_login_minutes = 0;
 
         float chng_nick_time = 0;
         float chng_flag_time = 0;
@@ -322,14 +322,13 @@ public class LogoScene : FadableScene
         if (GameDataManager.instance._lastLogoutTime != 0) {
 
             System.TimeSpan diff_span = System.DateTime.FromBinary (since_login_time) - System.DateTime.FromBinary (GameDataManager.instance._lastLogoutTime);
-            m_f_gap_login_ = diff_span.TotalMinutes;
+            gap_login_minutes = diff_span.TotalMinutes;
 
             // Rounds the gap in minutes through an "N0" string. Under a culture with grouping
             // separators, a gap of 1000 minutes or more formats as "1,000", and whether
             // double.Parse reads it back depends on the current culture. The value is not used
             // after this.
-            string _string = m_f_gap_login_.ToString ("N0");
-            m_f_gap_login_ = double.Parse (_string);
+            gap_login_minutes = double.Parse (gap_login_minutes.ToString ("N0"));
 
 
             // Each timer's offline credit is clamped to zero when the clock moved backwards, and
@@ -774,14 +773,14 @@ public class LogoScene : FadableScene
         {
             try
             {
-                Mapping<LoginData> request = Variables.Response<Mapping<LoginData>>(_request.response.Text);
+                Mapping<LoginData> loginResult = Variables.Response<Mapping<LoginData>>(_request.response.Text);
                 
-                if (!Variables.GetCookie(_request.response) || request == null)
+                if (!Variables.GetCookie(_request.response) || loginResult == null)
                     return;
 
-                if (request.code.logic == 0 && request.code.rdb == 0)
+                if (loginResult.code.logic == 0 && loginResult.code.rdb == 0)
                 {
-                    GameNetworkData.loginData = request.data.value;
+                    GameNetworkData.loginData = loginResult.data.value;
                     Variables.is_logined = true;
                     
                     // 로그인 관련 세팅
@@ -807,8 +806,7 @@ public class LogoScene : FadableScene
                             GLS.Inst.LoadingUI.Show(true);
                             GLS.Inst.LoadingUI.Text("thoroughly");
                             GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                            LOAD_DATA load_data = LOAD_DATA.NATION;
-                            GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                            GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                         }
                         else
                         {
@@ -824,7 +822,7 @@ public class LogoScene : FadableScene
                     // Logic code 12 clears the stored domain and cookie and signs in again with
                     // the same IDs. An empty USERId does nothing, so the flow stops with the
                     // loading UI hidden.
-                    if (request.code.logic == 12 && request.code.rdb == 0)
+                    if (loginResult.code.logic == 12 && loginResult.code.rdb == 0)
                     {
                         if (GLS.Inst.ConfigData.USERId.Length > 0)
                         {
@@ -835,7 +833,7 @@ public class LogoScene : FadableScene
                             GLS.Inst.NetworkMgr.Login(GLS.Inst.ConfigData.USERId, GLS.Inst.ConfigData.DEVICEId, DEVICE_TYPE.PHONE, PLATFORM.ANDROID, LoginCallBack);
                         }
                     }
-                    else if (request.code.logic == 11 && request.code.rdb == 0)
+                    else if (loginResult.code.logic == 11 && loginResult.code.rdb == 0)
                     {
                         if (GameDataManager.instance.m_bNetworkConnect && GLS.Inst.IABMgr.isOnline())
                         {
@@ -852,13 +850,13 @@ public class LogoScene : FadableScene
                             networkErrorPopup.SetDelegate(NetworkErrorDele);
                         }
                     }
-                    else if (request.code.logic == 14 && request.code.rdb == 0)
+                    else if (loginResult.code.logic == 14 && loginResult.code.rdb == 0)
                     {
                         AlertPopup alertPopup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
                         alertPopup.SetMessageText(Localization.Get("allowed"), Localization.Get("ok"));
                         alertPopup.SetDelegate(AllowedPopupCallBack);
                     }
-                    else if (request.code.logic == -99999999 && request.code.rdb == 0)
+                    else if (loginResult.code.logic == -99999999 && loginResult.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -868,7 +866,7 @@ public class LogoScene : FadableScene
                         alertPopup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                     }
                     
-                    GLS.Inst.DebugAlertPopup(Define.RANKING_GET + " / rdb code " + request.code.rdb + " / logic code " + request.code.logic);
+                    GLS.Inst.DebugAlertPopup(Define.RANKING_GET + " / rdb code " + loginResult.code.rdb + " / logic code " + loginResult.code.logic);
                 }
             }
             catch (Exception e)
@@ -926,8 +924,7 @@ public class LogoScene : FadableScene
                     {
                         GLS.Inst.LoadingUI.Show(true);
                         GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                        LOAD_DATA load_data = LOAD_DATA.NATION;
-                        GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                        GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                     }
                     else
                     {
@@ -957,8 +954,7 @@ public class LogoScene : FadableScene
                         {
                             GLS.Inst.LoadingUI.Show(true);
                             GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                            LOAD_DATA load_data = LOAD_DATA.NATION;
-                            GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                            GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                         }
                         else
                         {
@@ -1002,8 +998,7 @@ public class LogoScene : FadableScene
             {
                 GLS.Inst.LoadingUI.Show(true);
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.NATION;
-                GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
             }
         }
         else
@@ -1033,8 +1028,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("thoroughly");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.DECK;
-                    GLS.Inst.NetworkMgr.DataDeck(load_data_, DataDeckCallBack);
+                    GLS.Inst.NetworkMgr.DataDeck(LOAD_DATA.DECK, DataDeckCallBack);
                 }
                 else
                 {
@@ -1082,8 +1076,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("thoroughly");
 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.DECK;
-                GLS.Inst.NetworkMgr.DataDeck(load_data, DataDeckCallBack);
+                GLS.Inst.NetworkMgr.DataDeck(LOAD_DATA.DECK, DataDeckCallBack);
             }
         }
         else
@@ -1111,8 +1104,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("thoroughly");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.SHOP;
-                    GLS.Inst.NetworkMgr.DataShop(load_data_, DataShopCallBack);
+                    GLS.Inst.NetworkMgr.DataShop(LOAD_DATA.SHOP, DataShopCallBack);
                 }
                 else
                 {
@@ -1160,8 +1152,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("thoroughly");
                 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.SHOP;
-                GLS.Inst.NetworkMgr.DataShop(load_data, DataShopCallBack);
+                GLS.Inst.NetworkMgr.DataShop(LOAD_DATA.SHOP, DataShopCallBack);
             }
         }
         else
@@ -1189,8 +1180,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("warming");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.CHAPTER;
-                    GLS.Inst.NetworkMgr.DataChapter(load_data_, DataChapterCallBack);
+                    GLS.Inst.NetworkMgr.DataChapter(LOAD_DATA.CHAPTER, DataChapterCallBack);
                 }
                 else
                 {
@@ -1239,8 +1229,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("warming");
                 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.CHAPTER;
-                GLS.Inst.NetworkMgr.DataChapter(load_data, DataChapterCallBack);
+                GLS.Inst.NetworkMgr.DataChapter(LOAD_DATA.CHAPTER, DataChapterCallBack);
             }
         }
         else
@@ -1268,8 +1257,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.LoadingUI.Text("warming");
 
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                    LOAD_DATA load_data_ = LOAD_DATA.STAGE_;
-                    GLS.Inst.NetworkMgr.DataStage(load_data_, DataStageCallBack);
+                    GLS.Inst.NetworkMgr.DataStage(LOAD_DATA.STAGE_, DataStageCallBack);
                 }
                 else if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
                 {
@@ -1312,8 +1300,7 @@ public class LogoScene : FadableScene
                 GLS.Inst.LoadingUI.Text("warming");
                 
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                LOAD_DATA load_data = LOAD_DATA.STAGE_;
-                GLS.Inst.NetworkMgr.DataStage(load_data, DataStageCallBack);
+                GLS.Inst.NetworkMgr.DataStage(LOAD_DATA.STAGE_, DataStageCallBack);
             }
         }
         else
@@ -1514,7 +1501,7 @@ public class LogoScene : FadableScene
                     // Sized 100 to match the per-chapter stage loop further down. stage_index must
                     // stay below this, so it holds at most 60 stages per chapter under the index
                     // formula.
-                    float[] play_time_second_ = new float[100];
+                    float[] stage_play_times = new float[GameDataManager.CHAPTER_STAGE_MAX];
                     long total_score = 0;
                     float play_time_second = 0f;
                     
@@ -1531,7 +1518,7 @@ public class LogoScene : FadableScene
                         // assuming 60 stages per chapter and 1-based numbering on both ends.
                         // Example: cch_index "2", cst_index "75" gives chapter_index 1 and
                         // stage_index 75 - 60 - 1 = 14.
-                        stage_index = int.Parse(RequestResult.recorder[i].cst_index) - chapter_index*60 - 1;
+                        stage_index = int.Parse(RequestResult.recorder[i].cst_index) - chapter_index*GameDataManager.SERVER_CHAPTER_STAGE - 1;
 
                         if(RequestResult.recorder[i].is_stage_clear == "1"){ // 스테이지 클리어
                             
@@ -1551,9 +1538,9 @@ public class LogoScene : FadableScene
                             // nothing has been stored yet, and && binds tighter than ||, so the
                             // second clause is "shorter and positive". These times are collected
                             // in a local array and never written out.
-                            if (play_time_second_[stage_index] == 0f || play_time_second_ [stage_index] > play_time_second && play_time_second >0)
+                            if (stage_play_times[stage_index] == 0f || stage_play_times [stage_index] > play_time_second && play_time_second >0)
                             {
-                                play_time_second_ [stage_index] = play_time_second;
+                                stage_play_times [stage_index] = play_time_second;
                             }
                         } 
 
@@ -1593,7 +1580,7 @@ public class LogoScene : FadableScene
                     int[,] chanpter_stars = {{0, 24, 72, 120, 160}, {20, 60, 110, 150, 177}, {20, 60, 110, 150, 177},{20, 60, 110, 150, 177},{20, 60, 110, 150, 177}};
                 
                     // ch_index 에 따른 획득 별 갯수 확인
-                    for(int j=0; j<100; ++j) {
+                    for(int j=0; j<GameDataManager.CHAPTER_STAGE_MAX; ++j) {
                         // chapter_index still holds the chapter of the last recorder row. The star
                         // total therefore covers that chapter only, and the loop assumes every row
                         // in one response belongs to the same chapter. With an empty recorder list
@@ -1601,7 +1588,7 @@ public class LogoScene : FadableScene
                         ch_stars += GameDataManager.instance._clearStageStar [chapter_index][j];
                     }
                     
-                    for(int i=0; i<5; ++i) {
+                    for(int i=0; i<GameDataManager.CARD_COLLECTION_COUNT; ++i) {
                         // Slot 0 of chapter 1 is never unlocked here because its threshold is 0.
                         // The branch only opens slots 1 to 4 for that chapter.
                         if( chapter_index == 0 && i > 0) { // 1챕터 카드       
@@ -1875,16 +1862,16 @@ public class LogoScene : FadableScene
         {
             try
             {
-                Mapping<Goods> request = Variables.Response<Mapping<Goods>>(_request.response.Text);
+                Mapping<Goods> goodsResult = Variables.Response<Mapping<Goods>>(_request.response.Text);
                 
-                if (!Variables.GetCookie(_request.response) || request == null)
+                if (!Variables.GetCookie(_request.response) || goodsResult == null)
                     return;
                 
-                if (request.code.logic == 0 && request.code.rdb == 0)
+                if (goodsResult.code.logic == 0 && goodsResult.code.rdb == 0)
                 {
-                    if (request.data.is_success)
+                    if (goodsResult.data.is_success)
                     {
-                        RequestResult.goods = request.data.value;
+                        RequestResult.goods = goodsResult.data.value;
                         
                         // 재화정보 갱신
                         GameDataManager.instance._nowCoffeeBean = int.Parse(RequestResult.goods.coffee_bean);
@@ -1906,8 +1893,7 @@ public class LogoScene : FadableScene
                         {
                             GLS.Inst.LoadingUI.Show(true);
                             GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
-                            LOAD_DATA load_data = LOAD_DATA.NATION;
-                            GLS.Inst.NetworkMgr.DataNation(load_data, DataNationCallBack);
+                            GLS.Inst.NetworkMgr.DataNation(LOAD_DATA.NATION, DataNationCallBack);
                         }
                         else
                         {
@@ -1919,7 +1905,7 @@ public class LogoScene : FadableScene
                         }
                     }
                 }
-                else if (request.code.logic == -99999999 && request.code.rdb == 0)
+                else if (goodsResult.code.logic == -99999999 && goodsResult.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
                     
