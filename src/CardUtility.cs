@@ -52,10 +52,10 @@ public class CardUtility : MonoBehaviour {
 	/// </summary>
 	public GLConst.E_POKER_ANSWER getResultText(CardStack[] lockSlot)
 	{
-		GLConst.E_CARD_TYPE[] m_eCardType = new GLConst.E_CARD_TYPE[5];
-		GLConst.E_CARD_TEXT[] m_eCardText = new GLConst.E_CARD_TEXT[5];
+		GLConst.E_CARD_TYPE[] eCardType = new GLConst.E_CARD_TYPE[5];
+		GLConst.E_CARD_TEXT[] eCardText = new GLConst.E_CARD_TEXT[5];
 		
-		int[] m_CheckPokerPower = new int[5];
+		int[] checkPokerPower = new int[5];
 		
 		int nJokerCount = 0;
 		
@@ -63,26 +63,26 @@ public class CardUtility : MonoBehaviour {
 		bool isAllOrderText = false;
 		bool isDuplicate = false;
 		
-		int[] num = new int[13];
+		int[] textCount = new int[13];
 		
 		GLConst.E_CARD_TEXT maxSameTextCountTop1 = GLConst.E_CARD_TEXT.NONE, maxSameTextCountTop2 = GLConst.E_CARD_TEXT.NONE;
 		
 		int maxSameTextCountTop1value = -1, maxSameTextCountTop2value = -1;
 		
-		int[] cardPoker = new int[5];
+		int[] cardValue = new int[5];
 		
 		for(int i = 0; i < 5; ++i)
 		{
-			cardPoker[i] = lockSlot[i].LockValue();
+			cardValue[i] = lockSlot[i].LockValue();
 			
-			m_eCardType[i] = getCardValueToCardType(cardPoker[i]);
-			m_eCardText[i] = (GLConst.E_CARD_TEXT)getCardValueToCardText(cardPoker[i]);
+			eCardType[i] = getCardValueToCardType(cardValue[i]);
+			eCardText[i] = (GLConst.E_CARD_TEXT)getCardValueToCardText(cardValue[i]);
 			
 		}
 		
 		for(int i = 0; i < 13; i++)
 		{
-			num[i] = 0;
+			textCount[i] = 0;
 		}
 		
 		
@@ -101,7 +101,7 @@ public class CardUtility : MonoBehaviour {
 		for (GLConst.E_CARD_TEXT i = GLConst.E_CARD_TEXT.A; i <= GLConst.E_CARD_TEXT.K; i++)
 		{
 			// Text values A..K are 1..13, stored at index value minus one.
-			num[(int)i - 1] = getTextCount(lockSlot, i);
+			textCount[(int)i - 1] = getTextCount(lockSlot, i);
 		}
 		
 		// Scan order puts A first, then K down to 2, so on a tie in count the higher-ranked text
@@ -127,14 +127,14 @@ public class CardUtility : MonoBehaviour {
 		{
 			if (maxSameTextCountTop1value == -1)
 			{
-				maxSameTextCountTop1value = num[checkOrder[i]];
+				maxSameTextCountTop1value = textCount[checkOrder[i]];
 				maxSameTextCountTop1 = (GLConst.E_CARD_TEXT)checkOrder[i] + 1;
 			}
 			else
 			{
-				if (maxSameTextCountTop1value < num[checkOrder[i]])
+				if (maxSameTextCountTop1value < textCount[checkOrder[i]])
 				{
-					maxSameTextCountTop1value = num[checkOrder[i]];
+					maxSameTextCountTop1value = textCount[checkOrder[i]];
 					maxSameTextCountTop1 = (GLConst.E_CARD_TEXT)checkOrder[i] + 1;
 				}
 			}
@@ -147,14 +147,14 @@ public class CardUtility : MonoBehaviour {
 			
 			if (maxSameTextCountTop2value == -1)
 			{
-				maxSameTextCountTop2value = num[checkOrder[i]];
+				maxSameTextCountTop2value = textCount[checkOrder[i]];
 				maxSameTextCountTop2 = (GLConst.E_CARD_TEXT)checkOrder[i] + 1;
 			}
 			else 
 			{
-				if (maxSameTextCountTop2value < num[checkOrder[i]])
+				if (maxSameTextCountTop2value < textCount[checkOrder[i]])
 				{
-					maxSameTextCountTop2value = num[checkOrder[i]];
+					maxSameTextCountTop2value = textCount[checkOrder[i]];
 					maxSameTextCountTop2 = (GLConst.E_CARD_TEXT)checkOrder[i] + 1;
 				}
 			}
@@ -174,32 +174,32 @@ public class CardUtility : MonoBehaviour {
 			{
 				if (checkPokerText[i] != false) continue;
 				
-				if (m_eCardText[i] == GLConst.E_CARD_TEXT.A)
+				if (eCardText[i] == GLConst.E_CARD_TEXT.A)
 				{
 					checkPokerText[i] = true;
 					
 					for (int j = 0; j < 5; j++)
 					{
 						if (checkPokerText[j] != false) continue;
-						if (m_eCardText[j] == GLConst.E_CARD_TEXT.TEN)
+						if (eCardText[j] == GLConst.E_CARD_TEXT.TEN)
 						{
 							checkPokerText[j] = true;
 							for (int k = 0; k < 5; k++)
 							{
 								if (checkPokerText[k] != false) continue;
-								if (m_eCardText[k] == GLConst.E_CARD_TEXT.J)
+								if (eCardText[k] == GLConst.E_CARD_TEXT.J)
 								{
 									checkPokerText[k] = true;
 									for (int t = 0; t < 5; t++)
 									{
 										if (checkPokerText[t] != false) continue;
-										if (m_eCardText[t] == GLConst.E_CARD_TEXT.Q)
+										if (eCardText[t] == GLConst.E_CARD_TEXT.Q)
 										{
 											checkPokerText[t] = true;
 											for (int p = 0; p < 5; p++)
 											{
 												if (checkPokerText[p] != false) continue;
-												if (m_eCardText[p] == GLConst.E_CARD_TEXT.K)
+												if (eCardText[p] == GLConst.E_CARD_TEXT.K)
 												{
 													checkPokerText[p] = true;
 													pokerResult = GLConst.E_POKER_ANSWER.ROYAL_STRAIGHT_FLUSH;
@@ -260,7 +260,7 @@ public class CardUtility : MonoBehaviour {
 		{
 			for (int i = 0; i < 5; i++)
 			{
-				m_CheckPokerPower[i] = -1;
+				checkPokerPower[i] = -1;
 			}
 
 
@@ -268,26 +268,26 @@ public class CardUtility : MonoBehaviour {
 			{
 				if (isAllSameType || isAllOrderText)
 				{
-					m_CheckPokerPower[i] = (int)m_eCardText[i];
+					checkPokerPower[i] = (int)eCardText[i];
 				}
 				else 
 				{
-					if (maxSameTextCountTop1value > 0 && maxSameTextCountTop1 == m_eCardText[i])
+					if (maxSameTextCountTop1value > 0 && maxSameTextCountTop1 == eCardText[i])
 					{
-						m_CheckPokerPower[i] = (int)maxSameTextCountTop1;
+						checkPokerPower[i] = (int)maxSameTextCountTop1;
 					}
 					
 					if (pokerResult == GLConst.E_POKER_ANSWER.FULL_HOUSE || pokerResult == GLConst.E_POKER_ANSWER.TWO_PAIR)
 					{
-						if (maxSameTextCountTop2value > 0 && maxSameTextCountTop2 == m_eCardText[i])
+						if (maxSameTextCountTop2value > 0 && maxSameTextCountTop2 == eCardText[i])
 						{
-							m_CheckPokerPower[i] = (int)maxSameTextCountTop2;
+							checkPokerPower[i] = (int)maxSameTextCountTop2;
 						}
 					}
 					
-					if (m_eCardText[i] == GLConst.E_CARD_TEXT.JOKER)
+					if (eCardText[i] == GLConst.E_CARD_TEXT.JOKER)
 					{
-						m_CheckPokerPower[i] = 14;
+						checkPokerPower[i] = 14;
 					}
 				}
 			}
@@ -295,7 +295,7 @@ public class CardUtility : MonoBehaviour {
 			// Any slot differing from the previous signature makes this a new hand.
 			for (int i = 0; i < 5; i++)
 			{
-				if (m_CheckPokerPower[i] != m_CheckPoker[i])
+				if (checkPokerPower[i] != m_CheckPoker[i])
 				{
 					isDuplicate = true;
 				}
@@ -319,24 +319,24 @@ public class CardUtility : MonoBehaviour {
 			{
 				if (isAllSameType || isAllOrderText)
 				{
-					m_CheckPoker[i] = (int)m_eCardText[i];
+					m_CheckPoker[i] = (int)eCardText[i];
 				}
 				else 
 				{
-					if (maxSameTextCountTop1value > 0 && maxSameTextCountTop1 == m_eCardText[i])
+					if (maxSameTextCountTop1value > 0 && maxSameTextCountTop1 == eCardText[i])
 					{
 						m_CheckPoker[i] = (int)maxSameTextCountTop1;
 					}
 					
 					if (m_PokerResult == GLConst.E_POKER_ANSWER.FULL_HOUSE || m_PokerResult == GLConst.E_POKER_ANSWER.TWO_PAIR)
 					{
-						if (maxSameTextCountTop2value > 0 && maxSameTextCountTop2 == m_eCardText[i])
+						if (maxSameTextCountTop2value > 0 && maxSameTextCountTop2 == eCardText[i])
 						{
 							m_CheckPoker[i] = (int)maxSameTextCountTop2;
 						}
 					}
 					
-					if (m_eCardText[i] == GLConst.E_CARD_TEXT.JOKER)
+					if (eCardText[i] == GLConst.E_CARD_TEXT.JOKER)
 					{
 						m_CheckPoker[i] = 14;
 					}
@@ -384,7 +384,7 @@ public class CardUtility : MonoBehaviour {
 	
 	//cardValue로부터 card 숫자를 추출
 	public int getCardValueToCardText(int cardIndex) {
-		int	nCardIndex = -1;
+		int	nCardText = -1;
 
 		// -1 means an empty slot and maps to -1.
 		if (cardIndex == -1) return -1;
@@ -393,18 +393,18 @@ public class CardUtility : MonoBehaviour {
 		{
 			// Example: value 27 gives 27 % 13 + 1 = 2; value 67 gives (67 - 54) % 13 + 1 = 1, an
 			// ace.
-			nCardIndex = cardIndex % 13 + 1;
+			nCardText = cardIndex % 13 + 1;
 		}
 		else if (cardIndex >= 54 && cardIndex <= 105)
 		{
-			nCardIndex = (cardIndex - 54) % 13 + 1;
+			nCardText = (cardIndex - 54) % 13 + 1;
 		}
 		else if (cardIndex == 52 || cardIndex == 53 || cardIndex == 106 || cardIndex == 107)
 		{
-			nCardIndex = 14;	//조커
+			nCardText = 14;	//조커
 		}
 		
-		return nCardIndex;
+		return nCardText;
 	}
 
 	/// <summary>
@@ -435,14 +435,14 @@ public class CardUtility : MonoBehaviour {
 	public int getTextCount(CardStack[] lockSlot, GLConst.E_CARD_TEXT text)
 	{
 		int nCount = 0;
-		int[] num = new int[5];
+		int[] cardValue = new int[5];
 		
 		for(int i = 0; i < 5; ++i) {
-			num[i] = lockSlot[i].LockValue();
+			cardValue[i] = lockSlot[i].LockValue();
 		}
 		
 		for(int i = 0; i < 5; ++i) {
-			if (getCardValueToCardText(num[i]) == (int)text)
+			if (getCardValueToCardText(cardValue[i]) == (int)text)
 			{
 				++nCount;
 			}
@@ -454,14 +454,14 @@ public class CardUtility : MonoBehaviour {
 	//조커 포함 여부
 	public int getJokerCount(CardStack[] lockSlot) {
 		int nCount = 0;
-		int[] num = new int[5];
+		int[] cardText = new int[5];
 
 		for (int i = 0; i < 5; ++i) {
-			num[i] = getCardValueToCardText(lockSlot[i].LockValue());
+			cardText[i] = getCardValueToCardText(lockSlot[i].LockValue());
 		}
 
 		for (int i = 0; i < 5; ++i) {
-			if (num[i] == (int)GLConst.E_CARD_TEXT.JOKER) {
+			if (cardText[i] == (int)GLConst.E_CARD_TEXT.JOKER) {
 				++nCount;
 			}
 		}
