@@ -143,7 +143,7 @@ public class CardUtility : MonoBehaviour {
 		// Second pass skips the top1 text so top2 is the best count among the remaining texts.
 		for (int i = 0; i < 13; i++)
 		{
-			if ((int)checkOrder[i] == (int)maxSameTextCountTop1 - 1) continue;
+			if (checkOrder[i] == (int)maxSameTextCountTop1 - 1) continue;
 			
 			if (maxSameTextCountTop2value == -1)
 			{
