@@ -287,7 +287,7 @@ public class CardUtility : MonoBehaviour {
 					
 					if (eCardText[i] == GLConst.E_CARD_TEXT.JOKER)
 					{
-						checkPokerPower[i] = 14;
+						checkPokerPower[i] = (int)GLConst.E_CARD_TEXT.JOKER;
 					}
 				}
 			}
@@ -338,7 +338,7 @@ public class CardUtility : MonoBehaviour {
 					
 					if (eCardText[i] == GLConst.E_CARD_TEXT.JOKER)
 					{
-						m_CheckPoker[i] = 14;
+						m_CheckPoker[i] = (int)GLConst.E_CARD_TEXT.JOKER;
 					}
 				}
 			}
@@ -401,7 +401,7 @@ public class CardUtility : MonoBehaviour {
 		}
 		else if (cardIndex == 52 || cardIndex == 53 || cardIndex == 106 || cardIndex == 107)
 		{
-			nCardText = 14;	//조커
+			nCardText = (int)GLConst.E_CARD_TEXT.JOKER;	//조커
 		}
 		
 		return nCardText;
