@@ -14,7 +14,7 @@ public class PokerEffect : MonoBehaviour
     public void SetEffectText(int index)
     {
         // Localization keys, one per hand in enum order. The NONE key is empty.
-        string[] tempName =
+        string[] textKey =
         {
 	        string.Empty,						// NONE
 	        "onePair",							// ONE PAIR
@@ -31,7 +31,7 @@ public class PokerEffect : MonoBehaviour
 
         // RGB triplets, three floats per hand, read from index * 3. Ten hands need 30 entries;
         // adding a hand means adding a triplet to both colour tables.
-        float[] backgroundColortempName =
+        float[] backgroundColor =
         {
 		    1.0f,								// NONE
 	        1.0f,
@@ -66,7 +66,7 @@ public class PokerEffect : MonoBehaviour
         };
 
         // Text colour triplets laid out the same way as the outline table.
-        float[] fontColortempName =
+        float[] fontColor =
         {
             1.0f,                               // NONE
             1.0f,
@@ -100,7 +100,7 @@ public class PokerEffect : MonoBehaviour
             0
         };
 		Vector3	           localSetPosition;
-		int 			   index1 = 0;
+		int 			   colorIndex = 0;
 
 		localSetPosition = new Vector3(0,-100.0f,0);
 		transform.localScale = Vector3.one;
@@ -108,15 +108,15 @@ public class PokerEffect : MonoBehaviour
 		// The object lives 4 seconds: 1.5 s still, then 1.5 s slide and fade, then 1 s invisible.
 		Destroy(gameObject,4.0f);
 		// Example: hand 4 (STRAIGHT) reads entries 12, 13 and 14.
-		index1 = index*3;
+		colorIndex = index*3;
 		
 		m_EffectText = GetComponent<UILabel>();
-		m_EffectText.effectColor = new Color(backgroundColortempName[index1], backgroundColortempName[index1+1], backgroundColortempName[index1+2]);
-		m_EffectText.color = new Color(fontColortempName[index1], fontColortempName[index1+1], fontColortempName[index1+2]);
+		m_EffectText.effectColor = new Color(backgroundColor[colorIndex], backgroundColor[colorIndex+1], backgroundColor[colorIndex+2]);
+		m_EffectText.color = new Color(fontColor[colorIndex], fontColor[colorIndex+1], fontColor[colorIndex+2]);
 		// Fading changes only this copy's alpha, so the chosen RGB stays put.
 		m_CurrColor = m_EffectText.color;
 		
-		m_EffectText.text = Localization.Get(tempName[index]);
+		m_EffectText.text = Localization.Get(textKey[index]);
 	}
 
     void Update() {

@@ -11,7 +11,7 @@ public class PokerEffectManager : MonoBehaviour
     {
         // Points indexed by the E_POKER_ANSWER value, so the order must match the enum; an
         // out-of-range value throws. Straight scores more than flush here.
-        int[] tempScore = 
+        int[] pokerScore = 
         {
 	        0, 				// NONE
 	        500,			// ONE PAIR
@@ -33,9 +33,9 @@ public class PokerEffectManager : MonoBehaviour
         pokerEffect.SetEffectText((int)(effect));
 
 		// The same points go to the total, undo and poker scores so they stay in step.
-		GameDataManager.instance.m_lGameTotalScore += tempScore[(int)(effect)];
-        m_GameScene.GameMgr.gameUndoScore += tempScore[(int)(effect)];
-        m_GameScene.GameMgr.gamePokerScore += tempScore[(int)(effect)];
+		GameDataManager.instance.m_lGameTotalScore += pokerScore[(int)(effect)];
+        m_GameScene.GameMgr.gameUndoScore += pokerScore[(int)(effect)];
+        m_GameScene.GameMgr.gamePokerScore += pokerScore[(int)(effect)];
         StartCoroutine(m_GameScene.GameUIMgr.UpdateScoreView());
     }
 }
