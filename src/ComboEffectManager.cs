@@ -13,7 +13,7 @@ public class ComboEffectManager : MonoBehaviour {
 	/// </summary>
 	public void CreateComboEffect(int count)
 	{
-		GameObject instancePrefab = (GameObject)GameObject.Instantiate(comboEffectPrefab);
+		GameObject instancePrefab = GameObject.Instantiate(comboEffectPrefab);
 		instancePrefab.transform.parent = 	gameObject.transform;
 		ComboEffect  comboEffect = instancePrefab.AddComponent<ComboEffect>();
 		comboEffect.SetComboEffectText(count);

@@ -13,7 +13,7 @@ public class ComboScoreViewManager : MonoBehaviour {
 	/// </summary>
 	public void CreateComboScoreView(int score)
 	{
-		GameObject instancePrefab = (GameObject)GameObject.Instantiate(comboScorePrefab);
+		GameObject instancePrefab = GameObject.Instantiate(comboScorePrefab);
 		instancePrefab.transform.parent = 	gameObject.transform;
 		
 		GameDataManager.instance.m_lGameTotalScore += score;

@@ -9,7 +9,7 @@ public class GameScoreViewManager : MonoBehaviour
 
     public void CreateGameScoreView(int index, int score)
     {
-        GameObject go = Instantiate(gameScorePrefab) as GameObject;
+        GameObject go = Instantiate(gameScorePrefab);
         go.transform.parent = gameObject.transform;
 
         GameScoreView gsv = go.AddComponent<GameScoreView>();

@@ -26,7 +26,7 @@ public class PokerEffectManager : MonoBehaviour
         };
 
         // The prefab must carry a UILabel, since PokerEffect reads one in SetEffectText.
-        GameObject poker = (GameObject)Instantiate(effectPrefab);
+        GameObject poker = Instantiate(effectPrefab);
 
         poker.transform.parent = this.gameObject.transform;
         PokerEffect pokerEffect = poker.AddComponent<PokerEffect>();
