@@ -33,12 +33,12 @@ public class CardShake : MonoBehaviour
 		
 		while(time <= 0.4f)
 		{
-			float position = 0.02f;
+			float distance = 0.02f;
 			time += Time.deltaTime;
 			
 			Vector3 localPosition = transform.localPosition;
 			// The first step always moves by -1 before the direction is updated.
-			localPosition.x += position*flip;
+			localPosition.x += distance*flip;
 			transform.localPosition = localPosition;
 			
 			if(time <= 0.1f)
@@ -79,11 +79,11 @@ public class CardShake : MonoBehaviour
 		
 		while(time <= 0.4f)
 		{
-			float position = 0.02f;
+			float distance = 0.02f;
 			time += Time.deltaTime;
 			
 			Vector3 localPosition = transform.localPosition;
-			localPosition.y += position*flip;
+			localPosition.y += distance*flip;
 			transform.localPosition = localPosition;
 			
 			if(time <= 0.1f)
@@ -131,11 +131,11 @@ public class CardShake : MonoBehaviour
 		// Direction reverses every 0.2 s, moving 2 units per step.
 		while(time <= 1.2f)
 		{
-			float position = 2f;
+			float distance = 2f;
 			time += Time.deltaTime;
 			
 			Vector3 localPosition = transform.localPosition;
-			localPosition.x += position*flip;
+			localPosition.x += distance*flip;
 			transform.localPosition = localPosition;
 			
 			if(time <= 0.2f)
