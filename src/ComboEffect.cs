@@ -3,7 +3,7 @@ using UnityEngine;
 public class ComboEffect : MonoBehaviour 
 {
 	private float			m_StopTime;		
-	private float			m_FadeInDeltaTime;
+	private float			m_FadeOutDeltaTime;
 	private UILabel			m_ComboEffectText;
 	private Color			m_CurrColor;
 	
@@ -48,15 +48,15 @@ public class ComboEffect : MonoBehaviour
 			
 			// The object is destroyed at 2 s, only 0.9 s into this 1.5 s fade, so alpha never
 			// reaches zero on screen.
-			if( m_FadeInDeltaTime < 1.50f ) {
-				m_FadeInDeltaTime += Time.deltaTime;
+			if( m_FadeOutDeltaTime < 1.50f ) {
+				m_FadeOutDeltaTime += Time.deltaTime;
 				// Quarter sine over 1.5 s, so alpha falls slowly at first. Example: at 0.75 s the
 				// angle is pi/4 and alpha is about 0.29.
-				float angle =  m_FadeInDeltaTime/1.50f *0.5f*3.1415926f;
+				float angle =  m_FadeOutDeltaTime/1.50f *0.5f*3.1415926f;
 				m_CurrColor.a = 1.0f - Mathf.Sin(angle);
 			}else{
 				m_CurrColor.a = 0.0f;
-                m_FadeInDeltaTime = 0;
+                m_FadeOutDeltaTime = 0;
             }
             m_ComboEffectText.color = m_CurrColor;
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ComboScoreView : MonoBehaviour {
 	
 	private float			m_StopTime;		
-	private float			m_FadeInDeltaTime;
+	private float			m_FadeOutDeltaTime;
 	private UILabel			m_ComboScoreText;
 	private Color			m_CurrColor;
 	
@@ -37,15 +37,15 @@ public class ComboScoreView : MonoBehaviour {
 			localPosition.y -= 100f*Time.deltaTime;
 			transform.localPosition = localPosition;
 			
-			if( m_FadeInDeltaTime < 1.0f ) {
-				m_FadeInDeltaTime += Time.deltaTime;
-				float angle =  m_FadeInDeltaTime/1.0f *0.5f*3.1415926f;
+			if( m_FadeOutDeltaTime < 1.0f ) {
+				m_FadeOutDeltaTime += Time.deltaTime;
+				float angle =  m_FadeOutDeltaTime/1.0f *0.5f*3.1415926f;
 				m_CurrColor.a = 1.0f - Mathf.Sin(angle);
 			}else{
 				// After the full fade alpha stays zero and the timer resets, so a later frame
 				// would restart the fade from zero.
 				m_CurrColor.a = 0.0f;
-				m_FadeInDeltaTime = 0;
+				m_FadeOutDeltaTime = 0;
 			}
 			m_ComboScoreText.color = m_CurrColor;
 		}

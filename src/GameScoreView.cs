@@ -3,7 +3,7 @@ using UnityEngine;
 public class GameScoreView : MonoBehaviour 
 {
 	private float			m_StopTime;
-	private float			m_FadeInDeltaTime;
+	private float			m_FadeOutDeltaTime;
 	private UILabel			m_GameScoreText;
 	private Color			m_CurrColor;
 	
@@ -39,10 +39,10 @@ public class GameScoreView : MonoBehaviour
 			localPosition.y += 100f*Time.deltaTime;
 			transform.localPosition = localPosition;
 			
-			if( m_FadeInDeltaTime < 1.0f )
+			if( m_FadeOutDeltaTime < 1.0f )
 			{
-				m_FadeInDeltaTime += Time.deltaTime;
-				float angle =  m_FadeInDeltaTime/1.0f *0.5f*3.1415926f;
+				m_FadeOutDeltaTime += Time.deltaTime;
+				float angle =  m_FadeOutDeltaTime/1.0f *0.5f*3.1415926f;
 				m_CurrColor.a = 1.0f - Mathf.Sin(angle);
 			}
             else
@@ -50,7 +50,7 @@ public class GameScoreView : MonoBehaviour
 				// Resetting the timer here would start a new fade if the object lived on past 2
 				// seconds.
 				m_CurrColor.a = 0.0f;
-                m_FadeInDeltaTime = 0;
+                m_FadeOutDeltaTime = 0;
             }
 
             m_GameScoreText.color = m_CurrColor;

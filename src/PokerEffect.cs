@@ -3,7 +3,7 @@ using UnityEngine;
 public class PokerEffect : MonoBehaviour 
 {
     private float			m_StopTime;		
-    private float			m_FadeInDeltaTime;
+    private float			m_FadeOutDeltaTime;
     private UILabel			m_EffectText;
     private Color			m_CurrColor;
 
@@ -23,9 +23,9 @@ public class PokerEffect : MonoBehaviour
 	        "straight", 						// STRAIGHT
 	        "flush", 							// FLUSH
 	        "fullHouse", 						// FULL HOUSE
-	        "fourKind", 						// FOUR OF A KI ND
+	        "fourKind", 						// FOUR OF A KIND
 	        "straightFlush", 					// STRAIGHT FLUSH
-	        "royalStraightFlush"				// FIVE OF A KIND
+	        "royalStraightFlush"				// ROYAL STRAIGHT FLUSH
         };
 
 
@@ -132,12 +132,12 @@ public class PokerEffect : MonoBehaviour
 			transform.localPosition = localPosition;
 
 			if( m_StopTime <= 3.0f ) {
-				m_FadeInDeltaTime += Time.deltaTime;
-				float angle =  m_FadeInDeltaTime/1.50f *0.5f*3.1415926f;
+				m_FadeOutDeltaTime += Time.deltaTime;
+				float angle =  m_FadeOutDeltaTime/1.50f *0.5f*3.1415926f;
 				m_CurrColor.a = 1.0f - Mathf.Sin(angle);
 			}else{
 				m_CurrColor.a = 0.0f;
-				m_FadeInDeltaTime = 0;
+				m_FadeOutDeltaTime = 0;
 			}
             m_EffectText.color = m_CurrColor;
         }

@@ -20,9 +20,9 @@ public class PokerEffectManager : MonoBehaviour
 	        30000, 			// STRAIGHT
 	        10000, 			// FLUSH
 	        60000, 			// FULL HOUSE
-	        100000, 		// FOUR OF A KI ND
+	        100000, 		// FOUR OF A KIND
 	        200000, 		// STRAIGHT FLUSH
-	        350000			// FIVE OF A KIND
+	        350000			// ROYAL STRAIGHT FLUSH
         };
 
         // The prefab must carry a UILabel, since PokerEffect reads one in SetEffectText.
