@@ -35,7 +35,7 @@ public class GamePausePopup : PopupBase
 
 	private UISprite m_GameStartCoffeeBean;
 	private bool m_bGameStartFlag;
-	private float m_FadeInDeltaTime;
+	private float m_FadeOutDeltaTime;
 	private Vector3 m_GameStartPos = Vector3.zero;
 	private Color m_CurrColor;
 
@@ -224,21 +224,21 @@ public class GamePausePopup : PopupBase
 		pos.y += 100.0f * Time.deltaTime;
 		m_GameStartCoffeeBean.transform.localPosition = pos;
 		
-		if(m_FadeInDeltaTime < 1.0d)
+		if(m_FadeOutDeltaTime < 1.0d)
 		{
-			m_FadeInDeltaTime += Time.deltaTime;
+			m_FadeOutDeltaTime += Time.deltaTime;
 
 			// Alpha is 1 - sin(0.2·π·t), so after one second it ends near 0.41 rather than 0
 			// before the sprite is hidden.
-			float currSec = ((m_FadeInDeltaTime / 1f) * 0.2f) * Mathf.PI;
+			float angle = ((m_FadeOutDeltaTime / 1f) * 0.2f) * Mathf.PI;
 
-			m_CurrColor.a = 1.0f - Mathf.Sin (currSec);
+			m_CurrColor.a = 1.0f - Mathf.Sin (angle);
 			m_GameStartCoffeeBean.color = m_CurrColor;
 		}
 		else
 		{
 			m_CurrColor.a = 0f;
-			m_FadeInDeltaTime = 0;
+			m_FadeOutDeltaTime = 0;
 			m_bGameStartFlag = false;
 
 			// Position and alpha are put back before hiding, so a later retry starts from the

@@ -128,7 +128,7 @@ public class GameResultPopup : PopupBase
     //GameStart Effect
     UISprite m_GameStartCoffeeBean;
     bool m_bGameStartFlag;
-    float m_FadeInDeltaTime;
+    float m_FadeOutDeltaTime;
     Color m_CurrColor;
     Vector3 m_GameStartPos = Vector3.zero;
     //-------------------------------
@@ -649,13 +649,13 @@ public class GameResultPopup : PopupBase
         localPos.y = localPos.y + (100.0f * Time.deltaTime);
         m_GameStartCoffeeBean.transform.localPosition = localPos;
 
-        if(m_FadeInDeltaTime < 1.0)
+        if(m_FadeOutDeltaTime < 1.0)
         {
-            m_FadeInDeltaTime += Time.deltaTime;
+            m_FadeOutDeltaTime += Time.deltaTime;
 
             // Alpha is 1 − sin(t·0.2π) over one second, so the bean fades only to about 0.41 (sin
             // 0.2π ≈ 0.59) before it is hidden.
-            float progress = m_FadeInDeltaTime / 1.0f * 0.2f * Mathf.PI;    //0.2 invokeRate, PI flickerfrequency
+            float progress = m_FadeOutDeltaTime / 1.0f * 0.2f * Mathf.PI;    //0.2 invokeRate, PI flickerfrequency
 
             m_CurrColor.a = 1f - Mathf.Sin(progress);
 
@@ -666,7 +666,7 @@ public class GameResultPopup : PopupBase
             // Position and alpha are restored before hiding so the next start effect begins from
             // the same state.
             m_CurrColor.a = 0.0f;
-            m_FadeInDeltaTime = 0.0f;
+            m_FadeOutDeltaTime = 0.0f;
 
             //flag를 false로 해서 affect를 종료, 커피빈 위치를 돌려놓고 alpha를 1로.
             m_bGameStartFlag = false;
