@@ -1505,12 +1505,12 @@ public class GameManager : MonoBehaviour {
 			{
 				// These ranges rely on the E_TABLE_POSITION numbering: 7 to 13 map to tableau 0 to
 				// 6, and foundations start at 2.
-				if ((int)gameTablePosition [i] [0] >= 7 && (int)gameTablePosition [i] [0] <= 13) 
+				if (gameTablePosition [i] [0] >= GLConst.E_TABLE_POSITION.TABLEAU_1 && gameTablePosition [i] [0] <= GLConst.E_TABLE_POSITION.TABLEAU_7) 
 				{
-					tableauIndex = (int)gameTablePosition [i] [0] -7;
-					if ((int)gameTablePosition [i] [1] >= 2 && (int)gameTablePosition [i] [1] <= 6) 
+					tableauIndex = gameTablePosition [i] [0] - GLConst.E_TABLE_POSITION.TABLEAU_1;
+					if (gameTablePosition [i] [1] >= GLConst.E_TABLE_POSITION.LOCK_1 && gameTablePosition [i] [1] <= GLConst.E_TABLE_POSITION.LOCK_5) 
 					{
-						lockIndex = (int)gameTablePosition [i] [1] - 2;
+						lockIndex = gameTablePosition [i] [1] - GLConst.E_TABLE_POSITION.LOCK_1;
 
 						view = lockSlot[lockIndex].gameObject.GetComponent<CardStackView> ();
 						if (lockSlot [lockIndex].CardCount > 0) 
@@ -1546,8 +1546,7 @@ public class GameManager : MonoBehaviour {
 						{
 							gameObj = view.CardObject (deckSlot [tableauIndex].GetIndexCards (1).index);
 							sprite = gameObj.GetComponent<SpriteRenderer> ();
-							Vector3 gv = gameObj.transform.localPosition;
-							posY = gv.y;
+							posY = gameObj.transform.localPosition.y;
 							sortingOrder = sprite.sortingOrder;
 							view.Toggle (deckSlot [tableauIndex].GetIndexCards (1).index, false);
 						}
@@ -1574,7 +1573,7 @@ public class GameManager : MonoBehaviour {
 			{
 				if (gameTablePosition [9 - i] [0] == GLConst.E_TABLE_POSITION.DEALER) 
 				{
-					lockIndex = (int)gameTablePosition [9 - i] [1] - 2;
+					lockIndex = gameTablePosition [9 - i] [1] - GLConst.E_TABLE_POSITION.LOCK_1;
 
 					view = lockSlot[lockIndex].gameObject.GetComponent<CardStackView> ();
 					if (lockSlot [lockIndex].CardCount > 0) 
@@ -2330,7 +2329,7 @@ public class GameManager : MonoBehaviour {
 				Network.Common.Variables.url = response.url;
 				Network.Common.Variables.code = response.code;
 
-				if (response.code.logic == 0 && response.code.rdb == 0) 
+				if (response.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && response.code.rdb == 0) 
 				{
 					if (response.data.is_success) 
 					{
