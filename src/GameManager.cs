@@ -604,19 +604,19 @@ public class GameManager : MonoBehaviour {
 		if (GameDataManager.instance.m_nGameType == GLConst.E_GAME_TYPE.TIME_ATTACK) 
 		{
 			GLS.Inst.SoundMgr.StopLoopSounds ();
-			int m_SoundNum = 0;
+			int bgmIndex = 0;
 			// Picks one of four background tracks. Which values GetRand can return decides whether
 			// track "d" is ever chosen.
-			m_SoundNum = Util.GetRand (0, 3);
-			if (m_SoundNum == 0)
+			bgmIndex = Util.GetRand (0, 3);
+			if (bgmIndex == 0)
 			{
 				GLS.Inst.SoundMgr.PlayGameSceneSound ("GameSceneBgm/GamePlay_a");
 			}
-			else if (m_SoundNum == 1)
+			else if (bgmIndex == 1)
 			{
 				GLS.Inst.SoundMgr.PlayGameSceneSound ("GameSceneBgm/GamePlay_b");
 			}
-			else if (m_SoundNum == 2)
+			else if (bgmIndex == 2)
 			{
 				GLS.Inst.SoundMgr.PlayGameSceneSound ("GameSceneBgm/GamePlay_c");
 			}
@@ -808,9 +808,9 @@ public class GameManager : MonoBehaviour {
 		BaseCard card = DeckSlot.Pop ();
 		LockSlot.Push (card);
 		// Only the new top card is turned face up, because the loop breaks after the first card.
-		foreach (BaseCard cards in DeckSlot.GetCards()) {
+		foreach (BaseCard topCard in DeckSlot.GetCards()) {
 			CardStackView view = DeckSlot.GetComponent<CardStackView> ();
-			view.Toggle (cards.index, true);
+			view.Toggle (topCard.index, true);
 			break;
 		}
 		GLS.Inst.SoundMgr.PlaySound (PlayType.OneShot, GameSceneSound.card_move_lock);
@@ -886,14 +886,14 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	int checkDeckFromLock(CardStack stack)
 	{
-		int myValue = -1;
+		int lockIndex = -1;
 		int selectValue= 0;
 
-		int[] index = new int[5];
+		int[] lockText = new int[5];
 		selectValue = CardUtility.GetClass().getCardValueToCardText(stack.HandValue());
 		for (int i = 0; i < 5; i++) 
 		{
-			index [i] = CardUtility.GetClass().getCardValueToCardText(lockSlot[i].LockValue());
+			lockText [i] = CardUtility.GetClass().getCardValueToCardText(lockSlot[i].LockValue());
 		}
 		if (selectValue == -1)
 		{
@@ -901,91 +901,91 @@ public class GameManager : MonoBehaviour {
 		}
 		else 
 		{
-			if (index[0] != -1 && index[0] != 14 && selectValue != 14) 
+			if (lockText[0] != -1 && lockText[0] != 14 && selectValue != 14) 
 			{
 				// Neighbouring ranks match, and a difference of 12 wraps the ends, e.g. 1 fits on
 				// 13 and 13 on 1. Ties go to the lowest slot index.
-				if(index[0]-selectValue == -1 || index[0]-selectValue == 1 || index[0]-selectValue == -12 || index[0]-selectValue == 12)
+				if(lockText[0]-selectValue == -1 || lockText[0]-selectValue == 1 || lockText[0]-selectValue == -12 || lockText[0]-selectValue == 12)
 				{
-					myValue = 0;
+					lockIndex = 0;
 				}
 			} 
-			if (myValue == -1 && index [1] != -1 && index [1] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [1] != -1 && lockText [1] != 14 && selectValue != 14) 
 			{
-				if(index[1]-selectValue == -1 || index[1]-selectValue == 1 || index[1]-selectValue == -12 || index[1]-selectValue == 12)
+				if(lockText[1]-selectValue == -1 || lockText[1]-selectValue == 1 || lockText[1]-selectValue == -12 || lockText[1]-selectValue == 12)
 				{
-					myValue = 1;
+					lockIndex = 1;
 				}
 			} 
-			if (myValue == -1 && index [2] != -1 && index [2] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [2] != -1 && lockText [2] != 14 && selectValue != 14) 
 			{
-				if(index[2]-selectValue == -1 || index[2]-selectValue == 1  || index[2]-selectValue == -12 || index[2]-selectValue == 12)
+				if(lockText[2]-selectValue == -1 || lockText[2]-selectValue == 1  || lockText[2]-selectValue == -12 || lockText[2]-selectValue == 12)
 				{
-					myValue = 2;
+					lockIndex = 2;
 				}
 			} 
-			if (myValue == -1 && index [3] != -1 && index [3] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [3] != -1 && lockText [3] != 14 && selectValue != 14) 
 			{
-				if(index[3]-selectValue == -1 || index[3]-selectValue == 1  || index[3]-selectValue == -12 || index[3]-selectValue == 12)
+				if(lockText[3]-selectValue == -1 || lockText[3]-selectValue == 1  || lockText[3]-selectValue == -12 || lockText[3]-selectValue == 12)
 				{
-					myValue = 3;
+					lockIndex = 3;
 				}
 			} 
-			if (myValue == -1 && index [4] != -1 && index [4] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [4] != -1 && lockText [4] != 14 && selectValue != 14) 
 			{
-				if(index[4]-selectValue == -1 || index[4]-selectValue == 1  || index[4]-selectValue == -12 || index[4]-selectValue == 12)
+				if(lockText[4]-selectValue == -1 || lockText[4]-selectValue == 1  || lockText[4]-selectValue == -12 || lockText[4]-selectValue == 12)
 				{
-					myValue = 4;
+					lockIndex = 4;
 				}
 			}
 
 			// A selected 14 goes to the first filled foundation that does not itself show 14.
-			if (myValue == -1) 
+			if (lockIndex == -1) 
 			{
-				if (index [0] != -1 && index [0] != 14 && selectValue == 14) 
+				if (lockText [0] != -1 && lockText [0] != 14 && selectValue == 14) 
 				{
-					myValue = 0;
+					lockIndex = 0;
 				} 
-				else if (index [1] != -1 && index [1] != 14 && selectValue == 14) 
+				else if (lockText [1] != -1 && lockText [1] != 14 && selectValue == 14) 
 				{
-					myValue = 1;
+					lockIndex = 1;
 				} 
-				else if (index [2] != -1 && index [2] != 14 && selectValue == 14) 
+				else if (lockText [2] != -1 && lockText [2] != 14 && selectValue == 14) 
 				{
-					myValue = 2;
+					lockIndex = 2;
 				} 
-				else if (index [3] != -1 && index [3] != 14 && selectValue == 14) 
+				else if (lockText [3] != -1 && lockText [3] != 14 && selectValue == 14) 
 				{
-					myValue = 3;
+					lockIndex = 3;
 				} 
-				else if (index [4] != -1 && index [4] != 14 && selectValue == 14) 
+				else if (lockText [4] != -1 && lockText [4] != 14 && selectValue == 14) 
 				{
-					myValue = 4;
+					lockIndex = 4;
 				}
 			}
 
 			// Failing that, a foundation showing 14 accepts any card.
-			if (myValue == -1) 
+			if (lockIndex == -1) 
 			{
-				if (index [0] != -1 && index [0] == 14) 
+				if (lockText [0] != -1 && lockText [0] == 14) 
 				{
-					myValue = 0;
+					lockIndex = 0;
 				} 
-				else if (index [1] != -1 && index [1] == 14) 
+				else if (lockText [1] != -1 && lockText [1] == 14) 
 				{
-					myValue = 1;
+					lockIndex = 1;
 				} 
-				else if (index [2] != -1 && index [2] == 14) 
+				else if (lockText [2] != -1 && lockText [2] == 14) 
 				{
-					myValue = 2;
+					lockIndex = 2;
 				} 
-				else if (index [3] != -1 && index [3] == 14) 
+				else if (lockText [3] != -1 && lockText [3] == 14) 
 				{
-					myValue = 3;
+					lockIndex = 3;
 				} 
-				else if (index [4] != -1 && index [4] == 14) 
+				else if (lockText [4] != -1 && lockText [4] == 14) 
 				{
-					myValue = 4;
+					lockIndex = 4;
 				}
 			}
 
@@ -994,23 +994,23 @@ public class GameManager : MonoBehaviour {
 			// searches.
 			if (gameItemWildCard)
 			{
-				int wfNumber = 0;
+				int filledLockCount = 0;
 				for (int i = 0; i < 5; i++) 
 				{
-					if (index [i] != -1) 
+					if (lockText [i] != -1) 
 					{
-						wfNumber++;
+						filledLockCount++;
 					}
 				}
 
-				myValue = Util.GetRand (0, wfNumber - 1);
+				lockIndex = Util.GetRand (0, filledLockCount - 1);
 
 				gameItemWildCard = false;
 				m_bTouchStock = false;
 				StartCoroutine (m_GameScene.GameUIMgr.WildCardClickEffectPlay ());
 				m_GameScene.GameUIMgr.ItemTextUI ();
 			}
-			return myValue;
+			return lockIndex;
 		}
 	}
 
@@ -1225,7 +1225,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator moveDelearFromLock()
 	{
-		int[] lockIndex = new int[5];
+		int[] lockText = new int[5];
 		if (dealer.CardCount <= 0) 
 		{
 			yield break;
@@ -1254,13 +1254,13 @@ public class GameManager : MonoBehaviour {
 
 		for (int i = 0; i < 5; i++) 
 		{
-			lockIndex [i] = CardUtility.GetClass().getCardValueToCardText(lockSlot[i].LockValue());
+			lockText [i] = CardUtility.GetClass().getCardValueToCardText(lockSlot[i].LockValue());
 		}
 
 		for (int i = 0; i < 5; i++)
 		{
 			// Empty foundations (-1) are skipped. Only a key opens them.
-			if ((lockIndex [i] != -1) && dealer.CardCount > 0) 
+			if ((lockText [i] != -1) && dealer.CardCount > 0) 
 			{
 				GLS.Inst.SoundMgr.PlaySound (PlayType.OneShot, GameSceneSound.deck_card);
 				initGameTablePosition ();
@@ -1398,10 +1398,10 @@ public class GameManager : MonoBehaviour {
 	void openLockSlot(CardStack stack)
 	{
 		bool keyOpen = false;
-		int[] index = new int[5];
+		int[] lockText = new int[5];
 		for (int i = 0; i < 5; i++) 
 		{
-			index [i] = CardUtility.GetClass().getCardValueToCardText(lockSlot[i].LockValue());
+			lockText [i] = CardUtility.GetClass().getCardValueToCardText(lockSlot[i].LockValue());
 		}
 
 		if (!gameItemKeyUse) 
@@ -1419,7 +1419,7 @@ public class GameManager : MonoBehaviour {
 		{
 			for (int i = 0; i < 5; i++) 
 			{
-				if ((index [i] == -1) && dealer.CardCount > 0) 
+				if ((lockText [i] == -1) && dealer.CardCount > 0) 
 				{
 					gameTablePosition[gameTablePositionCount][0] = GLConst.E_TABLE_POSITION.DEALER;
 
@@ -2004,7 +2004,7 @@ public class GameManager : MonoBehaviour {
 		int[] autoSearch = new int[7];
 		int[] autoNumSearch = new int[7];
 		int index = 0;
-		int notLock = 0;
+		int jokerCount = 0;
 		bool isKeyLock = false;
 
 		if (!GameDataManager.instance.autoAttackOnOff) 
@@ -2025,7 +2025,7 @@ public class GameManager : MonoBehaviour {
 				}
 				if (autoSearch [i] == 3)
 				{
-					notLock++;
+					jokerCount++;
 				}
 			}
 
@@ -2101,7 +2101,7 @@ public class GameManager : MonoBehaviour {
 			{
 				for (int i = 0; i < deckSlot.Length; i++) 
 				{
-					if (notLock >= 2) 
+					if (jokerCount >= 2) 
 					{
 						if (autoSearch [i] == 3) 
 						{
@@ -2147,7 +2147,7 @@ public class GameManager : MonoBehaviour {
 		int[] autoSearch = new int[7];
 		int[] autoNumSearch = new int[7];
 		int index = 0;
-		int notLock = 0;
+		int jokerCount = 0;
 		bool isKeyLock = false;
 
 		for (int i = 0; i < deckSlot.Length; i++) 
@@ -2160,7 +2160,7 @@ public class GameManager : MonoBehaviour {
 			}
 			if (autoSearch [i] == 3) 
 			{
-				notLock++;
+				jokerCount++;
 			}
 		}
 
@@ -2238,7 +2238,7 @@ public class GameManager : MonoBehaviour {
 			{
 				// With two or more playable 14s, the tallest such column wins. Otherwise the first
 				// one does.
-				if (notLock >= 2) 
+				if (jokerCount >= 2) 
 				{
 					if (autoSearch [i] == 3) 
 					{
@@ -2267,9 +2267,9 @@ public class GameManager : MonoBehaviour {
 	int autoMoveDeckFromLock(CardStack stack)
 	{
 		int moveIndex = -1;
-		int heartA = 0;
+		int cardText = 0;
 		moveIndex = checkDeckFromLock (stack);
-		heartA = CardUtility.GetClass().getCardValueToCardText (stack.HandValue ());
+		cardText = CardUtility.GetClass().getCardValueToCardText (stack.HandValue ());
 		if (moveIndex >= 0) 
 		{
 			if (stack.KeyValue ()) 
@@ -2278,7 +2278,7 @@ public class GameManager : MonoBehaviour {
 			}
 			else
 			{
-				if (heartA == 14) 
+				if (cardText == 14) 
 				{
 					return 3;
 				}
