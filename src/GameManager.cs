@@ -901,7 +901,7 @@ public class GameManager : MonoBehaviour {
 		}
 		else 
 		{
-			if (lockText[0] != -1 && lockText[0] != 14 && selectValue != 14) 
+			if (lockText[0] != -1 && lockText[0] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue != (int)GLConst.E_CARD_TEXT.JOKER) 
 			{
 				// Neighbouring ranks match, and a difference of 12 wraps the ends, e.g. 1 fits on
 				// 13 and 13 on 1. Ties go to the lowest slot index.
@@ -910,28 +910,28 @@ public class GameManager : MonoBehaviour {
 					lockIndex = 0;
 				}
 			} 
-			if (lockIndex == -1 && lockText [1] != -1 && lockText [1] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [1] != -1 && lockText [1] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue != (int)GLConst.E_CARD_TEXT.JOKER) 
 			{
 				if(lockText[1]-selectValue == -1 || lockText[1]-selectValue == 1 || lockText[1]-selectValue == -12 || lockText[1]-selectValue == 12)
 				{
 					lockIndex = 1;
 				}
 			} 
-			if (lockIndex == -1 && lockText [2] != -1 && lockText [2] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [2] != -1 && lockText [2] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue != (int)GLConst.E_CARD_TEXT.JOKER) 
 			{
 				if(lockText[2]-selectValue == -1 || lockText[2]-selectValue == 1  || lockText[2]-selectValue == -12 || lockText[2]-selectValue == 12)
 				{
 					lockIndex = 2;
 				}
 			} 
-			if (lockIndex == -1 && lockText [3] != -1 && lockText [3] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [3] != -1 && lockText [3] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue != (int)GLConst.E_CARD_TEXT.JOKER) 
 			{
 				if(lockText[3]-selectValue == -1 || lockText[3]-selectValue == 1  || lockText[3]-selectValue == -12 || lockText[3]-selectValue == 12)
 				{
 					lockIndex = 3;
 				}
 			} 
-			if (lockIndex == -1 && lockText [4] != -1 && lockText [4] != 14 && selectValue != 14) 
+			if (lockIndex == -1 && lockText [4] != -1 && lockText [4] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue != (int)GLConst.E_CARD_TEXT.JOKER) 
 			{
 				if(lockText[4]-selectValue == -1 || lockText[4]-selectValue == 1  || lockText[4]-selectValue == -12 || lockText[4]-selectValue == 12)
 				{
@@ -942,23 +942,23 @@ public class GameManager : MonoBehaviour {
 			// A selected 14 goes to the first filled foundation that does not itself show 14.
 			if (lockIndex == -1) 
 			{
-				if (lockText [0] != -1 && lockText [0] != 14 && selectValue == 14) 
+				if (lockText [0] != -1 && lockText [0] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 0;
 				} 
-				else if (lockText [1] != -1 && lockText [1] != 14 && selectValue == 14) 
+				else if (lockText [1] != -1 && lockText [1] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 1;
 				} 
-				else if (lockText [2] != -1 && lockText [2] != 14 && selectValue == 14) 
+				else if (lockText [2] != -1 && lockText [2] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 2;
 				} 
-				else if (lockText [3] != -1 && lockText [3] != 14 && selectValue == 14) 
+				else if (lockText [3] != -1 && lockText [3] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 3;
 				} 
-				else if (lockText [4] != -1 && lockText [4] != 14 && selectValue == 14) 
+				else if (lockText [4] != -1 && lockText [4] != (int)GLConst.E_CARD_TEXT.JOKER && selectValue == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 4;
 				}
@@ -967,23 +967,23 @@ public class GameManager : MonoBehaviour {
 			// Failing that, a foundation showing 14 accepts any card.
 			if (lockIndex == -1) 
 			{
-				if (lockText [0] != -1 && lockText [0] == 14) 
+				if (lockText [0] != -1 && lockText [0] == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 0;
 				} 
-				else if (lockText [1] != -1 && lockText [1] == 14) 
+				else if (lockText [1] != -1 && lockText [1] == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 1;
 				} 
-				else if (lockText [2] != -1 && lockText [2] == 14) 
+				else if (lockText [2] != -1 && lockText [2] == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 2;
 				} 
-				else if (lockText [3] != -1 && lockText [3] == 14) 
+				else if (lockText [3] != -1 && lockText [3] == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 3;
 				} 
-				else if (lockText [4] != -1 && lockText [4] == 14) 
+				else if (lockText [4] != -1 && lockText [4] == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					lockIndex = 4;
 				}
@@ -2278,7 +2278,7 @@ public class GameManager : MonoBehaviour {
 			}
 			else
 			{
-				if (cardText == 14) 
+				if (cardText == (int)GLConst.E_CARD_TEXT.JOKER) 
 				{
 					return 3;
 				}
