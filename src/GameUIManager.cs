@@ -1061,55 +1061,55 @@ public class GameUIManager : MonoBehaviour
 			if (GameDataManager.instance.m_nTutotialIndex == 0)
 			{
 				GLS.Inst.ConfigData.TUTORIALBasic = true;
-				GameDataManager.instance.m_nStageSceneChange = 3;
+				GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 1)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALCards)
 				{
 					GLS.Inst.GPGSMgr.PostToCard_deck_11Achievements();
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALCards = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 2)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALWildCard)
 				{
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALWildCard = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 3)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALUnlock)
 				{
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALUnlock = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 4)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALUndo)
 				{
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALUndo = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			GameDataManager.instance._nowItem[0] = m_nTutoWildCardCount;
@@ -1947,7 +1947,7 @@ public class GameUIManager : MonoBehaviour
 				return;
 				Variables.url = rp.url;
 				Variables.code = rp.code;
-				if (rp.code.logic == 0 && rp.code.rdb == 0)
+				if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rp.code.rdb == 0)
 				{
 					if (rp.data.is_success)
 					{
@@ -1966,14 +1966,14 @@ public class GameUIManager : MonoBehaviour
 				}
 				else			
 				{
-					if (rp.code.logic == -99999999 && rp.code.rdb == 0)
+					if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rp.code.rdb == 0)
 					{	
 						GameDataManager.instance.UpdateCashInit();
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 					}
-					else if (rp.code.logic == 12 && rp.code.rdb == 0)
+					else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rp.code.rdb == 0)
 					{	
 						StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
@@ -2042,7 +2042,7 @@ public class GameUIManager : MonoBehaviour
 				Variables.url = rq.url;
 				Variables.code = rq.code;
 
-				if (rq.code.logic == 0 && rq.code.rdb == 0)
+				if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rq.code.rdb == 0)
 				{
 					GameDataManager.instance.MyStageSetting(GameNetworkData.loginData.sessionData.account.cch_index, GameNetworkData.loginData.sessionData.account.cst_index);
 					GLS.Inst.LoadingUI.Show(true);
@@ -2051,14 +2051,14 @@ public class GameUIManager : MonoBehaviour
 				}
 				else
 				{
-					if (rq.code.logic == -99999999 && rq.code.rdb == 0)
+					if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rq.code.rdb == 0)
 					{	
 						GameDataManager.instance.UpdateCashInit();
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 					}
-					else if (rq.code.logic == 12 && rq.code.rdb == 0)
+					else if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rq.code.rdb == 0)
 					{	
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -2111,7 +2111,7 @@ public class GameUIManager : MonoBehaviour
 				return;
 				if (rq == null)
 				return;
-				if (rq.code.logic == 0 && rq.code.rdb == 0)
+				if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rq.code.rdb == 0)
 				{	
 					if (rq.data.is_success)
 					{
@@ -2156,14 +2156,14 @@ public class GameUIManager : MonoBehaviour
 			            m_nRecorderCallBackState = 0;
 					}
 				}
-				else if (rq.code.logic == -99999999 && rq.code.rdb == 0)
+				else if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rq.code.rdb == 0)
 				{	
 					GameDataManager.instance.UpdateCashInit();
 					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 		            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 				}
-				else if (rq.code.logic == 12 && rq.code.rdb == 0)
+				else if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rq.code.rdb == 0)
 				{	
 					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 		            popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -2312,7 +2312,7 @@ public class GameUIManager : MonoBehaviour
 		m_TutoViewObj.SetActive(false);
 		GameDataManager.instance.m_nTutotialIndex = -1;
 		GameDataManager.instance.m_bTutorialStart = false;
-		GameDataManager.instance.m_nStageSceneChange = 3;
+		GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 		m_GameScene.GameState = GameSceneState.GameOverEnd;
 		m_GameScene.SceneChange();
 	}
@@ -2327,7 +2327,7 @@ public class GameUIManager : MonoBehaviour
 			m_TutoViewObj.SetActive(false);
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
@@ -2373,7 +2373,7 @@ public class GameUIManager : MonoBehaviour
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
 			m_TutoViewObj.SetActive(false);
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
@@ -2418,7 +2418,7 @@ public class GameUIManager : MonoBehaviour
 			m_TutoViewObj.SetActive(false);
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
@@ -2462,7 +2462,7 @@ public class GameUIManager : MonoBehaviour
 			m_TutoViewObj.SetActive(false);
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
