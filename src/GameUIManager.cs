@@ -276,7 +276,7 @@ public class GameUIManager : MonoBehaviour
 
 	private void GameMissionInfomation()
 	{
-		string[] mChapterName = {"france", "italy", "spain", "us", "japan"};
+		string[] chapterName = {"france", "italy", "spain", "us", "japan"};
 		int c = GameDataManager.instance.m_nChapterSelect;
 		int s = GameDataManager.instance.m_nStageSelect;
 		int stage = 0;
@@ -317,7 +317,7 @@ public class GameUIManager : MonoBehaviour
 			}
 		}
 		m_StartCafeText.text = Localization.Get("cafe");
-		m_StartChapterText.text = Localization.Get(mChapterName[GameDataManager.instance.m_nChapterSelect]);
+		m_StartChapterText.text = Localization.Get(chapterName[GameDataManager.instance.m_nChapterSelect]);
 		m_StartStageText.text = Localization.Get("stageUp") + " " + (GameDataManager.instance.m_nStageSelect + 1).ToString();
 
 		m_StartStartText.text = Localization.Get("tapToStart");
@@ -377,8 +377,8 @@ public class GameUIManager : MonoBehaviour
 	
 	public void LoadTextUI()
 	{
-		string[] mChapterName = {"cafeFrance", "cafeItaly", "cafeSpain", "cafeUs", "cafeJapan"};
-        m_NationText.text = Localization.Get(mChapterName[GameDataManager.instance.m_nChapterSelect]);
+		string[] chapterName = {"cafeFrance", "cafeItaly", "cafeSpain", "cafeUs", "cafeJapan"};
+        m_NationText.text = Localization.Get(chapterName[GameDataManager.instance.m_nChapterSelect]);
         m_StageText.text = Localization.Get("stageUp") + " " + (GameDataManager.instance.m_nStageSelect + 1).ToString();
         m_PauseText.text = Localization.Get("pause");
         m_GameScoreText.text = Localization.Get("gameScore");
@@ -710,11 +710,11 @@ public class GameUIManager : MonoBehaviour
 	
 	public void LoadTextTutorialUI()
 	{
-        string[] mTutorialName = {"basic", "specialCards", "wildCardTitle", "unlockTitle", "undoTitle"};
+        string[] tutorialName = {"basic", "specialCards", "wildCardTitle", "unlockTitle", "undoTitle"};
         m_NationText.text = Localization.Get("solitaire");
         m_StageText.text = Localization.Get("lesson");
 		m_GameStarParentObj.SetActive(false);
-		m_TutoTitleText.text = "< " + Localization.Get(mTutorialName[GameDataManager.instance.m_nTutotialIndex]) + " >";
+		m_TutoTitleText.text = "< " + Localization.Get(tutorialName[GameDataManager.instance.m_nTutotialIndex]) + " >";
         m_TutoInfoText.text = string.Empty;
         m_TutoSkipText.text = Localization.Get("skip");
 		m_PauseObj.SetActive(false);
@@ -1856,9 +1856,7 @@ public class GameUIManager : MonoBehaviour
 	
 	void AutoFunction()
 	{
-		string TypeString = UIPopupList.current.value;
-		
-		m_nAutoBalanceLoopTotalCount = Util.ToInt(TypeString);
+		m_nAutoBalanceLoopTotalCount = Util.ToInt(UIPopupList.current.value);
 	}
 
 	public void RecorderSaveData()
@@ -2032,17 +2030,17 @@ public class GameUIManager : MonoBehaviour
 		{
 			try
 			{
-				RequestMyStage rq = Variables.Response<RequestMyStage>(request.response.Text);
+				RequestMyStage rp = Variables.Response<RequestMyStage>(request.response.Text);
 				if(!Variables.GetCookie(request.response))
 				return;
-				if (rq == null)
+				if (rp == null)
 				return;
-				GameNetworkData.loginData.sessionData.account.cch_index = rq.data.my_stage.cch_index;
-				GameNetworkData.loginData.sessionData.account.cst_index = rq.data.my_stage.cst_index;
-				Variables.url = rq.url;
-				Variables.code = rq.code;
+				GameNetworkData.loginData.sessionData.account.cch_index = rp.data.my_stage.cch_index;
+				GameNetworkData.loginData.sessionData.account.cst_index = rp.data.my_stage.cst_index;
+				Variables.url = rp.url;
+				Variables.code = rp.code;
 
-				if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rq.code.rdb == 0)
+				if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rp.code.rdb == 0)
 				{
 					GameDataManager.instance.MyStageSetting(GameNetworkData.loginData.sessionData.account.cch_index, GameNetworkData.loginData.sessionData.account.cst_index);
 					GLS.Inst.LoadingUI.Show(true);
@@ -2051,14 +2049,14 @@ public class GameUIManager : MonoBehaviour
 				}
 				else
 				{
-					if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rq.code.rdb == 0)
+					if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rp.code.rdb == 0)
 					{	
 						GameDataManager.instance.UpdateCashInit();
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 					}
-					else if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rq.code.rdb == 0)
+					else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rp.code.rdb == 0)
 					{	
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -2070,7 +2068,7 @@ public class GameUIManager : MonoBehaviour
 						GLS.Inst.NetworkMgr.ServerUrl = Network.Define.AUTH_GET_GOODS;
 		        		GLS.Inst.NetworkMgr.Goods(GoodsCallBack);
 					}
-					GLS.Inst.DebugAlertPopup(Network.Define.AUTH_GET_MY_STAGE + " / " + "rdb code " + rq.code.rdb + " / " +  "logic code " + rq.code.logic);
+					GLS.Inst.DebugAlertPopup(Network.Define.AUTH_GET_MY_STAGE + " / " + "rdb code " + rp.code.rdb + " / " +  "logic code " + rp.code.logic);
 				}
 			}
 			catch (Exception ex)
@@ -2106,16 +2104,16 @@ public class GameUIManager : MonoBehaviour
 		{
 			try
 			{
-				Mapping<Goods> rq = Variables.Response<Mapping<Goods>>(request.response.Text);
+				Mapping<Goods> rp = Variables.Response<Mapping<Goods>>(request.response.Text);
 				if(!Variables.GetCookie(request.response))
 				return;
-				if (rq == null)
+				if (rp == null)
 				return;
-				if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rq.code.rdb == 0)
+				if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rp.code.rdb == 0)
 				{	
-					if (rq.data.is_success)
+					if (rp.data.is_success)
 					{
-						RequestResult.goods = rq.data.value;
+						RequestResult.goods = rp.data.value;
             			GameDataManager.instance._nowCoffeeBean = int.Parse(RequestResult.goods.coffee_bean);
             			GameDataManager.instance._nowCash = int.Parse(RequestResult.goods.iap_gold) + int.Parse(RequestResult.goods.reward_gold);
             			GameDataManager.instance._nowItem[0] = int.Parse(RequestResult.goods.wild_card_count);
@@ -2156,14 +2154,14 @@ public class GameUIManager : MonoBehaviour
 			            m_nRecorderCallBackState = 0;
 					}
 				}
-				else if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rq.code.rdb == 0)
+				else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rp.code.rdb == 0)
 				{	
 					GameDataManager.instance.UpdateCashInit();
 					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 		            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 				}
-				else if (rq.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rq.code.rdb == 0)
+				else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rp.code.rdb == 0)
 				{	
 					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 		            popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
