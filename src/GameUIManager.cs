@@ -738,7 +738,7 @@ public class GameUIManager : MonoBehaviour
 	
 	private void InitHUD()
 	{
-		UIEventListener.Get(m_GameStartScreenObj).onClick = (UIEventListener.VoidDelegate)delegate(GameObject sender)
+		UIEventListener.Get(m_GameStartScreenObj).onClick = delegate(GameObject sender)
 		{
 			if (m_fGameStartTime > 1f)
 			{
