@@ -1239,7 +1239,7 @@ public class GameUIManager : MonoBehaviour
 				rq.array_poker.Add(a);
 			}
 			rq.cch_index = GameDataManager.instance.m_nChapterSelect + 1;
-			rq.cst_index = GameDataManager.instance.m_nChapterSelect * 60 + (GameDataManager.instance.m_nStageSelect + 1);
+			rq.cst_index = GameDataManager.instance.m_nChapterSelect * GameDataManager.SERVER_CHAPTER_STAGE + (GameDataManager.instance.m_nStageSelect + 1);
 			rq.use_wild_card_count = 0;
 			rq.use_unlock_foundations_count = 0;
 			rq.use_undo_count = 0;
