@@ -276,7 +276,7 @@ public class GameUIManager : MonoBehaviour
 
 	private void GameMissionInfomation()
 	{
-		string[] mChapterName = {"france", "italy", "spain", "us", "japan"};
+		string[] chapterName = {"france", "italy", "spain", "us", "japan"};
 		int c = GameDataManager.instance.m_nChapterSelect;
 		int s = GameDataManager.instance.m_nStageSelect;
 		int stage = 0;
@@ -317,7 +317,7 @@ public class GameUIManager : MonoBehaviour
 			}
 		}
 		m_StartCafeText.text = Localization.Get("cafe");
-		m_StartChapterText.text = Localization.Get(mChapterName[GameDataManager.instance.m_nChapterSelect]);
+		m_StartChapterText.text = Localization.Get(chapterName[GameDataManager.instance.m_nChapterSelect]);
 		m_StartStageText.text = Localization.Get("stageUp") + " " + (GameDataManager.instance.m_nStageSelect + 1).ToString();
 
 		m_StartStartText.text = Localization.Get("tapToStart");
@@ -377,8 +377,8 @@ public class GameUIManager : MonoBehaviour
 	
 	public void LoadTextUI()
 	{
-		string[] mChapterName = {"cafeFrance", "cafeItaly", "cafeSpain", "cafeUs", "cafeJapan"};
-        m_NationText.text = Localization.Get(mChapterName[GameDataManager.instance.m_nChapterSelect]);
+		string[] chapterName = {"cafeFrance", "cafeItaly", "cafeSpain", "cafeUs", "cafeJapan"};
+        m_NationText.text = Localization.Get(chapterName[GameDataManager.instance.m_nChapterSelect]);
         m_StageText.text = Localization.Get("stageUp") + " " + (GameDataManager.instance.m_nStageSelect + 1).ToString();
         m_PauseText.text = Localization.Get("pause");
         m_GameScoreText.text = Localization.Get("gameScore");
@@ -710,11 +710,11 @@ public class GameUIManager : MonoBehaviour
 	
 	public void LoadTextTutorialUI()
 	{
-        string[] mTutorialName = {"basic", "specialCards", "wildCardTitle", "unlockTitle", "undoTitle"};
+        string[] tutorialName = {"basic", "specialCards", "wildCardTitle", "unlockTitle", "undoTitle"};
         m_NationText.text = Localization.Get("solitaire");
         m_StageText.text = Localization.Get("lesson");
 		m_GameStarParentObj.SetActive(false);
-		m_TutoTitleText.text = "< " + Localization.Get(mTutorialName[GameDataManager.instance.m_nTutotialIndex]) + " >";
+		m_TutoTitleText.text = "< " + Localization.Get(tutorialName[GameDataManager.instance.m_nTutotialIndex]) + " >";
         m_TutoInfoText.text = string.Empty;
         m_TutoSkipText.text = Localization.Get("skip");
 		m_PauseObj.SetActive(false);
@@ -738,7 +738,7 @@ public class GameUIManager : MonoBehaviour
 	
 	private void InitHUD()
 	{
-		UIEventListener.Get(m_GameStartScreenObj).onClick = (UIEventListener.VoidDelegate)delegate(GameObject sender)
+		UIEventListener.Get(m_GameStartScreenObj).onClick = delegate(GameObject sender)
 		{
 			if (m_fGameStartTime > 1f)
 			{
@@ -1061,55 +1061,55 @@ public class GameUIManager : MonoBehaviour
 			if (GameDataManager.instance.m_nTutotialIndex == 0)
 			{
 				GLS.Inst.ConfigData.TUTORIALBasic = true;
-				GameDataManager.instance.m_nStageSceneChange = 3;
+				GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 1)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALCards)
 				{
 					GLS.Inst.GPGSMgr.PostToCard_deck_11Achievements();
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALCards = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 2)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALWildCard)
 				{
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALWildCard = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 3)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALUnlock)
 				{
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALUnlock = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			else if (GameDataManager.instance.m_nTutotialIndex == 4)
 			{
 				if (!GLS.Inst.ConfigData.TUTORIALUndo)
 				{
-					GameDataManager.instance.m_nStageSceneChange = 2;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.STAGE_SCENE;
 					GLS.Inst.ConfigData.TUTORIALUndo = true;
 				}
 				else
 				{
-					GameDataManager.instance.m_nStageSceneChange = 3;
+					GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 				}
 			}
 			GameDataManager.instance._nowItem[0] = m_nTutoWildCardCount;
@@ -1239,7 +1239,7 @@ public class GameUIManager : MonoBehaviour
 				rq.array_poker.Add(a);
 			}
 			rq.cch_index = GameDataManager.instance.m_nChapterSelect + 1;
-			rq.cst_index = GameDataManager.instance.m_nChapterSelect * 60 + (GameDataManager.instance.m_nStageSelect + 1);
+			rq.cst_index = GameDataManager.instance.m_nChapterSelect * GameDataManager.SERVER_CHAPTER_STAGE + (GameDataManager.instance.m_nStageSelect + 1);
 			rq.use_wild_card_count = 0;
 			rq.use_unlock_foundations_count = 0;
 			rq.use_undo_count = 0;
@@ -1856,9 +1856,7 @@ public class GameUIManager : MonoBehaviour
 	
 	void AutoFunction()
 	{
-		string TypeString = UIPopupList.current.value;
-		
-		m_nAutoBalanceLoopTotalCount = Util.ToInt(TypeString);
+		m_nAutoBalanceLoopTotalCount = Util.ToInt(UIPopupList.current.value);
 	}
 
 	public void RecorderSaveData()
@@ -1947,7 +1945,7 @@ public class GameUIManager : MonoBehaviour
 				return;
 				Variables.url = rp.url;
 				Variables.code = rp.code;
-				if (rp.code.logic == 0 && rp.code.rdb == 0)
+				if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rp.code.rdb == 0)
 				{
 					if (rp.data.is_success)
 					{
@@ -1966,14 +1964,14 @@ public class GameUIManager : MonoBehaviour
 				}
 				else			
 				{
-					if (rp.code.logic == -99999999 && rp.code.rdb == 0)
+					if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rp.code.rdb == 0)
 					{	
 						GameDataManager.instance.UpdateCashInit();
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 					}
-					else if (rp.code.logic == 12 && rp.code.rdb == 0)
+					else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rp.code.rdb == 0)
 					{	
 						StageDataManager.instance.AddMetaDataSettingTable(Network.Define.RECORDER_SET);
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
@@ -2032,17 +2030,17 @@ public class GameUIManager : MonoBehaviour
 		{
 			try
 			{
-				RequestMyStage rq = Variables.Response<RequestMyStage>(request.response.Text);
+				RequestMyStage rp = Variables.Response<RequestMyStage>(request.response.Text);
 				if(!Variables.GetCookie(request.response))
 				return;
-				if (rq == null)
+				if (rp == null)
 				return;
-				GameNetworkData.loginData.sessionData.account.cch_index = rq.data.my_stage.cch_index;
-				GameNetworkData.loginData.sessionData.account.cst_index = rq.data.my_stage.cst_index;
-				Variables.url = rq.url;
-				Variables.code = rq.code;
+				GameNetworkData.loginData.sessionData.account.cch_index = rp.data.my_stage.cch_index;
+				GameNetworkData.loginData.sessionData.account.cst_index = rp.data.my_stage.cst_index;
+				Variables.url = rp.url;
+				Variables.code = rp.code;
 
-				if (rq.code.logic == 0 && rq.code.rdb == 0)
+				if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rp.code.rdb == 0)
 				{
 					GameDataManager.instance.MyStageSetting(GameNetworkData.loginData.sessionData.account.cch_index, GameNetworkData.loginData.sessionData.account.cst_index);
 					GLS.Inst.LoadingUI.Show(true);
@@ -2051,14 +2049,14 @@ public class GameUIManager : MonoBehaviour
 				}
 				else
 				{
-					if (rq.code.logic == -99999999 && rq.code.rdb == 0)
+					if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rp.code.rdb == 0)
 					{	
 						GameDataManager.instance.UpdateCashInit();
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 						popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 					}
-					else if (rq.code.logic == 12 && rq.code.rdb == 0)
+					else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rp.code.rdb == 0)
 					{	
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 			            popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -2070,7 +2068,7 @@ public class GameUIManager : MonoBehaviour
 						GLS.Inst.NetworkMgr.ServerUrl = Network.Define.AUTH_GET_GOODS;
 		        		GLS.Inst.NetworkMgr.Goods(GoodsCallBack);
 					}
-					GLS.Inst.DebugAlertPopup(Network.Define.AUTH_GET_MY_STAGE + " / " + "rdb code " + rq.code.rdb + " / " +  "logic code " + rq.code.logic);
+					GLS.Inst.DebugAlertPopup(Network.Define.AUTH_GET_MY_STAGE + " / " + "rdb code " + rp.code.rdb + " / " +  "logic code " + rp.code.logic);
 				}
 			}
 			catch (Exception ex)
@@ -2106,16 +2104,16 @@ public class GameUIManager : MonoBehaviour
 		{
 			try
 			{
-				Mapping<Goods> rq = Variables.Response<Mapping<Goods>>(request.response.Text);
+				Mapping<Goods> rp = Variables.Response<Mapping<Goods>>(request.response.Text);
 				if(!Variables.GetCookie(request.response))
 				return;
-				if (rq == null)
+				if (rp == null)
 				return;
-				if (rq.code.logic == 0 && rq.code.rdb == 0)
+				if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && rp.code.rdb == 0)
 				{	
-					if (rq.data.is_success)
+					if (rp.data.is_success)
 					{
-						RequestResult.goods = rq.data.value;
+						RequestResult.goods = rp.data.value;
             			GameDataManager.instance._nowCoffeeBean = int.Parse(RequestResult.goods.coffee_bean);
             			GameDataManager.instance._nowCash = int.Parse(RequestResult.goods.iap_gold) + int.Parse(RequestResult.goods.reward_gold);
             			GameDataManager.instance._nowItem[0] = int.Parse(RequestResult.goods.wild_card_count);
@@ -2156,14 +2154,14 @@ public class GameUIManager : MonoBehaviour
 			            m_nRecorderCallBackState = 0;
 					}
 				}
-				else if (rq.code.logic == -99999999 && rq.code.rdb == 0)
+				else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && rp.code.rdb == 0)
 				{	
 					GameDataManager.instance.UpdateCashInit();
 					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 		            popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
 				}
-				else if (rq.code.logic == 12 && rq.code.rdb == 0)
+				else if (rp.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && rp.code.rdb == 0)
 				{	
 					AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 		            popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -2312,7 +2310,7 @@ public class GameUIManager : MonoBehaviour
 		m_TutoViewObj.SetActive(false);
 		GameDataManager.instance.m_nTutotialIndex = -1;
 		GameDataManager.instance.m_bTutorialStart = false;
-		GameDataManager.instance.m_nStageSceneChange = 3;
+		GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 		m_GameScene.GameState = GameSceneState.GameOverEnd;
 		m_GameScene.SceneChange();
 	}
@@ -2327,7 +2325,7 @@ public class GameUIManager : MonoBehaviour
 			m_TutoViewObj.SetActive(false);
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
@@ -2373,7 +2371,7 @@ public class GameUIManager : MonoBehaviour
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
 			m_TutoViewObj.SetActive(false);
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
@@ -2418,7 +2416,7 @@ public class GameUIManager : MonoBehaviour
 			m_TutoViewObj.SetActive(false);
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
@@ -2462,7 +2460,7 @@ public class GameUIManager : MonoBehaviour
 			m_TutoViewObj.SetActive(false);
 			GameDataManager.instance.m_bTutorialStart = false;
 			GameDataManager.instance.m_nTutotialIndex = -1;
-			GameDataManager.instance.m_nStageSceneChange = 3;
+			GameDataManager.instance.m_nStageSceneChange = GLConst.E_SCENE_CHANGE_TYPE.GAME_SCENE;
 			m_GameScene.GameState = GameSceneState.GameOverEnd;
 			m_GameScene.SceneChange();
 		}
