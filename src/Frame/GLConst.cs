@@ -74,7 +74,7 @@ public class GLConst
 
     /// <summary>
     /// Where the game scene returns to; int constants, because the same int field
-    /// (GameDataManager.m_nStageSceneChange) also takes the literals 1, 2 and 3.
+    /// (GameDataManager.m_nStageSceneChange) is also set to the literal 1.
     /// </summary>
     public static class E_SCENE_CHANGE_TYPE
     {
