@@ -191,7 +191,7 @@ public class CountryConfirmPopup : PopupBase
                 Variables.url = data.url;
                 Variables.code = data.code;
                 // Success requires both logic and rdb codes to be zero.
-                if (data.code.logic == 0 && data.code.rdb == 0)
+                if (data.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && data.code.rdb == 0)
                 {
                     GoogleAnalyticsManager.instance.SetLogEvent("Log", "account_nation_fin", "국가변경완료", 1);
 
@@ -220,14 +220,14 @@ public class CountryConfirmPopup : PopupBase
                 }
                 else
                 {
-                    if (data.code.logic == -99999999 && data.code.rdb == 0)
+                    if (data.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && data.code.rdb == 0)
                     {//버전이 오래됨
                         GameDataManager.instance.UpdateCashInit();//캐시 초기화
                         AlertPopup _popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
                         _popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
                         _popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                     }
-                    else if (data.code.logic == 12 && data.code.rdb == 0)
+                    else if (data.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && data.code.rdb == 0)
                     {//세션끊어짐.
                         AlertPopup _popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
                         _popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));

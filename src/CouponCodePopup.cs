@@ -206,7 +206,7 @@ public class CouponCodePopup : PopupBase
 
             // Both logic and rdb must be 0 to go on. Only then is the loading overlay shown again
             // for the second request.
-            if (couponGetData.code.logic == 0 && couponGetData.code.rdb == 0)
+            if (couponGetData.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && couponGetData.code.rdb == 0)
             {
                 GLS.Inst.LoadingUI.Show(true);
                 GLS.Inst.NetworkMgr.ServerUrl = Network.Define.COUPON_USE_C;
@@ -236,7 +236,7 @@ public class CouponCodePopup : PopupBase
                     popup.SetMessageText(Localization.Format("couponUse"));
                     popup.m_StageScene = m_StageScene;
                 }
-                else if (couponGetData.code.logic == -99999999 && couponGetData.code.rdb == 0)
+                else if (couponGetData.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && couponGetData.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
 
@@ -244,7 +244,7 @@ public class CouponCodePopup : PopupBase
                     popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
                     popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                 }
-                else if (couponGetData.code.logic == 12 && couponGetData.code.rdb == 0)
+                else if (couponGetData.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && couponGetData.code.rdb == 0)
                 {
                     AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
                     popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));
@@ -297,7 +297,7 @@ public class CouponCodePopup : PopupBase
                 return;
 
 
-            if (couponUseData.code.logic == 0 && couponUseData.code.rdb == 0)
+            if (couponUseData.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && couponUseData.code.rdb == 0)
             {
                 Network.Common.RequestResult.couponData = couponUseData.data;
                 GLS.Inst.PopupMgr.DestroyPopup(this);
@@ -376,7 +376,7 @@ public class CouponCodePopup : PopupBase
             else
             {
                 GLS.Inst.PopupMgr.DestroyPopup(this);
-                if (couponUseData.code.logic == -99999999 && couponUseData.code.rdb == 0)
+                if (couponUseData.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && couponUseData.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
 
@@ -384,7 +384,7 @@ public class CouponCodePopup : PopupBase
                     popup.SetMessageText(Localization.Get("updateGoogle"), Localization.Get("update"));
                     popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
                 }
-                else if (couponUseData.code.logic == 12 && couponUseData.code.rdb == 0)
+                else if (couponUseData.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && couponUseData.code.rdb == 0)
                 {
                     AlertPopup popup = (AlertPopup)GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert);
                     popup.SetMessageText(Localization.Get("sessionUpdate"), Localization.Get("ok"));

@@ -489,7 +489,7 @@ public class FreeShopPopup : PopupBase
 				Network.Common.Variables.url = result.url;
 				Network.Common.Variables.code = result.code;
 				
-				if(result.code.logic == 0 && result.code.rdb == 0)
+				if(result.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && result.code.rdb == 0)
 				{
 					Network.Common.RequestResult.advertisingSet = result.data;
 					
@@ -500,7 +500,7 @@ public class FreeShopPopup : PopupBase
 				}
 				else
 				{
-					if(result.code.logic == -99999999 && result.code.rdb == 0)
+					if(result.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && result.code.rdb == 0)
 					{
 						GameDataManager.instance.UpdateCashInit();
 						
@@ -508,7 +508,7 @@ public class FreeShopPopup : PopupBase
 						utPopup.SetMessageText(Localization.Get("updateGoogle"),Localization.Get("update"));
 						utPopup.SetDelegate(new AlertPopup.AlertPopupDelegate (GameDataManager.instance.UpdatePopupCallBack));
 					}
-					else if(result.code.logic == 12 && result.code.rdb == 0)
+					else if(result.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && result.code.rdb == 0)
 					{
 						AlertPopup popup = GLS.Inst.PopupMgr.ShowPopup(PopupType.Alert) as AlertPopup;
 						popup.SetMessageText(Localization.Get("sessionUpdate"),Localization.Get("ok"));

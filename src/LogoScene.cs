@@ -606,7 +606,7 @@ public class LogoScene : FadableScene
                 Variables.url = _ReqGuestID.url;
                 Variables.code = _ReqGuestID.code;
                 
-                if (_ReqGuestID.code.logic == 0 && _ReqGuestID.code.rdb == 0)
+                if (_ReqGuestID.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && _ReqGuestID.code.rdb == 0)
                 {
                     GoogleAnalyticsManager.instance.SetLogEvent( "Unique", "account_create_fin", "계정생성 완료", 1 );
 
@@ -643,7 +643,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (_ReqGuestID.code.logic == -99999999 && _ReqGuestID.code.rdb == 0)
+                    if (_ReqGuestID.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && _ReqGuestID.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -691,7 +691,7 @@ public class LogoScene : FadableScene
                 Variables.url = _Change_Auth.url;
                 Variables.code = _Change_Auth.code;
                 
-                if (_Change_Auth.code.logic == 0 && _Change_Auth.code.rdb == 0)
+                if (_Change_Auth.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && _Change_Auth.code.rdb == 0)
                 {
                     GLS.Inst.LoadingUI.Show(true);
 
@@ -706,7 +706,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (_Change_Auth.code.logic == -99999999 && _Change_Auth.code.rdb == 0)
+                    if (_Change_Auth.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && _Change_Auth.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -778,7 +778,7 @@ public class LogoScene : FadableScene
                 if (!Variables.GetCookie(_request.response) || loginResult == null)
                     return;
 
-                if (loginResult.code.logic == 0 && loginResult.code.rdb == 0)
+                if (loginResult.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && loginResult.code.rdb == 0)
                 {
                     GameNetworkData.loginData = loginResult.data.value;
                     Variables.is_logined = true;
@@ -822,7 +822,7 @@ public class LogoScene : FadableScene
                     // Logic code 12 clears the stored domain and cookie and signs in again with
                     // the same IDs. An empty USERId does nothing, so the flow stops with the
                     // loading UI hidden.
-                    if (loginResult.code.logic == 12 && loginResult.code.rdb == 0)
+                    if (loginResult.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && loginResult.code.rdb == 0)
                     {
                         if (GLS.Inst.ConfigData.USERId.Length > 0)
                         {
@@ -856,7 +856,7 @@ public class LogoScene : FadableScene
                         alertPopup.SetMessageText(Localization.Get("allowed"), Localization.Get("ok"));
                         alertPopup.SetDelegate(AllowedPopupCallBack);
                     }
-                    else if (loginResult.code.logic == -99999999 && loginResult.code.rdb == 0)
+                    else if (loginResult.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && loginResult.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -913,7 +913,7 @@ public class LogoScene : FadableScene
                 Variables.url = changeAuth.url;
                 Variables.code = changeAuth.code;
                 
-                if (changeAuth.code.logic == 0 && changeAuth.code.rdb == 0)
+                if (changeAuth.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && changeAuth.code.rdb == 0)
                 {
                     GameDataManager.instance._nickname = RequestResult.changeNickname.data.nick_name;
 
@@ -936,7 +936,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (changeAuth.code.logic == -99999999 && changeAuth.code.rdb == 0)
+                    if (changeAuth.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && changeAuth.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1016,7 +1016,7 @@ public class LogoScene : FadableScene
                 Variables.url = load_data.url;
                 Variables.code = load_data.code;
                 
-                if (load_data.code.logic == 0 && load_data.code.rdb == 0)
+                if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && load_data.code.rdb == 0)
                 {
                     GoogleAnalyticsManager.instance.SetLogEvent( "Log", "const_init", "const 테이블 받아오기 시작", 1 );
                     
@@ -1032,7 +1032,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
+                    if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && load_data.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1094,7 +1094,7 @@ public class LogoScene : FadableScene
                 Variables.url = load_data.url;
                 Variables.code = load_data.code;
                 
-                if (load_data.code.logic == 0 && load_data.code.rdb == 0)
+                if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && load_data.code.rdb == 0)
                 {
                     DataManager.GetClass().WriteDeckDataFile();
 
@@ -1108,7 +1108,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
+                    if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && load_data.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1170,7 +1170,7 @@ public class LogoScene : FadableScene
                 Variables.url = load_data.url;
                 Variables.code = load_data.code;
                 
-                if (load_data.code.logic == 0 && load_data.code.rdb == 0)
+                if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && load_data.code.rdb == 0)
                 {
                     DataManager.GetClass().WriteShopDataFile();
 
@@ -1184,7 +1184,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
+                    if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && load_data.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1247,7 +1247,7 @@ public class LogoScene : FadableScene
                 Variables.url = load_data.url;
                 Variables.code = load_data.code;
                 
-                if (load_data.code.logic == 0 && load_data.code.rdb == 0)
+                if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && load_data.code.rdb == 0)
                 {
                     DataManager.GetClass().WriteChapterDataFile();
 
@@ -1259,7 +1259,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.LOAD_DATA;
                     GLS.Inst.NetworkMgr.DataStage(LOAD_DATA.STAGE_, DataStageCallBack);
                 }
-                else if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
+                else if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && load_data.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
                     
@@ -1321,7 +1321,7 @@ public class LogoScene : FadableScene
                 Variables.url = load_data.url;
                 Variables.code = load_data.code;
                 
-                if (load_data.code.logic == 0 && load_data.code.rdb == 0)
+                if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && load_data.code.rdb == 0)
                 {
                     GoogleAnalyticsManager.instance.SetLogEvent( "Log", "const_fin", "const 테이블 받아오기 완료", 1 );
 
@@ -1358,7 +1358,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (load_data.code.logic == -99999999 && load_data.code.rdb == 0)
+                    if (load_data.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && load_data.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1493,7 +1493,7 @@ public class LogoScene : FadableScene
                 Variables.url = _ResReqData.url;
                 Variables.code = _ResReqData.code;
                 
-                if (_ResReqData.code.logic == 0 && _ResReqData.code.rdb == 0)
+                if (_ResReqData.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && _ResReqData.code.rdb == 0)
                 {
                     // 등록된 Data Binding
                     RequestResult.recorder = _ResReqData.data.recorder;
@@ -1702,7 +1702,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (_ResReqData.code.logic == -99999999 && _ResReqData.code.rdb == 0)
+                    if (_ResReqData.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && _ResReqData.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1765,7 +1765,7 @@ public class LogoScene : FadableScene
                 Variables.url = _ReqMystage.url;
                 Variables.code = _ReqMystage.code;
                 
-                if (_ReqMystage.code.logic == 0 && _ReqMystage.code.rdb == 0)
+                if (_ReqMystage.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && _ReqMystage.code.rdb == 0)
                 {
                     GameDataManager.instance.MyStageSetting (_ReqMystage.data.my_stage.cch_index, _ReqMystage.data.my_stage.cst_index);
                     
@@ -1773,7 +1773,7 @@ public class LogoScene : FadableScene
                     GLS.Inst.NetworkMgr.ServerUrl = Network.Define.AUTH_GET_GOODS;
                     GLS.Inst.NetworkMgr.Goods(GoodsCallBack);
                 }
-                else if (_ReqMystage.code.logic == 12 && _ReqMystage.code.rdb == 0)
+                else if (_ReqMystage.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && _ReqMystage.code.rdb == 0)
                 {
                     if (GLS.Inst.ConfigData.USERId.Length > 0)
                     {
@@ -1802,7 +1802,7 @@ public class LogoScene : FadableScene
                 }
                 else
                 {
-                    if (_ReqMystage.code.logic == -99999999 && _ReqMystage.code.rdb == 0)
+                    if (_ReqMystage.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && _ReqMystage.code.rdb == 0)
                     {
                         GameDataManager.instance.UpdateCashInit();
                         
@@ -1867,7 +1867,7 @@ public class LogoScene : FadableScene
                 if (!Variables.GetCookie(_request.response) || goodsResult == null)
                     return;
                 
-                if (goodsResult.code.logic == 0 && goodsResult.code.rdb == 0)
+                if (goodsResult.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && goodsResult.code.rdb == 0)
                 {
                     if (goodsResult.data.is_success)
                     {
@@ -1905,7 +1905,7 @@ public class LogoScene : FadableScene
                         }
                     }
                 }
-                else if (goodsResult.code.logic == -99999999 && goodsResult.code.rdb == 0)
+                else if (goodsResult.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && goodsResult.code.rdb == 0)
                 {
                     GameDataManager.instance.UpdateCashInit();
                     

@@ -220,7 +220,7 @@ public class StageUIManager : MonoBehaviour {
 			Network.Common.Variables.url =  Recorder.url;
 			Network.Common.Variables.code =  Recorder.code;
 			
-			if( Recorder.code.logic == 0 && Recorder.code.rdb == 0 ) {										
+			if( Recorder.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && Recorder.code.rdb == 0 ) {										
 				if ( Recorder.data.is_success == true ) {
 					StageDataManager.instance.MetaClearMetaDataTable();	
 					StageDataManager.instance.MetaClearStageRecorderTable();	
@@ -254,13 +254,13 @@ public class StageUIManager : MonoBehaviour {
 			} else {			
 				// Logic code -99999999 shows an update popup, and 12 shows a session popup. In
 				// both cases the queue is not cleared, so the records stay pending.
-				if( Recorder.code.logic == -99999999 && Recorder.code.rdb == 0 )	{
+				if( Recorder.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && Recorder.code.rdb == 0 )	{
 					GameDataManager.instance.UpdateCashInit();
 					
 					var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 					popup.SetMessageText( Localization.Get( "updateGoogle" ),Localization.Get( "update" ) );
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
-				}else if( Recorder.code.logic == 12 && Recorder.code.rdb == 0 ) {
+				}else if( Recorder.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && Recorder.code.rdb == 0 ) {
 					
 					var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 					popup.SetMessageText( Localization.Get( "sessionUpdate" ), Localization.Get( "ok" ) );
@@ -380,7 +380,7 @@ public class StageUIManager : MonoBehaviour {
 			Network.Common.Variables.url =  MyStage.url;
 			Network.Common.Variables.code =  MyStage.code;
 			
-			if( MyStage.code.logic == 0 && MyStage.code.rdb == 0 ) {					
+			if( MyStage.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && MyStage.code.rdb == 0 ) {					
 				// The stage position is set from the server's chapter and stage before goods are
 				// requested, because goods follow the refresh.
 				GameDataManager.instance.MyStageSetting( MyStage.data.my_stage.cch_index, MyStage.data.my_stage.cst_index );
@@ -391,12 +391,12 @@ public class StageUIManager : MonoBehaviour {
 				GLS.Inst.NetworkMgr.Goods( GoodsCallBack );
 				
 			}else{
-				if( MyStage.code.logic == -99999999 && MyStage.code.rdb == 0 )	{
+				if( MyStage.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && MyStage.code.rdb == 0 )	{
 					GameDataManager.instance.UpdateCashInit();					
 					var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 					popup.SetMessageText( Localization.Get( "updateGoogle" ),Localization.Get( "update" ) );
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
-				}else if( MyStage.code.logic == 12 && MyStage.code.rdb == 0 ) {					
+				}else if( MyStage.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && MyStage.code.rdb == 0 ) {					
 					var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 					popup.SetMessageText( Localization.Get( "sessionUpdate" ), Localization.Get( "ok" ) );
 					popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
@@ -423,7 +423,7 @@ public class StageUIManager : MonoBehaviour {
 				return;
 			}
 			
-			if( Good.code.logic == 0 && Good.code.rdb == 0 ) {
+			if( Good.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && Good.code.rdb == 0 ) {
 				if ( Good.data.is_success == true ) {	
 					RequestResult.goods = Good.data.value;				
 					GameDataManager.instance._nowCoffeeBean  = int.Parse( RequestResult.goods.coffee_bean );				
@@ -437,12 +437,12 @@ public class StageUIManager : MonoBehaviour {
 					RequestResult.goods = null;
 				}
 			} else {				
-				if( Good.code.logic == -99999999 && Good.code.rdb == 0 )	{
+				if( Good.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && Good.code.rdb == 0 )	{
 					GameDataManager.instance.UpdateCashInit();					
 					var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 					popup.SetMessageText( Localization.Get( "updateGoogle" ),Localization.Get( "update" ) );
 					popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
-				}else if( Good.code.logic == 12 && Good.code.rdb == 0 ) {					
+				}else if( Good.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && Good.code.rdb == 0 ) {					
 					var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 					popup.SetMessageText( Localization.Get( "sessionUpdate" ), Localization.Get( "ok" ) );
 					popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
@@ -514,7 +514,7 @@ public class StageUIManager : MonoBehaviour {
 				int nCounter = 0;
 				Network.Common.Variables.url =  Recorder.url;
 				Network.Common.Variables.code =  Recorder.code;
-				if( Recorder.code.logic == 0 && Recorder.code.rdb == 0 ) {							
+				if( Recorder.code.logic == (int)GLConst.RDB_RESULT_CODE.SUCCESS && Recorder.code.rdb == 0 ) {							
 					RequestResult.recorder = Recorder.data.recorder; 
 					float[] fPlayTime = new float[GameDataManager.CHAPTER_STAGE_MAX];
 					long nStageScore = 0;
@@ -638,12 +638,12 @@ public class StageUIManager : MonoBehaviour {
 					GameDataManager.instance.FileGameDataSave();
 					GLS.Inst.DebugLog( Network.Define.RECORDER_GET + " is_success : " + Recorder.data.is_success );
 				} else {
-					if( Recorder.code.logic == -99999999 && Recorder.code.rdb == 0 )	{
+					if( Recorder.code.logic == (int)GLConst.RDB_RESULT_CODE.UPDATE_GOOGLE_STORE && Recorder.code.rdb == 0 )	{
 						GameDataManager.instance.UpdateCashInit();						
 						var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 						popup.SetMessageText( Localization.Get( "updateGoogle" ),Localization.Get( "update" ) );
 						popup.SetDelegate(GameDataManager.instance.UpdatePopupCallBack);
-					}else if( Recorder.code.logic == 12 && Recorder.code.rdb == 0 ) {						
+					}else if( Recorder.code.logic == (int)GLConst.RDB_RESULT_CODE.SESSION_REFRESH && Recorder.code.rdb == 0 ) {						
 						var popup = GLS.Inst.PopupMgr.ShowPopup( PopupType.Alert ) as AlertPopup;
 						popup.SetMessageText( Localization.Get( "sessionUpdate" ), Localization.Get( "ok" ) );
 						popup.SetDelegate(GameDataManager.instance.SessionPopupCallBack);
